@@ -1,0 +1,8 @@
+namespace BrilaVan.Utils
+{
+	public enum MeasurementUnitsEnum
+	{
+		Metric = 0,
+		Imperial = 1
+	}
+}

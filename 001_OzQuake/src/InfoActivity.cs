@@ -1,0 +1,135 @@
+using System;
+using Android.App;
+using Android.Content;
+using Android.Net;
+using Android.Webkit;
+using Android.Widget;
+using Android.OS;
+using Android.Views;
+using AndroidX.Fragment.App;
+using Flurry.Analytics;
+using Java.Lang;
+using com.brilavan.utils;
+using Uri = Android.Net.Uri;
+
+
+
+namespace OzQuake
+{
+    /// <summary>
+    /// Generic web screen that shows either a URL or an HTML string passed as intent extras.
+    /// </summary>
+    [Activity(Label = "@string/info", ParentActivity = typeof(HomeView))]
+    [MetaData("android.support.PARENT_ACTIVITY", Value = "OzQuake.HomeView")]
+    public class InfoActivity : BaseActivity
+    {
+        bool hideLocateButton;
+
+        protected override int LayoutResource
+        {
+            get
+            {
+                return Resource.Layout.WebView;
+            }
+        }
+
+        protected override void OnCreate(Bundle bundle)
+        {
+            base.OnCreate(bundle);
+
+            // Missing extras become empty strings, so the IsNullOrEmpty checks below decide what
+            // loads.
+            Url = Intent.GetStringExtra("Url") ?? string.Empty;
+            Html = Intent.GetStringExtra("Html") ?? string.Empty;
+            hideLocateButton = Intent.GetBooleanExtra("HideLocateButton", false);
+
+            // Url and Html must be set before InitWebView, which reads them.
+            InitWebView();
+
+            SupportActionBar.Title = Title;
+
+            // The banner is added only when the ad-free purchase has not been made.
+            if (!SettingsActivity.IsAdFreeItemPurchased())
+            {
+                AdMobHelper.StartAdMob(FindViewById<LinearLayout>(Resource.Id.mainLayout), this);
+            }
+        }
+
+        void InitWebView()
+        {
+            var _webView = FindViewById<WebView>(Resource.Id.webView);
+            // Software layering turns off hardware acceleration for this view.
+            _webView.SetLayerType(LayerType.Software, null);
+            _webView.SetWebViewClient(new AwesomeWebClient(this));
+            _webView.Settings.JavaScriptEnabled = true;
+            _webView.Settings.SetSupportZoom(true);
+            _webView.Settings.BuiltInZoomControls = true;
+            _webView.Settings.LoadWithOverviewMode = true;
+
+            _webView.ScrollBarStyle = ScrollbarStyles.OutsideOverlay;
+            _webView.ScrollbarFadingEnabled = true;
+            _webView.VerticalScrollBarEnabled = true;
+            _webView.HorizontalScrollBarEnabled = true;
+
+            if (!string.IsNullOrEmpty(Url))
+            {
+                // The wide viewport is enabled only for URL content, not for inline HTML.
+                _webView.Settings.UseWideViewPort = true;
+                _webView.LoadUrl(Url);
+            }
+
+            // If both extras are set, the HTML load runs second and replaces the URL page.
+            if (!string.IsNullOrEmpty(Html))
+            {
+                // The third argument is the encoding's ToString text, which LoadData receives as
+                // its encoding parameter.
+                _webView.LoadData(Html, "text/html", System.Text.Encoding.ASCII.ToString());
+            }
+        }
+
+        public static QuakeInfo SelectedVolcano { get; set; }
+
+        void BrowserButtonClick()
+        {
+            var intent = new Intent(Intent.ActionView, Uri.Parse(Url));
+            StartActivity(intent);
+
+            FlurryAgent.LogEvent("Opened web browser");
+        }
+
+        public override bool OnPrepareOptionsMenu(IMenu menu)
+        {
+            return base.OnPrepareOptionsMenu(menu);
+        }
+
+        public override bool OnCreateOptionsMenu(IMenu menu)
+        {
+            // The open-in-browser menu appears only when a URL is given and the caller did not ask
+            // to hide it.
+            if (!hideLocateButton && !string.IsNullOrEmpty(Url))
+            {
+                MenuInflater.Inflate(Resource.Menu.WebViewMenu, menu);
+            }
+            return true;
+        }
+
+        public override bool OnOptionsItemSelected(IMenuItem item)
+        {
+            if (item.ItemId == Resource.Id.menu_browser)
+            {
+                // Checked again so an empty Url never builds a browser intent.
+                if (!string.IsNullOrEmpty(Url))
+                {
+                    BrowserButtonClick();
+                }
+                return true;
+            }
+            return base.OnOptionsItemSelected(item);
+        }
+
+        string Url { get; set; }
+
+        string Html { get; set; }
+
+    }
+}

@@ -1,0 +1,28 @@
+namespace OzQuake
+{
+	public enum MessageBoxButton
+	{
+		OK,
+		OKCancel,
+		YesNo,
+		YesNoCancel
+	}
+
+	public enum MessageBoxButtonText
+	{
+		Ok,
+		Cancel,
+		Yes,
+		No
+	}
+
+	public enum MessageBoxResult
+	{
+		None,
+		OK,
+		Cancel,
+		Yes,
+		No
+	}
+
+}

@@ -1,0 +1,4 @@
+namespace NavDrawer.Helpers
+{
+	public delegate void ActionBarDrawerChangedEventHandler (object s, ActionBarDrawerEventArgs e);
+}

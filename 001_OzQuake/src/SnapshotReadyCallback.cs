@@ -1,0 +1,34 @@
+using System;
+using Android.Gms.Maps;
+using Android.Graphics;
+using Android.OS;
+using Java.Lang;
+using OzQuake.Helpers;
+
+namespace OzQuake
+{
+    public class SnapshotReadyCallback : Java.Lang.Object, GoogleMap.ISnapshotReadyCallback
+    {
+        public void OnSnapshotReady(Bitmap snapshot)
+        {
+            try
+            {
+                // The file name has no minutes field, so two snapshots taken in the same hour with
+                // the same seconds value overwrite each other.
+                var screenShotFile = Android.OS.Environment.ExternalStorageDirectory + "/" + DateTime.Now.ToString("yyyyMMddHHss") + ".jpg";
+				var outStream = new System.IO.FileStream(screenShotFile, System.IO.FileMode.Create);
+
+				snapshot.Compress (Bitmap.CompressFormat.Jpeg, 100, outStream);
+				outStream.Close ();
+
+                ShareHelperAndroid.ScreenShot = new Tuple<string, bool>(screenShotFile, true);
+            }
+            catch
+            {
+                // A false flag with a null path tells the share helper the snapshot failed, for
+                // example when storage cannot be written.
+                ShareHelperAndroid.ScreenShot = new Tuple<string, bool>(null, false);
+            }
+        }
+    }
+}

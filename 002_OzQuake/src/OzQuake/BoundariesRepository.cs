@@ -1,0 +1,146 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Collections.Generic;
+using System.Linq;
+using SQLite;
+using OzQuakeModel;
+using com.brilavan.utils;
+
+namespace OzQuake
+{
+    ///<summary>
+    ///This repository holds the plate boundary data, which is static.
+    ///Therefore this repository only contains read operations. No need to save changes.
+    ///</summary>
+    public class BoundariesRepository
+    {
+        const string DatabaseName = "BoundariesCoords.db";
+        static List<MyLayer> myLayers = null;
+        public static Dictionary<string, string> BoundaryURL;
+        /// <summary>
+        /// Keys are boundary type names; names that are not listed have no entry.
+        /// </summary>
+        static BoundariesRepository()
+        {
+            BoundaryURL = new Dictionary<string, string>()
+            {
+                {"Oceanic spreading ridge","https://en.wikipedia.org/wiki/Mid-ocean_ridge"},
+                {"Oceanic transform fault","https://en.wikipedia.org/wiki/Transform_fault"},
+                {"Oceanic convergent","https://www.ck12.org/earth-science/Ocean-Ocean-Convergent-Plate-Boundaries/lesson/Ocean-Ocean-Convergent-Plate-Boundaries-HS-ES/"},
+                {"Continental transform fault","https://en.wikipedia.org/wiki/Transform_fault"},
+                {"Continental convergent","https://www.ck12.org/earth-science/Continent-Continent-Convergent-Plate-Boundaries/lesson/Continent-Continent-Convergent-Plate-Boundaries-HS-ES/"},
+                {"Continental rift","https://en.wikipedia.org/wiki/Divergent_boundary"},
+                {"Subduction zone","https://en.wikipedia.org/wiki/Subduction"},
+            };
+        }
+
+        public BoundariesRepository()
+        {
+        }
+
+        private static string GetDatabasePath()
+        {
+            string datasource = string.Empty;
+            string folder = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+            datasource = folder + "/" + DatabaseName;
+            Debug.WriteLine("Database Path: " + datasource);
+            return datasource;
+        }
+        /// <summary>
+        /// Copies the bundled asset once and never overwrites an existing file. Copy errors
+        /// propagate to the caller.
+        /// </summary>
+        public static void EnsureDatabase()
+        {
+            string datasource = GetDatabasePath();
+
+            //Check if file exists
+            if (File.Exists(datasource))
+            {
+                // database already exists
+                Debug.WriteLine("Database already exists");
+            }
+            else
+            {
+                Stream src = AssetsHelper.Assets.Open(DatabaseName);
+                if (!File.Exists(datasource))
+                {
+                    Debug.WriteLine("Copy database");
+                    FileStream dest = File.Create(datasource);
+
+                    src.CopyTo(dest);
+                    dest.Close();
+                }
+                src.Close();
+            }
+        }
+
+        private static SQLiteConnection GetConnection()
+        {
+            // This opens DatabaseName by bare name rather than the full path from GetDatabasePath.
+            return new SQLiteConnection(DatabaseName, SQLiteOpenFlags.ReadOnly, true);
+        }
+
+        /// <summary>
+        /// Returns the first boundary with the given id.
+        /// </summary>
+        /// <param name="id"></param>
+        /// <returns></returns>
+        private static MyBoundary GetBoundaryById(int id)
+        {
+            Console.WriteLine("GetBoundaryById: " + id);
+            SQLiteConnection c = GetConnection();
+            var first = c.Query<MyBoundary>("select * from MyBoundary where Id = ?", new object[] { id }).FirstOrDefault();
+            return first;
+        }
+
+        /// <summary>
+        /// The layers are cached after the first successful load, each with its lines and their
+        /// points attached in query order.
+        /// </summary>
+        public static List<MyLayer> GetPolyLinesFromDatabase()
+        {
+            Console.WriteLine("GetPolyLinesFromDatabase");
+            // The cache is also set by the query inside the try, so a failure partway through can
+            // leave layers with only some of their lines cached.
+            if (myLayers != null)
+            {
+                return myLayers;
+            }
+            else
+            {
+                EnsureDatabase();
+                var start = DateTime.Now;
+                string datasource = GetDatabasePath();
+                try
+                {
+                    var c = new SQLiteConnection(datasource, true);
+                    myLayers = c.Query<MyLayer>("select * from MyLayer");
+                    var boundaries = new List<MyLayer>();
+                    foreach (var layer in myLayers)
+                    {
+                        var r2 = c.Query<MyLine>("select * from MyLine where LayerId = ?", layer.Id);
+                        foreach (var item in r2)
+                        {
+                            var d = new MyLine();
+                            var r3 = c.Query<MyPoint>("select * from MyPoint where LineId = ?", item.Id);
+                            foreach (var p in r3)
+                                d.Add(p.X, p.Y);
+                            layer.Add(d);
+                        }
+                        boundaries.Add(layer);
+                    }
+                    Console.WriteLine("GetPolyLinesFromDatabase completed: " + DateTime.Now.Subtract(start).ToString());
+                    return myLayers;
+                }
+                catch (Exception)
+                {
+                    // A failure returns an empty list that is not cached, so the next call tries
+                    // again.
+                    return new List<MyLayer>();
+                }
+            }
+        }
+    }
+}
