@@ -52,7 +52,7 @@ namespace OzQuake
 		public static string GetDistanceText(int distance)
 		{
 			string distanceText = Application.Context.Resources.GetString(Resource.String.KilometersText);
-			if (QuakeInfo.CurrentUnits == UnitEnum.CustomaryUnits)
+			if (QuakeInfo.CurrentUnits == UnitEnum.Miles)
 			{
 				distanceText = Application.Context.Resources.GetString(Resource.String.MilesText);
 				distance = QuakeInfo.ConvertKilometersToMiles(distance);

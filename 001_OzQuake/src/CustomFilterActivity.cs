@@ -406,7 +406,7 @@ namespace OzQuake
         public static string GetDistanceText(int distance)
         {
             string distanceText = Application.Context.Resources.GetString(Resource.String.KilometersText);
-            if (QuakeInfo.CurrentUnits == UnitEnum.CustomaryUnits)
+            if (QuakeInfo.CurrentUnits == UnitEnum.Miles)
             {
                 distanceText = Application.Context.Resources.GetString(Resource.String.MilesText);
                 distance = QuakeInfo.ConvertKilometersToMiles(distance);
@@ -459,7 +459,7 @@ namespace OzQuake
         public static string GetDepthText(int depth)
         {
             string distanceText = Application.Context.Resources.GetString(Resource.String.KilometersText);
-            if (QuakeInfo.CurrentUnits == UnitEnum.CustomaryUnits)
+            if (QuakeInfo.CurrentUnits == UnitEnum.Miles)
             {
                 distanceText = Application.Context.Resources.GetString(Resource.String.MilesText);
                 depth = QuakeInfo.ConvertKilometersToMiles(depth);
@@ -470,7 +470,7 @@ namespace OzQuake
 
         protected override string[] GetMyEntryValues()
         {
-            return new string[4] { "0", "35", "100", "250" };
+            return new string[4] { "0", "35", "150", "250" };
         }
 
         protected override int GetInitializeIndex()

@@ -312,8 +312,7 @@ namespace OzQuake
 
                 // Distance
                 source = (TextView)vwInfo.FindViewById(Resource.Id.textDistance);
-                // DepthKm gets the same unit label, even when Miles is selected.
-                source.Text = string.Format("{0:n0} " + metersKM, quake.DepthKm);
+                source.Text = string.Format("{0:n0} " + metersKM, quake.Depth);
 
                 // Time 
                 source = (TextView)vwInfo.FindViewById(Resource.Id.textTime);

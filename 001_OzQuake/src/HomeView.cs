@@ -71,6 +71,7 @@ namespace OzQuake
             Title = Resources.GetString(Resource.String.OzQuake);
             TimeSpanFormattingExtensionsHelper.InitStrings();
             MyPlace.CurrentLocationLabel = Resources.GetString(Resource.String.current_location_label);
+            (GetSystemService(LocationService) as LocationManager)?.RequestLocationUpdates(LocationManager.GpsProvider, 0, 0, this);
 
             // Hides the ad container once the ad-free product has been bought.
             Action<string> productPurchased = productId =>

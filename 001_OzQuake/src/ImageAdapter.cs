@@ -105,7 +105,7 @@ namespace OzQuake
             // than this adapter's context.
             var unit = Android.App.Application.Context.Resources.GetString(Resource.String.km);
 
-            if (QuakeInfo.CurrentUnits == UnitEnum.miles)
+            if (QuakeInfo.CurrentUnits == UnitEnum.Miles)
             {
                 unit = Android.App.Application.Context.Resources.GetString(Resource.String.mi);
             }
@@ -121,8 +121,7 @@ namespace OzQuake
 			}
 
             txtVolcanoName = (TextView)view.FindViewById(Resource.Id.txtDepth);
-            // DepthKm is shown with the distance unit label, with no conversion.
-            txtVolcanoName.Text = string.Format("{0:n0} " + unit, _quakes[position].DepthKm);
+            txtVolcanoName.Text = string.Format("{0:n0} " + unit, _quakes[position].Depth);
 
             txtVolcanoName = (TextView)view.FindViewById(Resource.Id.txtSource);
             txtVolcanoName.Text = _quakes[position].Source;

@@ -230,19 +230,19 @@ namespace OzQuake
 				return;
 
 			switch (SortBy) {
-			case SortByEnum.DateNewestFirst:
+			case SortByEnum.Date:
 				RecentQuakes = RecentQuakes.OrderByDescending(x =>x.TimeUtc).ToList();
 				break;
-			case SortByEnum.MagnitudeMostSignificantFirst:
+			case SortByEnum.Magnitude:
 				RecentQuakes = RecentQuakes.OrderByDescending(x =>x.Magnitude).ToList();
 				break;
-			case SortByEnum.DistanceClosestFirst:
+			case SortByEnum.Distance:
 				RecentQuakes = RecentQuakes.OrderBy(x =>x.Distance).ToList();
 				break;
-			case SortByEnum.DepthShallowestFirst:
+			case SortByEnum.Depth:
 				RecentQuakes = RecentQuakes.OrderBy(x =>x.Depth).ToList();
 				break;
-			case SortByEnum.MostReads:
+			case SortByEnum.Views:
 				RecentQuakes = RecentQuakes.OrderByDescending(x =>x.Views).ToList();
 				break;
 			}
@@ -334,7 +334,7 @@ namespace OzQuake
 			var unitType = com.brilavan.utils.Setting.GetSetting ("unit_type");
 			// Any stored value other than exactly "Miles", including a missing setting, falls back
 			// to kilometres.
-			QuakeInfo.CurrentUnits = UnitEnum.KM;
+			QuakeInfo.CurrentUnits = UnitEnum.Kilometers;
 			if (unitType == "Miles")
 				QuakeInfo.CurrentUnits = UnitEnum.Miles;
 		}

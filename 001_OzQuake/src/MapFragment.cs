@@ -18,7 +18,6 @@ using Android.App;
 using Android.Gms.Ads;
 using AndroidHUD;
 using System.Threading;
-using util.mapping;
 using System.Drawing;
 using com.brilavan.utils;
 using Android.Preferences;
@@ -807,7 +806,7 @@ namespace OzQuake
 
                         string units = Resources.GetString(Resource.String.UnitsMeters);
                         int num = item.Elevation;
-                        if (QuakeInfo.CurrentUnits == UnitEnum.Imperial)
+                        if (QuakeInfo.CurrentUnits == UnitEnum.Miles)
                         {
                             units = Resources.GetString(Resource.String.UnitsFeet);
                             num = QuakeInfo.ConvertMetersToFeet(num);
@@ -1017,7 +1016,7 @@ namespace OzQuake
 
                     string units = Resources.GetString(Resource.String.UnitsMeters);
                     int num = item.Elevation;
-                    if (QuakeInfo.CurrentUnits == UnitEnum.Imperial)
+                    if (QuakeInfo.CurrentUnits == UnitEnum.Miles)
                     {
                         units = Resources.GetString(Resource.String.UnitsFeet);
                         num = QuakeInfo.ConvertMetersToFeet(num);
@@ -1141,7 +1140,7 @@ namespace OzQuake
         {
             var units = Resources.GetString(Resource.String.UnitsKm);
             var depth = e.Depth;
-            if (QuakeInfo.CurrentUnits == UnitEnum.Imperial)
+            if (QuakeInfo.CurrentUnits == UnitEnum.Miles)
             {
                 units = Resources.GetString(Resource.String.UnitsMi);
                 depth = QuakeInfo.ConvertKilometersToMiles(depth);

@@ -76,8 +76,8 @@ namespace OzQuake
 		            preference.Summary = CustomFilter.Filter.IsStandard()
 		                ? Resources.GetString(Resource.String.standard)
 		                : Resources.GetString(Resource.String.modified);
-                    // This runs again on every preference change, so each change adds another
-                    // click handler and a single tap can open several screens.
+                    // This runs again on every preference change, so the handler is removed before it is added.
+                    preference.PreferenceClick -= FilterClicked;
                     preference.PreferenceClick += FilterClicked;
                 }
                 catch (Exception)

@@ -33,7 +33,7 @@ namespace OzQuake
             {string.Empty, Application.Context.Resources.GetString(Resource.String.AllSources) ?? "All Sources" },
             {"USGS", "U.S. Geological Survey" },
             {"GFZ", "German Research Centre for Geosciences" },
-            {"EMCS", "European-Mediterranean Seismological Centre" },
+            {"EMSC", "European-Mediterranean Seismological Centre" },
             {"GA", "Geoscience Australia" },
             {"GeoNet", "GeoNet New Zealand" },
             {"NRC", "Natural Resources Canada" },

@@ -201,8 +201,8 @@ namespace OzQuake
                 return;
             switch (SortBy)
             {
-                // The "Error" option sorts by time, newest first.
-                case TsunamiSortByEnum.Error: RecentTsunamis = RecentTsunamis.OrderByDescending(x => x.TimeUtc).ToList(); break;
+                // Newest first.
+                case TsunamiSortByEnum.Date: RecentTsunamis = RecentTsunamis.OrderByDescending(x => x.TimeUtc).ToList(); break;
                 // Nearest first.
                 case TsunamiSortByEnum.Distance: RecentTsunamis = RecentTsunamis.OrderBy(x => x.Distance).ToList(); break;
 

@@ -73,7 +73,7 @@ namespace OzQuake.Adapters
 			placenameTextView = (TextView)convertView1.FindViewById(Resource.Id.timediff);
 			var imageView = (ImageView)convertView1.FindViewById(Resource.Id.awayIcon);
 			var km = Application.Context.Resources.GetString(Resource.String.km);
-			if (Tsunami.CurrentUnits == UnitEnum.English)
+			if (Tsunami.CurrentUnits == UnitEnum.Miles)
 			{
 				km = Application.Context.Resources.GetString(Resource.String.mi);
 			}

@@ -153,7 +153,7 @@ namespace OzQuake
                     filter.Depth = Int32.Parse(Setting.GetSetting("filter_depth"));
                     filter.Distance = Int32.Parse(Setting.GetSetting("filter_distance"));
                     filter.Magnitude = Int32.Parse(Setting.GetSetting("filter_magnitude"));
-                    filter.Source = Setting.GetSetting("filter_source");
+                    filter.Source = Setting.GetSetting("filter_source_");
                 }
                 catch (Exception)
                 {

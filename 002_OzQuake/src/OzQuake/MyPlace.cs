@@ -43,6 +43,7 @@ namespace OzQuake
         /// With no name the place shows its coordinates to four decimals, e.g. -33.86882 becomes
         /// "Lat: -33.8688".
         /// </summary>
+        [XmlIgnore]
         public string Display
         {
             get

@@ -1,0 +1,23 @@
+// Stand-in for Android.Content.Res.AssetManager: reads the installed app's Assets/ folder.
+using System.IO;
+using System.Linq;
+using AndroidHost;
+
+namespace Android.Content.Res
+{
+    public partial class AssetManager : Java.Lang.Object
+    {
+        internal static readonly AssetManager Instance = new AssetManager();
+
+        public Stream Open(string fileName)
+        {
+            return File.OpenRead(Path.Combine(Host.AppDir, "Assets", fileName));
+        }
+
+        public string[] List(string path)
+        {
+            var dir = Path.Combine(Host.AppDir, "Assets", path);
+            return Directory.Exists(dir) ? Directory.GetFileSystemEntries(dir).Select(Path.GetFileName).ToArray() : new string[0];
+        }
+    }
+}
