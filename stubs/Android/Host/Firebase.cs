@@ -40,7 +40,6 @@ namespace AndroidHost
         /// <summary>Called when the app has started: issues the first token if the device has none yet.</summary>
         public static void SdkAppStarted()
         {
-            AddSdkScreenParts();
             if (PushToken == null)
                 IssueToken();
         }

@@ -210,8 +210,7 @@ namespace AndroidHost
                 return;
             if (v.Id != View.NoId)
             {
-                string what = v is TextView t ? "\"" + OneLine(t.Text) + "\"" : v is ImageView i ? ImageOf(i) : v.GetType().Name;
-                sb.AppendLine("    " + IdName(v.Id) + ": " + what);
+                sb.AppendLine("    " + IdName(v.Id) + ": " + OneLine(Describe(v) ?? (v is ImageView ? "(no image)" : v.GetType().Name)));
             }
             if (v is ViewGroup g)
                 for (int k = 0; k < g.ChildCount; k++)

@@ -54,7 +54,7 @@ namespace AndroidHost
                 LayoutScreen(top.Decor);
                 DumpView(sb, top.Decor, 0);
             }
-            foreach (var d in Dialogs.ToList())
+            foreach (var d in ShownDialogs)
                 DumpDialog(sb, d);
             foreach (var part in ScreenParts.ToList())
             {
@@ -160,6 +160,11 @@ namespace AndroidHost
                 sb.AppendLine();
             }
             int childDepth = print ? depth + 1 : depth;
+            if (v is Google.Android.Material.Navigation.NavigationView nav)
+            {
+                foreach (var item in ((MenuImpl)nav.Menu).Items.Where(i => i.IsVisible))
+                    sb.AppendLine(new string(' ', 2 + childDepth * 2) + "item " + MenuItemText(item));
+            }
             if (v is PreferenceListView pl)
             {
                 DumpPreferences(sb, pl.Fragment.PreferenceScreen, childDepth);

@@ -14,18 +14,6 @@ namespace AndroidHost
 {
     public static partial class Host
     {
-        /// <summary>Context.GetSystemService for the services of H4's areas ("location", "notification", "connectivity").</summary>
-        public static object SdkService(string name)
-        {
-            switch (name)
-            {
-                case "location": return LocationManager.Instance;
-                case "notification": return NotificationManager.Instance;
-                case "connectivity": return Android.Net.ConnectivityManager.Instance;
-                default: return null;
-            }
-        }
-
         /// <summary>`location LAT LON`: the device's new fix; registered location listeners hear of it on the UI thread.</summary>
         public static void SetLocation(double lat, double lon) => LocationManager.SetDeviceFix(lat, lon);
 
@@ -57,20 +45,24 @@ namespace AndroidHost
             }
         }
 
-        static bool sdkPartsAdded;
+        static bool sdkHooksAdded;
 
-        /// <summary>Adds the map, progress HUD, ads and notification parts to the screen dump (once).</summary>
-        internal static void AddSdkScreenParts()
+        /// <summary>Registers the SDK stand-ins with the host (once, when this assembly loads): their system services,
+        /// their parts of the screen dump (map, progress HUD, notifications) and taps inside a map's info window.</summary>
+        internal static void AddSdkHooks()
         {
             lock (ScreenParts)
             {
-                if (sdkPartsAdded)
+                if (sdkHooksAdded)
                     return;
-                sdkPartsAdded = true;
+                sdkHooksAdded = true;
+                SystemServices["location"] = c => LocationManager.Instance;
+                SystemServices["notification"] = c => NotificationManager.Instance;
+                SystemServices["connectivity"] = c => Android.Net.ConnectivityManager.Instance;
                 ScreenParts.Add(MapScreen);
                 ScreenParts.Add(HudScreen);
-                ScreenParts.Add(AdsScreen);
                 ScreenParts.Add(NotificationsScreen);
+                TapHooks.Add((idName, row) => row == null && IdByName(idName) is int id && id != 0 && TapInfoWindow(id));
             }
         }
 
@@ -78,18 +70,6 @@ namespace AndroidHost
         {
             var hud = AndroidHUD.AndHUD.Shared;
             return hud.IsShowing ? "progress HUD: \"" + hud.CurrentStatus + "\"" : null;
-        }
-
-        static string AdsScreen()
-        {
-            List<AdView> ads;
-            lock (AdView.All)
-            {
-                AdView.All.RemoveAll(w => !w.TryGetTarget(out _));
-                ads = AdView.All.Select(w => w.TryGetTarget(out var a) ? a : null).Where(a => a != null).ToList();
-            }
-            var shown = RunOnUi(() => ads.Where(a => a.IsLoaded && a.IsShown).Select(a => "ad: " + a.Placeholder).ToList());
-            return shown.Count == 0 ? null : string.Join(System.Environment.NewLine, shown);
         }
 
         static string NotificationsScreen()
@@ -105,7 +85,14 @@ namespace AndroidHost
                 return sb.ToString();
             }
         }
+    }
+}
 
-        static string ImageOf(ImageView image) => image.Drawable?.ToString() ?? "(no image)";
+namespace Android.Runtime
+{
+    static class SdkModuleInit
+    {
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void Init() => AndroidHost.Host.AddSdkHooks();
     }
 }

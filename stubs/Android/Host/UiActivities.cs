@@ -237,13 +237,32 @@ namespace AndroidHost
         {
             Dialogs.Remove(d);
             Dialogs.Add(d);
-            var text = d.TitleText ?? (d as AlertDialog)?.MessageText ?? "";
+            var text = !string.IsNullOrEmpty(d.TitleText) ? d.TitleText : (d as AlertDialog)?.MessageText ?? "";
             Print("dialog shown: " + text.Replace("\n", " "));
         }
 
         internal static void HideDialog(Dialog d) => Dialogs.Remove(d);
 
-        internal static Dialog TopDialog => Dialogs.LastOrDefault();
+        /// <summary>The activity whose window shows the dialog (a dialog made on another context shows over the top one).</summary>
+        static Activity OwnerOf(Dialog d)
+        {
+            for (var c = d.Context; c != null; c = (c as ContextWrapper)?.BaseContext)
+                if (c is Activity a) return a;
+            return null;
+        }
+
+        /// <summary>The dialogs shown over the top activity (those of activities below it are hidden behind it).</summary>
+        internal static IEnumerable<Dialog> ShownDialogs => OutsideApps.Count > 0 ? Enumerable.Empty<Dialog>() : Dialogs.Where(d => OwnerOf(d) == null || OwnerOf(d) == TopActivity).ToList();
+
+        internal static Dialog TopDialog => ShownDialogs.LastOrDefault();
+
+        /// <summary>Whether the view's window is the one in front: the top activity's, or a dialog shown over it.</summary>
+        internal static bool IsOnScreen(View v)
+        {
+            var root = v.RootView;
+            if (OutsideApps.Count > 0) return false;
+            return TopActivity?.Decor == root || ShownDialogs.Any(d => d.ContentView?.RootView == root || (d as AlertDialog)?.ListView == root);
+        }
 
         internal static bool IsInWindow(View v)
         {

@@ -224,7 +224,7 @@ namespace Android.Views
             {
                 for (View v = this; v != null; v = v.Parent as View)
                     if (v.Visibility != ViewStates.Visible) return false;
-                return IsAttachedToWindow;
+                return Host.IsOnScreen(this);
             }
         }
 

@@ -63,13 +63,8 @@ namespace Android.Gms.Ads
 
     public partial class AdView : Android.Widget.FrameLayout
     {
-        /// <summary>The ad views made so far (for the screen dump).</summary>
-        internal static readonly List<WeakReference<AdView>> All = new List<WeakReference<AdView>>();
-
         public AdView(Context context) : base(context)
         {
-            lock (All)
-                All.Add(new WeakReference<AdView>(this));
         }
 
         public AdSize AdSize { get; set; }
@@ -100,6 +95,9 @@ namespace Android.Gms.Ads
         }
 
         internal string Placeholder => "[ad placeholder " + AdSize + ", unit " + AdUnitId + "]";
+
+        /// <summary>The screen dump shows the placeholder of a loaded ad.</summary>
+        public override string DescribeForScreen() => IsLoaded ? Placeholder : null;
     }
 
     public static partial class MobileAds
