@@ -117,7 +117,7 @@ namespace OzQuake
         {
             inflater.Inflate(Resource.Menu.MenuTsunamiList, menu);
             // The order must follow TsunamiSortByEnum, because the checked position is cast
-            // straight to it: 0 is Error (by time), 1 is Distance.
+            // straight to it: 0 is Date, 1 is Distance.
             items = new string[] { _instance.Resources.GetString(Resource.String.TsunamiSortError), _instance.Resources.GetString(Resource.String.TsunamiSortDistance) };
         }
 

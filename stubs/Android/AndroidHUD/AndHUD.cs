@@ -20,8 +20,8 @@ namespace AndroidHUD
         int shown;
 
         /// <summary>The text of the overlay on show, null when none is.</summary>
-        public string CurrentStatus { get; private set; }
-        public bool IsShowing { get; private set; }
+        internal string CurrentStatus { get; private set; }
+        internal bool IsShowing { get; private set; }
 
         public void Show(Context context, string status = null, int progress = -1, MaskType maskType = MaskType.Black,
             TimeSpan? timeout = null, Action clickCallback = null, bool centered = true, Action cancelCallback = null)
@@ -36,14 +36,6 @@ namespace AndroidHUD
             if (timeout.HasValue)
                 AndroidHost.Host.PostDelayed(() => DismissIf(token), (long)timeout.Value.TotalMilliseconds);
         }
-
-        public void ShowSuccess(Context context, string status = null, MaskType maskType = MaskType.Black, TimeSpan? timeout = null,
-            Action clickCallback = null, Action cancelCallback = null) =>
-            Show(context, status, -1, maskType, timeout ?? TimeSpan.FromSeconds(2), clickCallback, true, cancelCallback);
-
-        public void ShowError(Context context, string status = null, MaskType maskType = MaskType.Black, TimeSpan? timeout = null,
-            Action clickCallback = null, Action cancelCallback = null) =>
-            Show(context, status, -1, maskType, timeout ?? TimeSpan.FromSeconds(2), clickCallback, true, cancelCallback);
 
         public void Dismiss(Context context = null)
         {

@@ -27,21 +27,27 @@ namespace AndroidHost
             }
         }
 
-        /// <summary>The app's Firebase installation id on this device (made with the first token).</summary>
-        public static string PushInstanceId
-        {
-            get
-            {
-                var token = PushToken;
-                return token == null ? null : token.Substring(0, Math.Min(11, token.Length));
-            }
-        }
+        static bool firstTokenPending;
 
         /// <summary>Called when the app has started: issues the first token if the device has none yet.</summary>
-        public static void SdkAppStarted()
+        public static void SdkAppStarted() => IssueFirstTokenSoon();
+
+        /// <summary>Issues the device's first token on the UI thread's next turn, unless it has one (or one is coming).</summary>
+        internal static void IssueFirstTokenSoon()
         {
-            if (PushToken == null)
-                IssueToken();
+            lock (pushGate)
+            {
+                if (firstTokenPending || File.Exists(TokenFile))
+                    return;
+                firstTokenPending = true;
+            }
+            Post(() =>
+            {
+                if (PushToken == null)
+                    IssueToken();
+                lock (pushGate)
+                    firstTokenPending = false;
+            });
         }
 
         /// <summary>A new registration token for the device, handed to the app's messaging service (OnNewToken).</summary>
@@ -66,7 +72,7 @@ namespace AndroidHost
                 Print("push dropped: the app has no FirebaseMessagingService");
                 return;
             }
-            var message = new RemoteMessage(new Dictionary<string, string>(data), "push-sender", "0:" + DateTime.UtcNow.Ticks.ToString("x"));
+            var message = new RemoteMessage(new Dictionary<string, string>(data));
             Print("push delivered: " + string.Join(" ", data.Select(kv => kv.Key + "=" + kv.Value)));
             Post(() => service.OnMessageReceived(message));
         }
@@ -76,7 +82,8 @@ namespace AndroidHost
         {
             lock (pushGate)
             {
-                if (messagingService != null)
+                // One service object per installed app (a new Application means a new process on Android).
+                if (messagingService != null && messagingService.BaseContext == Android.App.Application.Context)
                     return messagingService;
                 var stubs = typeof(FirebaseMessagingService).Assembly;
                 var type = AppDomain.CurrentDomain.GetAssemblies()

@@ -1,7 +1,6 @@
 // Part of the stand-in Android host: the device's map gestures (long-press, marker tap, my-location button, taps inside
 // the shown info window) and the map's part of the screen dump.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
@@ -147,10 +146,8 @@ namespace AndroidHost
         {
             switch (type)
             {
-                case GoogleMap.MapTypeNone: return "none";
                 case GoogleMap.MapTypeNormal: return "normal";
                 case GoogleMap.MapTypeSatellite: return "satellite";
-                case GoogleMap.MapTypeTerrain: return "terrain";
                 case GoogleMap.MapTypeHybrid: return "hybrid";
                 default: return type.ToString(CultureInfo.InvariantCulture);
             }

@@ -1,14 +1,9 @@
-// Part of the stand-in Android host: the SDK system services (location, notifications, connectivity), the device's
-// location fix, opening the last notification, and the screen-dump parts of the progress HUD, ads and notifications.
-using System;
+// Part of the stand-in Android host: the SDK stand-ins' hooks (system services, screen-dump parts, info-window taps),
+// the device's location fix, opening the last notification, and the screen-dump parts of the HUD and notifications.
 using System.Collections.Generic;
-using System.Linq;
 using System.Text;
 using Android.App;
-using Android.Gms.Ads;
 using Android.Locations;
-using Android.Views;
-using Android.Widget;
 
 namespace AndroidHost
 {

@@ -114,6 +114,10 @@ namespace AndroidHost
         /// other intent leaves the app (printed) and comes back on `back` (with Result.Canceled when a result was asked).</summary>
         internal static void StartActivity(Context from, Intent intent, int requestCode)
         {
+            // The device's other apps (browser, mail, SMS, phone, maps, store) handle only these schemes.
+            var scheme = intent.Data?.Scheme;
+            if (scheme != null && Array.IndexOf(new[] { "http", "https", "mailto", "market", "sms", "smsto", "tel", "geo", "file", "content" }, scheme) < 0 && ResolveActivity(intent) == null)
+                throw new ActivityNotFoundException("No Activity found to handle " + intent.Describe());
             if (!IsUiThread)
             {
                 Post(() => StartActivity(from, intent, requestCode));
@@ -172,6 +176,7 @@ namespace AndroidHost
         {
             bool resumed = a.State == 4;
             if (resumed) a.PerformPause();
+            Print("new intent to " + a.GetType().Name + ": " + intent.Describe());
             a.Intent = intent;
             a.PerformNewIntent(intent);
             if (resumed) a.PerformResume();

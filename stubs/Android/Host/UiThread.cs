@@ -80,7 +80,9 @@ namespace AndroidHost
             var quiet = Stopwatch.StartNew();
             while (total.ElapsedMilliseconds < timeoutMillis)
             {
-                bool idle = loop.IsIdle && Volatile.Read(ref httpInFlight) == 0 && ThreadPool.PendingWorkItemCount == 0;
+                ThreadPool.GetAvailableThreads(out int free, out _);
+                ThreadPool.GetMaxThreads(out int max, out _);
+                bool idle = loop.IsIdle && Volatile.Read(ref httpInFlight) == 0 && ThreadPool.PendingWorkItemCount == 0 && free == max;
                 if (!idle)
                     quiet.Restart();
                 else if (quiet.ElapsedMilliseconds >= 300)

@@ -29,15 +29,6 @@ namespace Android.App
         All = -1
     }
 
-    public enum NotificationPriority
-    {
-        Min = -2,
-        Low = -1,
-        Default = 0,
-        High = 1,
-        Max = 2
-    }
-
     [Flags]
     public enum PendingIntentFlags
     {
@@ -108,8 +99,6 @@ namespace Android.App
         public NotificationDefaults Defaults { get; set; }
         public long[] Vibrate { get; set; }
         public Android.Net.Uri Sound { get; set; }
-        public NotificationPriority Priority { get; set; }
-        public long When { get; set; } = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
     }
 
     public sealed partial class PendingIntent : Java.Lang.Object
@@ -154,7 +143,23 @@ namespace Android.App
 
     public partial class NotificationManager : Java.Lang.Object
     {
-        internal static readonly NotificationManager Instance = new NotificationManager();
+        static readonly Dictionary<string, NotificationManager> devices = new Dictionary<string, NotificationManager>();
+
+        /// <summary>The device's notification manager (one per device data folder: channels and shown notifications are
+        /// the device's).</summary>
+        internal static NotificationManager Instance
+        {
+            get
+            {
+                lock (devices)
+                {
+                    var dir = AndroidHost.Host.DataDir;
+                    if (!devices.TryGetValue(dir, out var m))
+                        devices[dir] = m = new NotificationManager();
+                    return m;
+                }
+            }
+        }
 
         readonly Dictionary<string, NotificationChannel> channels = new Dictionary<string, NotificationChannel>();
 
@@ -163,11 +168,6 @@ namespace Android.App
 
         NotificationManager()
         {
-        }
-
-        public IList<NotificationChannel> NotificationChannels
-        {
-            get { lock (channels) return channels.Values.Select(c => c.Copy()).ToList(); }
         }
 
         public NotificationChannel GetNotificationChannel(string channelId)
@@ -198,15 +198,7 @@ namespace Android.App
             }
         }
 
-        public void DeleteNotificationChannel(string channelId)
-        {
-            lock (channels)
-                channels.Remove(channelId);
-        }
-
-        public void Notify(int id, Notification notification) => Notify(null, id, notification);
-
-        public void Notify(string tag, int id, Notification notification)
+        public void Notify(int id, Notification notification)
         {
             // From Android O on, a notification without a known channel is not shown.
             if ((int)Android.OS.Build.VERSION.SdkInt >= 26)
@@ -233,12 +225,6 @@ namespace Android.App
         {
             lock (Active)
                 Active.RemoveAll(kv => kv.Key == id);
-        }
-
-        public void CancelAll()
-        {
-            lock (Active)
-                Active.Clear();
         }
     }
 }

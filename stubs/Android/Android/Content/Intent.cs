@@ -139,7 +139,7 @@ namespace Android.Content
             if (Flags != 0) parts.Add("flags=" + Flags);
             foreach (var kv in ExtraValues)
                 parts.Add("extra " + kv.Key + "=" + (kv.Value is Intent i ? "{" + i.Describe() + "}" : BaseBundle.Show(kv.Value)));
-            return string.Join(", ", parts);
+            return string.Join(", ", parts).Replace("\r", "").Replace("\n", "\\n");
         }
 
         public override string ToString() => "Intent { " + Describe() + " }";

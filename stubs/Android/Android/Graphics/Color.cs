@@ -22,19 +22,9 @@ namespace Android.Graphics
             argb = ((a & 0xFF) << 24) | ((r & 0xFF) << 16) | ((g & 0xFF) << 8) | (b & 0xFF);
         }
 
-        public byte A => (byte)(argb >> 24);
-        public byte R => (byte)(argb >> 16);
-        public byte G => (byte)(argb >> 8);
-        public byte B => (byte)argb;
-
         public int ToArgb() => argb;
 
-        public static Color Argb(int alpha, int red, int green, int blue) => new Color(red, green, blue, alpha);
         public static Color Rgb(int red, int green, int blue) => new Color(red, green, blue);
-        public static int GetAlphaComponent(int color) => (color >> 24) & 0xFF;
-        public static int GetRedComponent(int color) => (color >> 16) & 0xFF;
-        public static int GetGreenComponent(int color) => (color >> 8) & 0xFF;
-        public static int GetBlueComponent(int color) => color & 0xFF;
 
         /// <summary>"#RRGGBB" or "#AARRGGBB", as Android's Color.parseColor.</summary>
         public static Color ParseColor(string colorString)
@@ -58,16 +48,6 @@ namespace Android.Graphics
 
         public static Color Black => new Color(unchecked((int)0xFF000000));
         public static Color White => new Color(unchecked((int)0xFFFFFFFF));
-        public static Color Transparent => new Color(0);
-        public static Color Gray => new Color(unchecked((int)0xFF808080));
-        public static Color DarkGray => new Color(unchecked((int)0xFFA9A9A9));
         public static Color LightGray => new Color(unchecked((int)0xFFD3D3D3));
-        public static Color Red => new Color(unchecked((int)0xFFFF0000));
-        public static Color Green => new Color(unchecked((int)0xFF008000));
-        public static Color Blue => new Color(unchecked((int)0xFF0000FF));
-        public static Color Yellow => new Color(unchecked((int)0xFFFFFF00));
-        public static Color Orange => new Color(unchecked((int)0xFFFFA500));
-        public static Color Magenta => new Color(unchecked((int)0xFFFF00FF));
-        public static Color Cyan => new Color(unchecked((int)0xFF00FFFF));
     }
 }

@@ -5,43 +5,27 @@ namespace Android.Media
     {
         Ringtone = 1,
         Notification = 2,
-        Alarm = 4,
-        All = 7
+        Alarm = 4
     }
 
     public enum AudioContentType
     {
         Unknown = 0,
-        Speech = 1,
-        Music = 2,
-        Movie = 3,
         Sonification = 4
     }
 
     public enum AudioUsageKind
     {
         Unknown = 0,
-        Media = 1,
-        VoiceCommunication = 2,
-        Alarm = 4,
-        Notification = 5,
-        NotificationRingtone = 6
+        Notification = 5
     }
 
     public partial class RingtoneManager : Java.Lang.Object
     {
-        public static Android.Net.Uri GetDefaultUri(RingtoneType type)
-        {
-            switch (type)
-            {
-                case RingtoneType.Ringtone:
-                    return Android.Net.Uri.Parse("content://settings/system/ringtone");
-                case RingtoneType.Alarm:
-                    return Android.Net.Uri.Parse("content://settings/system/alarm_alert");
-                default:
-                    return Android.Net.Uri.Parse("content://settings/system/notification_sound");
-            }
-        }
+        /// <summary>The settings entry of the device's default sound of that type.</summary>
+        public static Android.Net.Uri GetDefaultUri(RingtoneType type) =>
+            Android.Net.Uri.Parse("content://settings/system/" +
+                (type == RingtoneType.Ringtone ? "ringtone" : type == RingtoneType.Alarm ? "alarm_alert" : "notification_sound"));
     }
 
     public sealed partial class AudioAttributes : Java.Lang.Object

@@ -9,9 +9,17 @@ namespace Firebase.Iid
         {
         }
 
-        /// <summary>The current registration token, or null before the first one is issued.</summary>
-        public string Token => AndroidHost.Host.PushToken;
-
-        public string Id => AndroidHost.Host.PushInstanceId;
+        /// <summary>The current registration token; null before the first one is issued, and asking then starts its
+        /// issue (the app's messaging service hears of it in OnNewToken), as Firebase's getToken does.</summary>
+        public string Token
+        {
+            get
+            {
+                var token = AndroidHost.Host.PushToken;
+                if (token == null)
+                    AndroidHost.Host.IssueFirstTokenSoon();
+                return token;
+            }
+        }
     }
 }

@@ -8,15 +8,8 @@ namespace Microsoft.AppCenter
 {
     public static partial class AppCenter
     {
-        public static bool Configured { get; private set; }
-
-        public static void Start(string appSecret, params Type[] services)
-        {
-            Configured = true;
+        public static void Start(string appSecret, params Type[] services) =>
             AndroidHost.Host.Print("appcenter: started " + string.Join(", ", services.Select(s => s.Name)));
-        }
-
-        public static void Configure(string appSecret) => Configured = true;
 
         internal static string Show(IDictionary<string, string> properties) =>
             properties == null || properties.Count == 0 ? "" : " {" + string.Join(", ", properties.Select(kv => kv.Key + "=" + kv.Value)) + "}";

@@ -21,42 +21,21 @@ namespace Plugin.InAppBilling
         Purchased,
         Canceled,
         Refunded,
-        Purchasing,
-        Failed,
-        Restored,
-        Deferred,
-        FreeTrial,
         PaymentPending,
-        Pending,
         Unknown
     }
 
     public enum PurchaseError
     {
-        BillingUnavailable,
-        DeveloperError,
         ItemUnavailable,
-        GeneralError,
         UserCancelled,
-        AppStoreUnavailable,
-        PaymentNotAllowed,
-        PaymentInvalid,
-        InvalidProduct,
-        ProductRequestFailed,
-        RestoreFailed,
         ServiceUnavailable,
-        AlreadyOwned,
-        NotOwned
+        AlreadyOwned
     }
 
     public class InAppBillingPurchaseException : Exception
     {
-        public InAppBillingPurchaseException(PurchaseError error) : base(error.ToString())
-        {
-            PurchaseError = error;
-        }
-
-        public InAppBillingPurchaseException(PurchaseError error, string message) : base(message)
+        public InAppBillingPurchaseException(PurchaseError error, string message = null) : base(message ?? error.ToString())
         {
             PurchaseError = error;
         }
@@ -82,9 +61,7 @@ namespace Plugin.InAppBilling
         public string PurchaseToken { get; set; }
         public DateTime TransactionDateUtc { get; set; }
         public PurchaseState State { get; set; }
-        public bool AutoRenewing { get; set; }
         public bool? IsAcknowledged { get; set; }
-        public string Payload { get; set; }
 
         public override string ToString() => ProductId + " (" + State + ")";
     }
@@ -94,10 +71,8 @@ namespace Plugin.InAppBilling
         Task<bool> VerifyPurchase(string signedData, string signature, string productId = null, string transactionId = null);
     }
 
-    public interface IInAppBilling : IDisposable
+    public interface IInAppBilling
     {
-        bool InTestingMode { get; set; }
-        bool IsConnected { get; }
         Task<bool> ConnectAsync(bool enablePendingPurchases = true);
         Task DisconnectAsync();
         Task<IEnumerable<InAppBillingProduct>> GetProductInfoAsync(ItemType itemType, params string[] productIds);
@@ -112,15 +87,7 @@ namespace Plugin.InAppBilling
     {
         static readonly Lazy<IInAppBilling> implementation = new Lazy<IInAppBilling>(() => new PlayStoreBilling());
 
-        public static bool IsSupported => true;
-
         public static IInAppBilling Current => implementation.Value;
-
-        public static void Dispose()
-        {
-            if (implementation.IsValueCreated)
-                implementation.Value.Dispose();
-        }
     }
 
     /// <summary>Hooks for tests only: no code path of the app or the device calls them.</summary>
@@ -171,8 +138,7 @@ namespace Plugin.InAppBilling
                 owned.Clear();
         }
 
-        public bool InTestingMode { get; set; }
-        public bool IsConnected { get; private set; }
+        bool IsConnected { get; set; }
 
         void RequireConnection()
         {
@@ -262,7 +228,5 @@ namespace Plugin.InAppBilling
             lock (gate)
                 return Task.FromResult(owned.RemoveAll(x => x.ProductId == productId && x.PurchaseToken == purchaseToken) > 0);
         }
-
-        public void Dispose() => IsConnected = false;
     }
 }

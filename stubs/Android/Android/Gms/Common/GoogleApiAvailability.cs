@@ -7,10 +7,6 @@ namespace Android.Gms.Common
     public partial class ConnectionResult : Java.Lang.Object
     {
         public const int Success = 0;
-        public const int ServiceMissing = 1;
-        public const int ServiceVersionUpdateRequired = 2;
-        public const int ServiceDisabled = 3;
-        public const int ServiceInvalid = 9;
     }
 
     public partial class GoogleApiAvailability : Java.Lang.Object
@@ -23,20 +19,9 @@ namespace Android.Gms.Common
 
         public int IsGooglePlayServicesAvailable(Context context) => ConnectionResult.Success;
 
-        public bool IsUserResolvableError(int errorCode) =>
-            errorCode == ConnectionResult.ServiceMissing || errorCode == ConnectionResult.ServiceVersionUpdateRequired || errorCode == ConnectionResult.ServiceDisabled;
+        /// <summary>Missing, outdated or disabled services (codes 1-3) are errors the user can resolve.</summary>
+        public bool IsUserResolvableError(int errorCode) => errorCode >= 1 && errorCode <= 3;
 
-        public string GetErrorString(int errorCode)
-        {
-            switch (errorCode)
-            {
-                case ConnectionResult.Success: return "SUCCESS";
-                case ConnectionResult.ServiceMissing: return "SERVICE_MISSING";
-                case ConnectionResult.ServiceVersionUpdateRequired: return "SERVICE_VERSION_UPDATE_REQUIRED";
-                case ConnectionResult.ServiceDisabled: return "SERVICE_DISABLED";
-                case ConnectionResult.ServiceInvalid: return "SERVICE_INVALID";
-                default: return "UNKNOWN_ERROR_CODE(" + errorCode + ")";
-            }
-        }
+        public string GetErrorString(int errorCode) => errorCode == ConnectionResult.Success ? "SUCCESS" : "UNKNOWN_ERROR_CODE(" + errorCode + ")";
     }
 }

@@ -13,10 +13,8 @@ namespace Android.Gms.Maps
 {
     public sealed partial class GoogleMap : Java.Lang.Object
     {
-        public const int MapTypeNone = 0;
         public const int MapTypeNormal = 1;
         public const int MapTypeSatellite = 2;
-        public const int MapTypeTerrain = 3;
         public const int MapTypeHybrid = 4;
 
         public interface IInfoWindowAdapter
@@ -30,30 +28,9 @@ namespace Android.Gms.Maps
             void OnMapClick(LatLng point);
         }
 
-        public interface IOnMapLongClickListener
-        {
-            void OnMapLongClick(LatLng point);
-        }
-
-        public interface IOnMarkerClickListener
-        {
-            bool OnMarkerClick(Marker marker);
-        }
-
-        public interface IOnInfoWindowClickListener
-        {
-            void OnInfoWindowClick(Marker marker);
-        }
-
         public interface ISnapshotReadyCallback
         {
             void OnSnapshotReady(Bitmap snapshot);
-        }
-
-        public interface ICancelableCallback
-        {
-            void OnCancel();
-            void OnFinish();
         }
 
         public partial class MarkerClickEventArgs : EventArgs
@@ -125,9 +102,6 @@ namespace Android.Gms.Maps
         int nextMarker, nextCircle, nextPolyline;
         IInfoWindowAdapter infoWindowAdapter;
         IOnMapClickListener mapClickListener;
-        IOnMapLongClickListener mapLongClickListener;
-        IOnMarkerClickListener markerClickListener;
-        IOnInfoWindowClickListener infoWindowClickListener;
         int cameraNotices;
 
         internal GoogleMap()
@@ -142,14 +116,13 @@ namespace Android.Gms.Maps
         public event EventHandler CameraIdle;
         public event EventHandler<MyLocationButtonClickEventArgs> MyLocationButtonClick;
 
-        public CameraPosition CameraPosition { get; private set; } = new CameraPosition(new LatLng(0, 0), MinZoomLevel, 0, 0);
+        const float MinZoomLevel = 2f;
+        const float MaxZoomLevel = 21f;
+
+        public CameraPosition CameraPosition { get; private set; } = new CameraPosition(new LatLng(0, 0), MinZoomLevel);
         public int MapType { get; set; } = MapTypeNormal;
         public bool MyLocationEnabled { get; set; }
-        public bool TrafficEnabled { get; set; }
-        public bool BuildingsEnabled { get; set; } = true;
         public UiSettings UiSettings { get; } = new UiSettings();
-        public static float MinZoomLevel => 2f;
-        public static float MaxZoomLevel => 21f;
 
         /// <summary>The device's location fix, when the my-location layer is on.</summary>
         public Location MyLocation => MyLocationEnabled ? LocationManager.DeviceFix() : null;
@@ -197,27 +170,14 @@ namespace Android.Gms.Maps
 
         public void MoveCamera(CameraUpdate update) => SetCamera(update.Apply(CameraPosition));
 
-        public void AnimateCamera(CameraUpdate update) => AnimateCamera(update, null);
-
-        public void AnimateCamera(CameraUpdate update, ICancelableCallback callback) => AnimateCamera(update, 0, callback);
-
-        /// <summary>No animation is played: the camera gets there at once, the callback finishes on the UI thread's next turn.</summary>
-        public void AnimateCamera(CameraUpdate update, int durationMs, ICancelableCallback callback)
-        {
-            SetCamera(update.Apply(CameraPosition));
-            if (callback != null)
-                AndroidHost.Host.Post(callback.OnFinish);
-        }
-
-        public void StopAnimation()
-        {
-        }
+        /// <summary>No animation is played: the camera gets there at once.</summary>
+        public void AnimateCamera(CameraUpdate update) => SetCamera(update.Apply(CameraPosition));
 
         void SetCamera(CameraPosition position)
         {
             float zoom = Math.Max(MinZoomLevel, Math.Min(MaxZoomLevel, position.Zoom));
             var target = position.Target ?? CameraPosition.Target;
-            CameraPosition = new CameraPosition(new LatLng(target.Latitude, target.Longitude), zoom, position.Tilt, position.Bearing);
+            CameraPosition = new CameraPosition(new LatLng(target.Latitude, target.Longitude), zoom);
             // As on Google Maps, the camera listeners hear of the move after it, on the UI thread; moves in one turn
             // give one notice.
             if (cameraNotices++ == 0)
@@ -233,9 +193,6 @@ namespace Android.Gms.Maps
 
         public void SetInfoWindowAdapter(IInfoWindowAdapter adapter) => infoWindowAdapter = adapter;
         public void SetOnMapClickListener(IOnMapClickListener listener) => mapClickListener = listener;
-        public void SetOnMapLongClickListener(IOnMapLongClickListener listener) => mapLongClickListener = listener;
-        public void SetOnMarkerClickListener(IOnMarkerClickListener listener) => markerClickListener = listener;
-        public void SetOnInfoWindowClickListener(IOnInfoWindowClickListener listener) => infoWindowClickListener = listener;
 
         /// <summary>A bitmap of the map's screen, handed over on the UI thread.</summary>
         public void Snapshot(ISnapshotReadyCallback callback)
@@ -264,16 +221,14 @@ namespace Android.Gms.Maps
             ShownInfoWindow = view;
         }
 
-        internal void CloseInfoWindow(Marker marker)
+        internal void CloseInfoWindow()
         {
-            if (ShownInfoWindowMarker != marker)
-                return;
             ShownInfoWindowMarker = null;
             ShownInfoWindow = null;
         }
 
         /// <summary>Screen rectangle of the shown window: centred on the marker's point, raised by one marker height.</summary>
-        internal RectF InfoWindowScreenRect()
+        internal Rect InfoWindowScreenRect()
         {
             if (ShownInfoWindowMarker == null || ShownInfoWindow == null)
                 return null;
@@ -282,7 +237,7 @@ namespace Android.Gms.Maps
             int w = ShownInfoWindow.Width, h = ShownInfoWindow.Height;
             int raise = (int)(InfoWindowRaiseDp * projection.Density + 0.5f);
             int left = p.X - w / 2, top = p.Y - h / 2 - raise;
-            return new RectF(left, top, left + w, top + h);
+            return new Rect(left, top, left + w, top + h);
         }
 
         // Gestures (AndroidHost.Host, on the UI thread).
@@ -291,7 +246,7 @@ namespace Android.Gms.Maps
         /// its info window opens.</summary>
         internal void ClickMarker(Marker marker)
         {
-            bool handled = markerClickListener?.OnMarkerClick(marker) ?? false;
+            bool handled = false;
             if (MarkerClick != null)
             {
                 var e = new MarkerClickEventArgs(true, marker);
@@ -314,15 +269,10 @@ namespace Android.Gms.Maps
 
         internal void LongClickMap(LatLng point)
         {
-            mapLongClickListener?.OnMapLongClick(point);
             MapLongClick?.Invoke(this, new MapLongClickEventArgs(point));
         }
 
-        internal void ClickInfoWindow(Marker marker)
-        {
-            infoWindowClickListener?.OnInfoWindowClick(marker);
-            InfoWindowClick?.Invoke(this, new InfoWindowClickEventArgs(marker));
-        }
+        internal void ClickInfoWindow(Marker marker) => InfoWindowClick?.Invoke(this, new InfoWindowClickEventArgs(marker));
 
         /// <summary>The my-location button: the listeners first; unless they handle it, the camera goes to the fix.</summary>
         internal bool ClickMyLocationButton()
@@ -348,17 +298,7 @@ namespace Android.Gms.Maps
         public bool CompassEnabled { get; set; } = true;
         public bool ZoomControlsEnabled { get; set; }
         public bool ZoomGesturesEnabled { get; set; } = true;
-        public bool ScrollGesturesEnabled { get; set; } = true;
-        public bool RotateGesturesEnabled { get; set; } = true;
-        public bool TiltGesturesEnabled { get; set; } = true;
         public bool MyLocationButtonEnabled { get; set; } = true;
-        public bool MapToolbarEnabled { get; set; } = true;
-        public bool IndoorLevelPickerEnabled { get; set; } = true;
-
-        public void SetAllGesturesEnabled(bool enabled)
-        {
-            ZoomGesturesEnabled = ScrollGesturesEnabled = RotateGesturesEnabled = TiltGesturesEnabled = enabled;
-        }
     }
 
     public interface IOnMapReadyCallback

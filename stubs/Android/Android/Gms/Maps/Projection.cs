@@ -69,12 +69,9 @@ namespace Android.Gms.Maps
         {
             get
             {
-                var farLeft = FromScreenLocation(new Point(0, 0));
                 var farRight = FromScreenLocation(new Point(ScreenWidth, 0));
                 var nearLeft = FromScreenLocation(new Point(0, ScreenHeight));
-                var nearRight = FromScreenLocation(new Point(ScreenWidth, ScreenHeight));
-                var bounds = new LatLngBounds(new LatLng(nearLeft.Latitude, nearLeft.Longitude), new LatLng(farRight.Latitude, farRight.Longitude));
-                return new VisibleRegion(nearLeft, nearRight, farLeft, farRight, bounds);
+                return new VisibleRegion(new LatLngBounds(nearLeft, farRight));
             }
         }
     }
@@ -94,23 +91,8 @@ namespace Android.Gms.Maps
     public sealed partial class CameraUpdateFactory : Java.Lang.Object
     {
         public static CameraUpdate NewCameraPosition(CameraPosition cameraPosition) => new CameraUpdate(c => cameraPosition);
-        public static CameraUpdate NewLatLng(LatLng latLng) => new CameraUpdate(c => new CameraPosition(latLng, c.Zoom, c.Tilt, c.Bearing));
-        public static CameraUpdate NewLatLngZoom(LatLng latLng, float zoom) => new CameraUpdate(c => new CameraPosition(latLng, zoom, c.Tilt, c.Bearing));
-        public static CameraUpdate ZoomTo(float zoom) => new CameraUpdate(c => new CameraPosition(c.Target, zoom, c.Tilt, c.Bearing));
-        public static CameraUpdate ZoomBy(float amount) => new CameraUpdate(c => new CameraPosition(c.Target, c.Zoom + amount, c.Tilt, c.Bearing));
-        public static CameraUpdate ZoomIn() => ZoomBy(1);
-        public static CameraUpdate ZoomOut() => ZoomBy(-1);
-
-        /// <summary>Centres the bounds and takes the largest zoom at which they fit the screen less the padding.</summary>
-        public static CameraUpdate NewLatLngBounds(LatLngBounds bounds, int padding) => new CameraUpdate(c =>
-        {
-            var probe = new Projection(new CameraPosition(bounds.Center, 0, 0, 0));
-            var sw = probe.ToScreenLocation(bounds.Southwest);
-            var ne = probe.ToScreenLocation(bounds.Northeast);
-            double w = Math.Max(1, Math.Abs(ne.X - sw.X)), h = Math.Max(1, Math.Abs(sw.Y - ne.Y));
-            double fit = Math.Min((probe.ScreenWidth - 2.0 * padding) / w, (probe.ScreenHeight - 2.0 * padding) / h);
-            float zoom = (float)Math.Log(Math.Max(fit, 1e-9), 2);
-            return new CameraPosition(bounds.Center, zoom, 0, 0);
-        });
+        public static CameraUpdate NewLatLng(LatLng latLng) => new CameraUpdate(c => new CameraPosition(latLng, c.Zoom));
+        public static CameraUpdate NewLatLngZoom(LatLng latLng, float zoom) => new CameraUpdate(c => new CameraPosition(latLng, zoom));
+        public static CameraUpdate ZoomTo(float zoom) => new CameraUpdate(c => new CameraPosition(c.Target, zoom));
     }
 }

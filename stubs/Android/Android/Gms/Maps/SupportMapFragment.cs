@@ -1,7 +1,8 @@
-// Stand-in for Android.Gms.Maps.SupportMapFragment (and MapsInitializer) of Google Play services (maps): a fragment whose
+// Stand-in for Android.Gms.Maps.SupportMapFragment of Google Play services (maps): a fragment whose
 // view is the map's surface; GetMapAsync hands its GoogleMap to the callback on the UI thread.
 using System.Collections.Generic;
 using Android.Content;
+using Android.Gms.Maps.Model;
 using Android.OS;
 using Android.Views;
 
@@ -19,8 +20,6 @@ namespace Android.Gms.Maps
         public SupportMapFragment()
         {
         }
-
-        public static SupportMapFragment NewInstance() => new SupportMapFragment();
 
         public void GetMapAsync(IOnMapReadyCallback callback)
         {
@@ -60,10 +59,42 @@ namespace Android.Gms.Maps
         }
 
         public SupportMapFragment Fragment { get; }
-    }
 
-    public static partial class MapsInitializer
-    {
-        public static int Initialize(Context context) => 0;
+        /// <summary>A tap that reaches the map: on the shown info window, on a marker (within 24 dp of its point), else on
+        /// the map itself.</summary>
+        public override bool OnTouchEvent(MotionEvent e)
+        {
+            if ((e.Action & MotionEventActions.Mask) != MotionEventActions.Up)
+                return true;
+            var map = Fragment.Map;
+            var projection = map.Projection;
+            int x = (int)e.RawX, y = (int)e.RawY;
+            var window = map.InfoWindowScreenRect();
+            if (window != null && x >= window.Left && x < window.Right && y >= window.Top && y < window.Bottom)
+            {
+                map.ClickInfoWindow(map.ShownInfoWindowMarker);
+                return true;
+            }
+            float reach = 24 * projection.Density;
+            Marker hit = null;
+            double best = double.MaxValue;
+            foreach (var m in map.Markers)
+            {
+                if (!m.Visible)
+                    continue;
+                var p = projection.ToScreenLocation(m.Position);
+                double d = System.Math.Sqrt((p.X - x) * (double)(p.X - x) + (p.Y - y) * (double)(p.Y - y));
+                if (d <= reach && d < best)
+                {
+                    best = d;
+                    hit = m;
+                }
+            }
+            if (hit != null)
+                map.ClickMarker(hit);
+            else
+                map.ClickMap(projection.FromScreenLocation(new Android.Graphics.Point(x, y)));
+            return true;
+        }
     }
 }

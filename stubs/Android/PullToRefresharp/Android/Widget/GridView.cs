@@ -22,20 +22,18 @@ namespace PullToRefresharp.Android.Widget
 
         public event EventHandler RefreshActivated;
 
-        public bool PullToRefreshEnabled { get; set; } = true;
-        public bool IsRefreshing { get; private set; }
+        bool refreshing;
 
         /// <summary>The device's pull gesture.</summary>
         public override void OnDeviceRefresh()
         {
-            if (!PullToRefreshEnabled)
-                return;
-            IsRefreshing = true;
+            refreshing = true;
             RefreshActivated?.Invoke(this, EventArgs.Empty);
         }
 
-        public void OnRefreshCompleted() => IsRefreshing = false;
+        public void OnRefreshCompleted() => refreshing = false;
 
-        public void SetRefreshCompleted() => OnRefreshCompleted();
+        /// <summary>While a pull's refresh runs, the screen dump says so.</summary>
+        public override string DescribeForScreen() => refreshing ? Count + " rows (refreshing)" : null;
     }
 }

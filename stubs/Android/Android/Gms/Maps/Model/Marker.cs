@@ -3,16 +3,13 @@ namespace Android.Gms.Maps.Model
 {
     public sealed partial class MarkerOptions : Java.Lang.Object
     {
-        public LatLng Position { get; private set; }
-        public string Title { get; private set; }
-        public string Snippet { get; private set; }
-        public BitmapDescriptor Icon { get; private set; }
-        public float AnchorU { get; private set; } = 0.5f;
-        public float AnchorV { get; private set; } = 1f;
-        public bool IsVisible { get; private set; } = true;
-        public bool IsDraggable { get; private set; }
-        public float Alpha { get; private set; } = 1f;
-        public float ZIndex { get; private set; }
+        internal LatLng Position { get; private set; }
+        internal string Title { get; private set; }
+        internal string Snippet { get; private set; }
+        internal BitmapDescriptor Icon { get; private set; }
+        internal float AnchorU { get; private set; } = 0.5f;
+        internal float AnchorV { get; private set; } = 1f;
+        internal bool IsVisible { get; private set; } = true;
 
         public MarkerOptions SetPosition(LatLng position) { Position = position; return this; }
         public MarkerOptions SetTitle(string title) { Title = title; return this; }
@@ -20,14 +17,12 @@ namespace Android.Gms.Maps.Model
         public MarkerOptions SetIcon(BitmapDescriptor icon) { Icon = icon; return this; }
         public MarkerOptions Anchor(float u, float v) { AnchorU = u; AnchorV = v; return this; }
         public MarkerOptions Visible(bool visible) { IsVisible = visible; return this; }
-        public MarkerOptions Draggable(bool draggable) { IsDraggable = draggable; return this; }
-        public MarkerOptions SetAlpha(float alpha) { Alpha = alpha; return this; }
-        public MarkerOptions InvokeZIndex(float zIndex) { ZIndex = zIndex; return this; }
     }
 
     public sealed partial class Marker : Java.Lang.Object
     {
         readonly GoogleMap map;
+        bool visible;
 
         internal Marker(GoogleMap map, string id, MarkerOptions o)
         {
@@ -37,27 +32,20 @@ namespace Android.Gms.Maps.Model
             Title = o.Title;
             Snippet = o.Snippet;
             Icon = o.Icon;
-            Visible = o.IsVisible;
-            Alpha = o.Alpha;
-            ZIndex = o.ZIndex;
-            Draggable = o.IsDraggable;
+            visible = o.IsVisible;
         }
 
         public string Id { get; }
         public LatLng Position { get; set; }
         public string Title { get; set; }
         public string Snippet { get; set; }
-        public float Alpha { get; set; }
-        public float ZIndex { get; set; }
-        public bool Draggable { get; set; }
         public Java.Lang.Object Tag { get; set; }
 
         /// <summary>The icon shown (null: the default marker).</summary>
-        public BitmapDescriptor Icon { get; private set; }
+        internal BitmapDescriptor Icon { get; private set; }
 
         internal bool Removed { get; private set; }
 
-        bool visible;
         public bool Visible
         {
             get => visible;
@@ -65,8 +53,8 @@ namespace Android.Gms.Maps.Model
             {
                 visible = value;
                 // A hidden marker's info window closes, as on Google Maps.
-                if (!value && IsInfoWindowShown)
-                    map.CloseInfoWindow(this);
+                if (!value)
+                    HideInfoWindow();
             }
         }
 
@@ -74,7 +62,7 @@ namespace Android.Gms.Maps.Model
 
         public void SetIcon(BitmapDescriptor icon) => Icon = icon;
 
-        /// <summary>Asks the map's info-window adapter for the window's view and shows it (only one window at a time).</summary>
+        /// <summary>Asks the map's info-window adapter for the window's view and shows it (one window at a time).</summary>
         public void ShowInfoWindow()
         {
             if (!Removed && Visible)
@@ -84,7 +72,7 @@ namespace Android.Gms.Maps.Model
         public void HideInfoWindow()
         {
             if (IsInfoWindowShown)
-                map.CloseInfoWindow(this);
+                map.CloseInfoWindow();
         }
 
         public void Remove()
@@ -95,8 +83,5 @@ namespace Android.Gms.Maps.Model
             Removed = true;
             map.RemoveShape(this);
         }
-
-        public override bool Equals(object obj) => obj is Marker m && m.Id == Id && m.map == map;
-        public override int GetHashCode() => Id.GetHashCode();
     }
 }

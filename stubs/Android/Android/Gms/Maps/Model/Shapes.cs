@@ -5,21 +5,17 @@ namespace Android.Gms.Maps.Model
 {
     public sealed partial class CircleOptions : Java.Lang.Object
     {
-        public LatLng Center { get; private set; }
-        public double Radius { get; private set; }
-        public int StrokeColor { get; private set; } = unchecked((int)0xFF000000);
-        public float StrokeWidth { get; private set; } = 10;
-        public int FillColor { get; private set; }
-        public bool IsVisible { get; private set; } = true;
-        public float ZIndex { get; private set; }
+        internal LatLng Center { get; private set; }
+        internal double Radius { get; private set; }
+        internal int StrokeColor { get; private set; } = unchecked((int)0xFF000000);
+        internal float StrokeWidth { get; private set; } = 10;
+        internal int FillColor { get; private set; }
 
         public CircleOptions InvokeCenter(LatLng center) { Center = center; return this; }
         public CircleOptions InvokeRadius(double radius) { Radius = radius; return this; }
         public CircleOptions InvokeStrokeColor(int color) { StrokeColor = color; return this; }
         public CircleOptions InvokeStrokeWidth(float width) { StrokeWidth = width; return this; }
         public CircleOptions InvokeFillColor(int color) { FillColor = color; return this; }
-        public CircleOptions Visible(bool visible) { IsVisible = visible; return this; }
-        public CircleOptions InvokeZIndex(float zIndex) { ZIndex = zIndex; return this; }
     }
 
     public sealed partial class Circle : Java.Lang.Object
@@ -35,8 +31,6 @@ namespace Android.Gms.Maps.Model
             StrokeColor = o.StrokeColor;
             StrokeWidth = o.StrokeWidth;
             FillColor = o.FillColor;
-            Visible = o.IsVisible;
-            ZIndex = o.ZIndex;
         }
 
         public string Id { get; }
@@ -46,28 +40,20 @@ namespace Android.Gms.Maps.Model
         public int StrokeColor { get; set; }
         public float StrokeWidth { get; set; }
         public int FillColor { get; set; }
-        public bool Visible { get; set; }
-        public float ZIndex { get; set; }
-        public Java.Lang.Object Tag { get; set; }
+        public bool Visible { get; set; } = true;
 
         public void Remove() => map.RemoveShape(this);
     }
 
     public sealed partial class PolylineOptions : Java.Lang.Object
     {
-        public IList<LatLng> Points { get; } = new List<LatLng>();
-        public int Color { get; private set; } = unchecked((int)0xFF000000);
-        public float Width { get; private set; } = 10;
-        public bool IsVisible { get; private set; } = true;
-        public bool IsGeodesic { get; private set; }
+        internal List<LatLng> Points { get; } = new List<LatLng>();
+        internal int Color { get; private set; } = unchecked((int)0xFF000000);
+        internal float Width { get; private set; } = 10;
 
         public PolylineOptions Add(LatLng point) { Points.Add(point); return this; }
-        public PolylineOptions Add(params LatLng[] points) { foreach (var p in points) Points.Add(p); return this; }
-        public PolylineOptions AddAll(IEnumerable<LatLng> points) { foreach (var p in points) Points.Add(p); return this; }
         public PolylineOptions InvokeColor(int color) { Color = color; return this; }
         public PolylineOptions InvokeWidth(float width) { Width = width; return this; }
-        public PolylineOptions Visible(bool visible) { IsVisible = visible; return this; }
-        public PolylineOptions Geodesic(bool geodesic) { IsGeodesic = geodesic; return this; }
     }
 
     public sealed partial class Polyline : Java.Lang.Object
@@ -81,17 +67,13 @@ namespace Android.Gms.Maps.Model
             Points = new List<LatLng>(o.Points);
             Color = o.Color;
             Width = o.Width;
-            Visible = o.IsVisible;
-            Geodesic = o.IsGeodesic;
         }
 
         public string Id { get; }
         public IList<LatLng> Points { get; set; }
         public int Color { get; set; }
         public float Width { get; set; }
-        public bool Visible { get; set; }
-        public bool Geodesic { get; set; }
-        public Java.Lang.Object Tag { get; set; }
+        public bool Visible { get; set; } = true;
 
         public void Remove() => map.RemoveShape(this);
     }
