@@ -62,7 +62,7 @@ namespace OzQuake.Tests
         {
             string[] options = { "menu action_settings", "pref map_options", "pref show_boundaries", "pref show_volcanoes",
                 "pref show_nuclear", "pref show_stations", "back", "back" };
-            var output = new DeviceRun().Play(new[] { "nav nav_map", "menu action_settings", "pref unit_type", "choose 1", "back" }
+            var output = new DeviceRun().Play(new[] { "nav nav_map", "menu action_settings", "pref unit_type", "choose 1", "back", "nav nav_items", "nav nav_map" }
                 .Concat(options).Concat(new[] { "screen", "marker Etna", "tap map_custom_infobutton", "screen", "back",
                     "marker Fujisan", "tap map_custom_infobutton", "screen", "back", "marker Koeberg", "tap map_custom_infobutton",
                     "screen", "back" }).Concat(options).Concat(new[] { "screen" }).ToArray());

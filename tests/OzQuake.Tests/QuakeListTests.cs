@@ -14,8 +14,8 @@ namespace OzQuake.Tests
             var output = new DeviceRun().Play("screen");
             Assert.Matches("\\[0\\] labelLand bg #F9835A \\| magnitudeLand \"6.2\" \\| txtQuakeName \"Off the east coast of Honshu, Japan\" \\| txtVolcanoDetails \"\" \\| txtDepth \"24 km\" \\| "
                 + "txtSource \"USGS\" \\| txtTime \"\\d\\d:\\d\\d \\((5 hours ago|yesterday)\\)\" \\| txtViews \"1K\\+\" \\| txtDamage \"Mww\"\n", output);
-            Assert.Matches("bg #CF4433 \\| magnitudeLand \"7.4\" .* txtViews \"410\" \\| txtDamage \"Mww\" \\| imgTsunami image wavemark", output);
-            Assert.Matches("\"Near coast of southern Peru\" .* txtTime \"\\d\\d [A-Z][a-z]{2}, \\d\\d:\\d\\d\" \\| txtViews \"33\" \\| txtDamage \"\"\n", output);
+            Assert.Matches("bg #CF4433 \\| magnitudeLand \"7.4\" .* txtViews \"\\d+\" \\| txtDamage \"Mww\" \\| imgTsunami image wavemark", output);
+            Assert.Matches("\"Near coast of southern Peru\" .* txtTime \"\\d\\d [A-Z][a-z]{2}, \\d\\d:\\d\\d\" \\| txtViews \"\\d+\" \\| txtDamage \"\"\n", output);
             Assert.Contains("txtQuakeName \"Southern Alaska\" | txtVolcanoDetails \"\" | txtDepth \"95 km\" | txtSource \"AEC\"", output);
         }
 

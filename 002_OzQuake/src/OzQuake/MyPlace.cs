@@ -123,6 +123,7 @@ namespace OzQuake
                 var defaultPlaces = new List<MyPlace>();
                 // myCurrentLocation may be null here. Save removes null entries before it writes.
                 defaultPlaces.Insert(0, myCurrentLocation);
+                MyPlaces = defaultPlaces;
 
                 return defaultPlaces;
             }

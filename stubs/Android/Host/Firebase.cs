@@ -92,9 +92,11 @@ namespace AndroidHost
                     .FirstOrDefault(t => !t.IsAbstract && typeof(FirebaseMessagingService).IsAssignableFrom(t));
                 if (type == null)
                     return null;
-                messagingService = (FirebaseMessagingService)Activator.CreateInstance(type);
-                messagingService.AttachTo(Android.App.Application.Context);
-                return messagingService;
+                var service = (FirebaseMessagingService)Activator.CreateInstance(type);
+                service.AttachTo(Android.App.Application.Context);
+                // As Android does, the new service's OnCreate runs on the main thread before it gets any work.
+                Post(service.OnCreate);
+                return messagingService = service;
             }
         }
     }

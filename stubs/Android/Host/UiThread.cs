@@ -71,7 +71,7 @@ namespace AndroidHost
         }
 
         /// <summary>Waits until the UI queue has stayed empty, with no HTTP request of the app in flight and no queued
-        /// thread-pool work, for a quiet period (300 ms), or the timeout passes.</summary>
+        /// or running thread-pool work, for a quiet period (300 ms), or the timeout passes.</summary>
         public static void WaitIdle(int timeoutMillis = 5000)
         {
             StartHttpTracking();
