@@ -32,19 +32,20 @@ namespace OzQuake.Tests
         public void CustomFilterOpensOnceKeepsAllSourcesApartResetsAndTheListLoadsUnderIt()
         {
             var output = new DeviceRun().Play("nav nav_map", "menu action_settings", "pref map_type", "choose 1", "pref map_type", "choose 0",
-                "pref custom_filter", "pref filter_depth", "choose 1", "pref reset_filter", "pref filter_magnitude", "choose 4",
-                "pref filter_source", "choose 1", "choose 4", "screen", "choose 0", "screen", "choose 1", "choose 4", "button positive", "screen",
+                "pref custom_filter", "pref filter_depth", "choose 2", "screen", "pref reset_filter", "pref filter_magnitude", "choose 3",
+                "pref filter_source", "choose 1", "choose 3", "screen", "choose 0", "screen", "choose 1", "choose 3", "button positive", "screen",
                 "back", "back", "nav nav_items", "screen");
             Assert.Equal(1, Count(output, "activity started: CustomFilterActivity"));
             var screens = output.Split("activity CustomFilterActivity").Skip(1).ToArray();
-            Assert.Contains("[0] [ ] All Sources", screens[0]);
-            Assert.Contains("[4] [x] Geoscience Australia", screens[0]);
-            Assert.Contains("[0] [x] All Sources", screens[1]);
-            Assert.Contains("[1] [ ] U.S. Geological Survey", screens[1]);
-            Assert.Contains("filter_depth \"Depth\" summary \"Any depth\"", screens[2]); // reset after 35 km
-            Assert.Contains("filter_magnitude \"Magnitude\" summary \"5 and above\"", screens[2]);
-            Assert.Contains("filter_source \"Sources\" summary \"USGS, GA\"", screens[2]);
-            Assert.Contains("Recent Earthquakes [4]", output.Substring(output.LastIndexOf("activity HomeView")));
+            Assert.Contains("[0] [ ] All Sources", screens[1]);
+            Assert.Contains("filter_depth \"Depth\" summary \"150 km deep or shallower\"", screens[0]);
+            Assert.Contains("[3] [x] European-Mediterranean Seismological Centre", screens[1]);
+            Assert.Contains("[0] [x] All Sources", screens[2]);
+            Assert.Contains("[1] [ ] U.S. Geological Survey", screens[2]);
+            Assert.Contains("filter_depth \"Depth\" summary \"Any depth\"", screens[3]); // reset after 150 km
+            Assert.Contains("filter_magnitude \"Magnitude\" summary \"4 and above\"", screens[3]);
+            Assert.Contains("filter_source \"Sources\" summary \"USGS, EMSC\"", screens[3]);
+            Assert.Contains("Recent Earthquakes [6]", output.Substring(output.LastIndexOf("activity HomeView")));
         }
 
         [Fact]
