@@ -44,10 +44,7 @@ namespace OzQuake
                 try
                 {
                     var r = new XmlTextReader(new StringReader(xml)) { DtdProcessing = DtdProcessing.Prohibit };
-                    // Display is computed: it is left out of the XML.
-                    var overrides = new XmlAttributeOverrides();
-                    overrides.Add(typeof(MyPlace), nameof(MyPlace.Display), new XmlAttributes { XmlIgnore = true });
-                    places = (List<MyPlace>)new XmlSerializer(typeof(List<MyPlace>), overrides).Deserialize(r);
+                    places = (List<MyPlace>)new XmlSerializer(typeof(List<MyPlace>)).Deserialize(r);
                 }
                 catch (Exception ex)
                 {

@@ -29,9 +29,6 @@ namespace AndroidHost
 
         static bool firstTokenPending;
 
-        /// <summary>Called when the app has started: issues the first token if the device has none yet.</summary>
-        public static void SdkAppStarted() => IssueFirstTokenSoon();
-
         /// <summary>Issues the device's first token on the UI thread's next turn, unless it has one (or one is coming).</summary>
         internal static void IssueFirstTokenSoon()
         {

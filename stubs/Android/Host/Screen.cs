@@ -115,7 +115,7 @@ namespace AndroidHost
                     else if (i.ImageName != null) parts.Add("image " + i.ImageName);
                     break;
                 case WebView w:
-                    if (w.Html != null) parts.Add("html " + Quote(w.Html.Length > 300 ? w.Html.Substring(0, 300) + "..." : w.Html) + (w.BaseUrl != null ? " base " + w.BaseUrl : ""));
+                    if (w.Html != null) parts.Add("html " + Quote(w.Html.Length > 300 ? w.Html.Substring(0, 300) + "..." : w.Html));
                     else parts.Add("url " + (w.Url ?? "(none)"));
                     break;
                 case SearchView s:

@@ -31,11 +31,6 @@ namespace AndroidHost
         public Bundle Arguments { get; set; }
         public bool RetainInstance { get; set; }
         public View View { get; internal set; }
-        public bool IsAdded => Manager != null && !Removing;
-        public bool IsResumed => State >= 4;
-        public bool IsVisible => IsAdded && View != null && View.Visibility == ViewStates.Visible;
-        public bool IsDetached => false;
-        public bool IsRemoving => Removing;
         public bool IsHidden { get; internal set; }
 
         bool hasOptionsMenu;
@@ -44,8 +39,6 @@ namespace AndroidHost
             get => hasOptionsMenu;
             set { hasOptionsMenu = value; if (HostActivity != null) HostActivity.MenuValid = false; }
         }
-
-        public void SetHasOptionsMenu(bool hasMenu) => HasOptionsMenu = hasMenu;
 
         internal Activity HostActivity => Manager?.Activity;
         public Context Context => HostActivity;
@@ -58,9 +51,6 @@ namespace AndroidHost
             }
         }
 
-        public string GetString(int resId) => Resources.GetString(resId);
-
-        public virtual void OnAttach(Context context) { if (context is Activity a) OnAttach(a); }
         public virtual void OnAttach(Activity activity) { }
         public virtual void OnCreate(Bundle savedInstanceState) { }
         public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
@@ -73,18 +63,13 @@ namespace AndroidHost
         public virtual void OnDestroyView() { }
         public virtual void OnDestroy() { }
         public virtual void OnDetach() { }
-        public virtual void OnSaveInstanceState(Bundle outState) { }
         public virtual void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater) { }
         public virtual void OnPrepareOptionsMenu(IMenu menu) { }
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
         public virtual void OnActivityResult(int requestCode, [Android.Runtime.GeneratedEnum] Result resultCode, Intent data) { }
-        public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [Android.Runtime.GeneratedEnum] Android.Content.PM.Permission[] grantResults) { }
         public virtual void OnHiddenChanged(bool hidden) { }
 
         public void StartActivity(Intent intent) => Host.StartActivity(HostActivity ?? throw new Java.Lang.IllegalStateException("Fragment not attached to Activity"), intent, -1);
-        public void StartActivityForResult(Intent intent, int requestCode) => Host.StartActivity(HostActivity, intent, requestCode);
-        public void RequestPermissions(string[] permissions, int requestCode) =>
-            Host.Post(() => OnRequestPermissionsResult(requestCode, permissions, permissions.Select(p => Android.Content.PM.Permission.Granted).ToArray()));
 
         /// <summary>The inflater given to OnCreateView: its &lt;fragment&gt; elements become this fragment's children.</summary>
         internal LayoutInflater MakeInflater()

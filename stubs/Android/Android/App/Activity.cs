@@ -28,11 +28,9 @@ namespace Android.App
         string title;
 
         public Intent Intent { get; set; }
-        public Application Application => Android.App.Application.Context as Application;
         public LayoutInflater LayoutInflater => layoutInflater;
         public MenuInflater MenuInflater => new MenuInflater(this);
         public FragmentManager FragmentManager => appFragments;
-        public Window Window { get; } = new Window();
         public ComponentName ComponentName => new ComponentName(this, GetType());
         public bool IsFinishing { get; internal set; }
         public bool IsDestroyed { get; internal set; }
@@ -56,8 +54,6 @@ namespace Android.App
 
         protected virtual void OnTitleChanged(string title) { }
 
-        public void SetTitle(int titleId) => Title = Resources.GetString(titleId);
-
         // ---- lifecycle (called by the host) ----
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnPostCreate(Bundle savedInstanceState) { }
@@ -69,7 +65,6 @@ namespace Android.App
         protected virtual void OnStop() { }
         protected virtual void OnDestroy() { }
         protected virtual void OnNewIntent(Intent intent) { }
-        protected virtual void OnSaveInstanceState(Bundle outState) { }
         protected virtual void OnActivityResult(int requestCode, [Android.Runtime.GeneratedEnum] Result resultCode, Intent data) { }
         public virtual void OnConfigurationChanged(Configuration newConfig) { }
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [Android.Runtime.GeneratedEnum] Permission[] grantResults) { }
@@ -110,13 +105,6 @@ namespace Android.App
             OnContentChanged();
         }
 
-        public void SetContentView(View view)
-        {
-            Decor.RemoveAllViews();
-            Decor.AddView(view, new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent));
-            OnContentChanged();
-        }
-
         public virtual void OnContentChanged() { }
 
         public View FindViewById(int id) => Decor.FindViewById(id);
@@ -153,22 +141,14 @@ namespace Android.App
 
         public virtual void Finish() => Host.FinishActivity(this);
 
-        public void SetResult(Result resultCode) { ResultCode = resultCode; ResultData = null; }
-
-        public void SetResult(Result resultCode, Intent data) { ResultCode = resultCode; ResultData = data; }
-
         public override void StartActivity(Intent intent) => Host.StartActivity(this, intent, -1);
 
         public virtual void StartActivityForResult(Intent intent, int requestCode) => Host.StartActivity(this, intent, requestCode);
-
-        public void StartActivityForResult(Type activityType, int requestCode) => StartActivityForResult(new Intent(this, activityType), requestCode);
 
         /// <summary>The device grants every permission: the result comes on the UI thread's next turn.</summary>
         public void RequestPermissions(string[] permissions, int requestCode)
         {
             Host.Post(() => OnRequestPermissionsResult(requestCode, permissions, permissions.Select(p => Permission.Granted).ToArray()));
         }
-
-        public bool ShouldShowRequestPermissionRationale(string permission) => false;
     }
 }

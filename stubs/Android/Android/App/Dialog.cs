@@ -16,11 +16,9 @@ namespace Android.App
     public partial class Dialog : Java.Lang.Object, IDialogInterface
     {
         public Dialog(Context context) { Context = context; }
-        public Dialog(Context context, int themeResId) : this(context) { }
 
         public Context Context { get; }
         public bool IsShowing { get; private set; }
-        public Window Window { get; } = new Window();
         internal string TitleText { get; private set; }
         internal View ContentView { get; private set; }
         internal bool CancelableFlag = true;
@@ -32,18 +30,12 @@ namespace Android.App
         public event EventHandler ShowEvent;
 
         IDialogInterfaceOnDismissListener dismissListener;
-        IDialogInterfaceOnCancelListener cancelListener;
 
         public virtual void SetTitle(string title) => TitleText = title;
-        public virtual void SetTitle(int titleId) => TitleText = Context.Resources.GetString(titleId);
         public void SetContentView(View view) => ContentView = view;
-        public void SetContentView(int layoutResID) => ContentView = LayoutInflater.From(Context).Inflate(layoutResID, null);
         public void SetCancelable(bool flag) => CancelableFlag = flag;
         public void SetCanceledOnTouchOutside(bool cancel) { }
         public void SetOnDismissListener(IDialogInterfaceOnDismissListener listener) => dismissListener = listener;
-        public void SetOnCancelListener(IDialogInterfaceOnCancelListener listener) => cancelListener = listener;
-        public View FindViewById(int id) => ContentView?.FindViewById(id);
-        public T FindViewById<T>(int id) where T : View => ContentView?.FindViewById(id) as T;
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
@@ -78,18 +70,14 @@ namespace Android.App
         public virtual void Cancel()
         {
             if (!IsShowing) return;
-            cancelListener?.OnCancel(this);
             CancelEvent?.Invoke(this, EventArgs.Empty);
             Dismiss();
         }
-
-        public void Hide() => DismissQuietly();
     }
 
     public partial class AlertDialog : Dialog
     {
         protected internal AlertDialog(Context context) : base(context) { }
-        protected internal AlertDialog(Context context, int themeResId) : base(context) { }
 
         internal string MessageText { get; private set; }
         internal readonly Dictionary<int, (string text, Action<IDialogInterface, int> click)> Buttons = new Dictionary<int, (string, Action<IDialogInterface, int>)>();
@@ -101,12 +89,6 @@ namespace Android.App
         public ListView ListView { get; internal set; }
 
         public void SetMessage(string message) => MessageText = message;
-
-        public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) =>
-            Buttons[whichButton] = (text, (d, w) => handler?.Invoke(d, new DialogClickEventArgs(w)));
-
-        public Button GetButton(int whichButton) =>
-            Buttons.TryGetValue(whichButton, out var b) ? new Button(Context) { Text = b.text } : null;
 
         /// <summary>The device's button gesture: the handler (the dialog as sender), then the dialog closes, as on Android.</summary>
         internal void PressButton(int which)
@@ -163,11 +145,8 @@ namespace Android.App
             Action<IDialogInterface, int> itemClick;
             Action<IDialogInterface, int, bool> multiClick;
             readonly Dictionary<int, (string, Action<IDialogInterface, int>)> buttons = new Dictionary<int, (string, Action<IDialogInterface, int>)>();
-            IDialogInterfaceOnDismissListener onDismiss;
-            EventHandler dismissHandler;
 
             public Builder(Context context) { this.context = context; }
-            public Builder(Context context, int themeResId) : this(context) { }
 
             public Context Context => context;
             string Str(int id) => context.Resources.GetString(id);
@@ -177,18 +156,9 @@ namespace Android.App
             public Builder SetTitle(string title) { this.title = title; return this; }
             public Builder SetTitle(int titleId) { title = Str(titleId); return this; }
             public Builder SetMessage(string message) { this.message = message; return this; }
-            public Builder SetMessage(int messageId) { message = Str(messageId); return this; }
-            public Builder SetIcon(int iconId) => this;
-            public Builder SetCancelable(bool cancelable) { this.cancelable = cancelable; return this; }
             public Builder SetView(View view) { this.view = view; return this; }
-            public Builder SetView(int layoutResId) { view = LayoutInflater.From(context).Inflate(layoutResId, null); return this; }
 
-            public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { SetList(items, ChoiceMode.None, -1, null); itemClick = H(handler); return this; }
-            public Builder SetItems(int itemsId, EventHandler<DialogClickEventArgs> handler) => SetItems(context.Resources.GetStringArray(itemsId), handler);
-            public Builder SetItems(string[] items, IDialogInterfaceOnClickListener listener) { SetList(items, ChoiceMode.None, -1, null); itemClick = L(listener); return this; }
             public Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler) { SetList(items, ChoiceMode.Single, checkedItem, null); itemClick = H(handler); return this; }
-            public Builder SetSingleChoiceItems(int itemsId, int checkedItem, EventHandler<DialogClickEventArgs> handler) => SetSingleChoiceItems(context.Resources.GetStringArray(itemsId), checkedItem, handler);
-            public Builder SetSingleChoiceItems(string[] items, int checkedItem, IDialogInterfaceOnClickListener listener) { SetList(items, ChoiceMode.Single, checkedItem, null); itemClick = L(listener); return this; }
             public Builder SetMultiChoiceItems(string[] items, bool[] checkedItems, IDialogInterfaceOnMultiChoiceClickListener listener)
             {
                 SetList(items, ChoiceMode.Multiple, -1, checkedItems);
@@ -218,15 +188,8 @@ namespace Android.App
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(-1, text, H(handler));
             public Builder SetPositiveButton(int textId, EventHandler<DialogClickEventArgs> handler) => Button(-1, Str(textId), H(handler));
             public Builder SetPositiveButton(string text, IDialogInterfaceOnClickListener listener) => Button(-1, text, L(listener));
-            public Builder SetPositiveButton(int textId, IDialogInterfaceOnClickListener listener) => Button(-1, Str(textId), L(listener));
-            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(-2, text, H(handler));
             public Builder SetNegativeButton(int textId, EventHandler<DialogClickEventArgs> handler) => Button(-2, Str(textId), H(handler));
             public Builder SetNegativeButton(string text, IDialogInterfaceOnClickListener listener) => Button(-2, text, L(listener));
-            public Builder SetNegativeButton(int textId, IDialogInterfaceOnClickListener listener) => Button(-2, Str(textId), L(listener));
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(-3, text, H(handler));
-            public Builder SetNeutralButton(int textId, EventHandler<DialogClickEventArgs> handler) => Button(-3, Str(textId), H(handler));
-            public Builder SetOnDismissListener(IDialogInterfaceOnDismissListener listener) { onDismiss = listener; return this; }
-            public Builder SetOnDismissListener(EventHandler handler) { dismissHandler = handler; return this; }
 
             internal void Fill(AlertDialog d)
             {
@@ -241,8 +204,6 @@ namespace Android.App
                     d.ItemClick = itemClick;
                     d.MultiClick = multiClick;
                 }
-                if (onDismiss != null) d.SetOnDismissListener(onDismiss);
-                if (dismissHandler != null) d.DismissEvent += dismissHandler;
             }
 
             public virtual AlertDialog Create()

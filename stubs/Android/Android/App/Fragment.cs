@@ -14,9 +14,6 @@ namespace Android.App
         internal override bool IsSupport => false;
 
         public Activity Activity => HostActivity;
-        public FragmentManager FragmentManager => Manager == null ? null : new FragmentManager(Manager);
-        public FragmentManager ChildFragmentManager => new FragmentManager(ChildHost);
-        public Fragment ParentFragment => Manager?.Parent as Fragment;
     }
 
     public partial class FragmentManager : Java.Lang.Object
@@ -25,12 +22,6 @@ namespace Android.App
         internal FragmentManager(FragmentHostManager host) { Host = host; }
 
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(Host);
-        public Fragment FindFragmentById(int id) => Host.FindById(id) as Fragment;
-        public Fragment FindFragmentByTag(string tag) => Host.FindByTag(tag) as Fragment;
-        public int BackStackEntryCount => Host.BackStack.Count;
-        public void PopBackStack() => Host.PopBackStack();
-        public bool PopBackStackImmediate() => Host.PopBackStackImmediate();
-        public bool ExecutePendingTransactions() => true;
     }
 
     public partial class FragmentTransaction : Java.Lang.Object
@@ -45,27 +36,13 @@ namespace Android.App
             return this;
         }
 
-        public FragmentTransaction Add(int containerViewId, Fragment fragment) => Op("add", fragment, containerViewId, null);
-        public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) => Op("add", fragment, containerViewId, tag);
-        public FragmentTransaction Add(Fragment fragment, string tag) => Op("add", fragment, 0, tag);
         public FragmentTransaction Replace(int containerViewId, Fragment fragment) => Op("replace", fragment, containerViewId, null);
-        public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag) => Op("replace", fragment, containerViewId, tag);
-        public FragmentTransaction Remove(Fragment fragment) => Op("remove", fragment, 0, null);
-        public FragmentTransaction Hide(Fragment fragment) => Op("hide", fragment, 0, null);
-        public FragmentTransaction Show(Fragment fragment) => Op("show", fragment, 0, null);
-        public FragmentTransaction AddToBackStack(string name) { Record.AddToBackStack = true; Record.Name = name; return this; }
-        public FragmentTransaction SetTransition(int transit) => this;
         public int Commit() { host.Commit(Record, false); return 0; }
-        public int CommitAllowingStateLoss() { host.Commit(Record, false); return 0; }
-        public void CommitNow() => host.Commit(Record, true);
     }
 
     public enum DialogFragmentStyle
     {
-        Normal = 0,
         NoTitle = 1,
-        NoFrame = 2,
-        NoInput = 3,
     }
 
     public partial class DialogFragment : Fragment
@@ -73,14 +50,8 @@ namespace Android.App
         public Dialog Dialog { get; private set; }
         public bool Cancelable { get; set; } = true;
         public bool ShowsDialog { get; set; } = true;
-        internal int Style;
 
-        public void SetStyle(int style, int theme) => Style = style;
         public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => new Dialog(Activity);
-        public virtual void Show(FragmentManager manager, string tag) => manager.BeginTransaction().Add(this, tag).Commit();
-        public virtual int Show(FragmentTransaction transaction, string tag) => transaction.Add(this, tag).Commit();
-        public virtual void Dismiss() => DialogFragments.Dismiss(this, Manager);
-        public virtual void DismissAllowingStateLoss() => Dismiss();
         public virtual void OnDismiss(IDialogInterface dialog) { }
         public virtual void OnCancel(IDialogInterface dialog) { }
 
@@ -105,9 +76,6 @@ namespace Android.App
     public abstract partial class Service : ContextWrapper
     {
         public virtual void OnCreate() { }
-        public virtual void OnDestroy() { }
-        public virtual IBinder OnBind(Intent intent) => null;
-        public void StopSelf() { }
     }
 }
 

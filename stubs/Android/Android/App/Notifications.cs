@@ -11,13 +11,7 @@ namespace Android.App
 {
     public enum NotificationImportance
     {
-        Unspecified = -1000,
-        None = 0,
-        Min = 1,
-        Low = 2,
         Default = 3,
-        High = 4,
-        Max = 5
     }
 
     [Flags]
@@ -25,19 +19,12 @@ namespace Android.App
     {
         Sound = 1,
         Vibrate = 2,
-        Lights = 4,
-        All = -1
     }
 
     [Flags]
     public enum PendingIntentFlags
     {
         OneShot = 0x40000000,
-        NoCreate = 0x20000000,
-        CancelCurrent = 0x10000000,
-        UpdateCurrent = 0x08000000,
-        Immutable = 0x04000000,
-        Mutable = 0x02000000
     }
 
     public partial class NotificationChannel : Java.Lang.Object
@@ -117,7 +104,6 @@ namespace Android.App
 
         public int RequestCode { get; }
         public PendingIntentFlags Flags { get; }
-        internal Intent Intent => intent;
 
         public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) =>
             new PendingIntent(context, requestCode, intent, flags);
@@ -219,12 +205,6 @@ namespace Android.App
             }
             AndroidHost.Host.Print("notification posted: id " + id + ", channel " + notification.ChannelId + ", title \"" + notification.Title +
                 "\", text \"" + notification.Text + "\"");
-        }
-
-        public void Cancel(int id)
-        {
-            lock (Active)
-                Active.RemoveAll(kv => kv.Key == id);
         }
     }
 }

@@ -15,42 +15,16 @@ namespace Android.Content
         public const string LocationService = "location";
         public const string ConnectivityService = "connectivity";
         public const string Vibrator = "vibrator";
-        public const string VibratorService = "vibrator";
-        public const string AlarmService = "alarm";
-        public const string WindowService = "window";
-        public const string AudioService = "audio";
-        public const string ClipboardService = "clipboard";
-        public const string TelephonyService = "phone";
-        public const string PowerService = "power";
-        public const string WifiService = "wifi";
 
         public virtual Resources Resources => Resources.Instance;
 
-        public virtual Resources.Theme Theme { get; } = new Resources.Theme();
-
-        public virtual Android.OS.Looper MainLooper => Android.OS.Looper.MainLooper;
-
         public string GetString(int resId) => Resources.GetString(resId);
 
-        public string GetString(int resId, params Java.Lang.Object[] formatArgs) => Resources.GetString(resId, formatArgs);
-
         public Android.Graphics.Drawables.Drawable GetDrawable(int id) => Resources.GetDrawable(id);
-
-        public Android.Graphics.Color GetColor(int id) => Resources.GetColor(id);
 
         public virtual void StartActivity(Intent intent) => Host.StartActivity(this, intent, -1);
 
         public void StartActivity(Type type) => StartActivity(new Intent(this, type));
-
-        public virtual void SendBroadcast(Intent intent) => Host.Print("broadcast: " + intent.Describe());
-
-        public virtual ComponentName StartService(Intent intent)
-        {
-            Host.Print("service started: " + intent.Describe());
-            return intent.Component;
-        }
-
-        public virtual Android.Content.PM.Permission CheckSelfPermission(string permission) => Android.Content.PM.Permission.Granted;
 
         /// <summary>A system service by its name; the SDK stand-ins register theirs in Host.SystemServices.</summary>
         public virtual Java.Lang.Object GetSystemService(string name)

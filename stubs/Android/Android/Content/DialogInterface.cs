@@ -5,7 +5,6 @@ namespace Android.Content
 {
     public interface IDialogInterface
     {
-        void Cancel();
         void Dismiss();
     }
 
@@ -24,23 +23,10 @@ namespace Android.Content
         void OnDismiss(IDialogInterface dialog);
     }
 
-    public interface IDialogInterfaceOnCancelListener
-    {
-        void OnCancel(IDialogInterface dialog);
-    }
-
     public static class DialogInterface
     {
         public const int ButtonPositive = -1;
         public const int ButtonNegative = -2;
-        public const int ButtonNeutral = -3;
-    }
-
-    public enum DialogButtonType
-    {
-        Positive = -1,
-        Negative = -2,
-        Neutral = -3,
     }
 
     public class DialogClickEventArgs : EventArgs

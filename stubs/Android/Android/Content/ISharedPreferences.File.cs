@@ -75,13 +75,9 @@ namespace Android.Content
                 return map.TryGetValue(key, out var v) ? (T)v : defValue;
         }
 
-        public IDictionary<string, object> All { get { lock (map) return new Dictionary<string, object>(map); } }
         public bool Contains(string key) { lock (map) return map.ContainsKey(key); }
         public ISharedPreferencesEditor Edit() => new Editor(this);
         public bool GetBoolean(string key, bool defValue) => Read(key, defValue);
-        public float GetFloat(string key, float defValue) => Read(key, defValue);
-        public int GetInt(string key, int defValue) => Read(key, defValue);
-        public long GetLong(string key, long defValue) => Read(key, defValue);
         public string GetString(string key, string defValue) => Read(key, defValue);
 
         public ICollection<string> GetStringSet(string key, ICollection<string> defValues)
@@ -148,9 +144,6 @@ namespace Android.Content
                 return this;
             }
 
-            public void Apply() => Commit();
-            public ISharedPreferencesEditor Clear() { clear = true; return this; }
-
             public bool Commit()
             {
                 var result = file.Commit(clear, new Dictionary<string, object>(changes));
@@ -160,9 +153,6 @@ namespace Android.Content
             }
 
             public ISharedPreferencesEditor PutBoolean(string key, bool value) => Put(key, value);
-            public ISharedPreferencesEditor PutFloat(string key, float value) => Put(key, value);
-            public ISharedPreferencesEditor PutInt(string key, int value) => Put(key, value);
-            public ISharedPreferencesEditor PutLong(string key, long value) => Put(key, value);
             public ISharedPreferencesEditor PutString(string key, string value) => Put(key, value);
             public ISharedPreferencesEditor PutStringSet(string key, ICollection<string> values) => Put(key, values == null ? null : new HashSet<string>(values));
             public ISharedPreferencesEditor Remove(string key) => Put(key, null);

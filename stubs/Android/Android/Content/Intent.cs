@@ -9,23 +9,15 @@ namespace Android.Content
     [Flags]
     public enum ActivityFlags
     {
-        NoHistory = 0x40000000,
         SingleTop = 0x20000000,
         NewTask = 0x10000000,
-        MultipleTask = 0x08000000,
         ClearTop = 0x04000000,
-        ForwardResult = 0x02000000,
-        NoAnimation = 0x00010000,
-        ReorderToFront = 0x00020000,
-        ClearTask = 0x00008000,
-        GrantReadUriPermission = 0x00000001,
     }
 
     public partial class ComponentName : Java.Lang.Object
     {
         public ComponentName(string pkg, string cls) { PackageName = pkg; ClassName = cls; }
         public ComponentName(Context pkg, Type cls) { PackageName = pkg?.PackageName; ClassName = cls.FullName; Type = cls; }
-        public ComponentName(Context pkg, string cls) { PackageName = pkg?.PackageName; ClassName = cls; }
         public string PackageName { get; }
         public string ClassName { get; }
         internal Type Type { get; }
@@ -39,29 +31,18 @@ namespace Android.Content
         public const string ActionView = "android.intent.action.VIEW";
         public const string ActionSend = "android.intent.action.SEND";
         public const string ActionSendto = "android.intent.action.SENDTO";
-        public const string ActionSendMultiple = "android.intent.action.SEND_MULTIPLE";
         public const string ActionChooser = "android.intent.action.CHOOSER";
-        public const string ActionDial = "android.intent.action.DIAL";
-        public const string ActionEdit = "android.intent.action.EDIT";
-        public const string ActionGetContent = "android.intent.action.GET_CONTENT";
-        public const string ActionSearch = "android.intent.action.SEARCH";
         public const string CategoryLauncher = "android.intent.category.LAUNCHER";
-        public const string CategoryDefault = "android.intent.category.DEFAULT";
-        public const string CategoryBrowsable = "android.intent.category.BROWSABLE";
         public const string ExtraSubject = "android.intent.extra.SUBJECT";
         public const string ExtraText = "android.intent.extra.TEXT";
         public const string ExtraStream = "android.intent.extra.STREAM";
         public const string ExtraEmail = "android.intent.extra.EMAIL";
-        public const string ExtraCc = "android.intent.extra.CC";
-        public const string ExtraBcc = "android.intent.extra.BCC";
         public const string ExtraTitle = "android.intent.extra.TITLE";
         public const string ExtraIntent = "android.intent.extra.INTENT";
-        public const string ExtraHtmlText = "android.intent.extra.HTML_TEXT";
 
         Bundle extras;
         readonly List<string> categories = new List<string>();
 
-        public Intent() { }
         public Intent(string action) { Action = action; }
         public Intent(string action, Android.Net.Uri uri) { Action = action; Data = uri; }
         public Intent(Context packageContext, Type type) { Component = new ComponentName(packageContext, type); }
@@ -74,12 +55,10 @@ namespace Android.Content
 
         public string Action { get; set; }
         public Android.Net.Uri Data { get; set; }
-        public string DataString => Data?.ToString();
         public string Type { get; set; }
         public ComponentName Component { get; set; }
         public ActivityFlags Flags { get; set; }
         public string Package { get; set; }
-        public ICollection<string> Categories => categories;
         public Bundle Extras => extras == null || extras.IsEmpty ? null : new Bundle(extras);
         internal Bundle ExtrasBundle => extras ?? (extras = new Bundle());
         internal IEnumerable<KeyValuePair<string, object>> ExtraValues => extras?.Values ?? Enumerable.Empty<KeyValuePair<string, object>>();
@@ -87,36 +66,16 @@ namespace Android.Content
         public Intent SetAction(string action) { Action = action; return this; }
         public Intent SetData(Android.Net.Uri data) { Data = data; Type = null; return this; }
         public Intent SetType(string type) { Type = type; Data = null; return this; }
-        public Intent SetDataAndType(Android.Net.Uri data, string type) { Data = data; Type = type; return this; }
-        public Intent SetPackage(string packageName) { Package = packageName; return this; }
-        public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
         public Intent AddCategory(string category) { categories.Add(category); return this; }
-        public Intent SetComponent(ComponentName component) { Component = component; return this; }
-        public Intent SetClass(Context packageContext, Type type) { Component = new ComponentName(packageContext, type); return this; }
-        public Intent SetClassName(Context packageContext, string className) { Component = new ComponentName(packageContext, className); return this; }
         public Intent SetClassName(string packageName, string className) { Component = new ComponentName(packageName, className); return this; }
 
         public Intent PutExtra(string name, string value) { ExtrasBundle.Values[name] = value; return this; }
         public Intent PutExtra(string name, string[] value) { ExtrasBundle.Values[name] = value; return this; }
-        public Intent PutExtra(string name, int value) { ExtrasBundle.Values[name] = value; return this; }
-        public Intent PutExtra(string name, long value) { ExtrasBundle.Values[name] = value; return this; }
-        public Intent PutExtra(string name, double value) { ExtrasBundle.Values[name] = value; return this; }
-        public Intent PutExtra(string name, bool value) { ExtrasBundle.Values[name] = value; return this; }
         public Intent PutExtra(string name, IParcelable value) { ExtrasBundle.Values[name] = value; return this; }
-        public Intent PutExtra(string name, Bundle value) { ExtrasBundle.Values[name] = value; return this; }
-        public Intent PutExtras(Bundle extras) { if (extras != null) ExtrasBundle.PutAll(extras); return this; }
-        public void RemoveExtra(string name) => extras?.Remove(name);
-        public bool HasExtra(string name) => extras?.ContainsKey(name) == true;
 
         public string GetStringExtra(string name) => extras?.GetString(name);
-        public string[] GetStringArrayExtra(string name) => extras?.GetStringArray(name);
-        public int GetIntExtra(string name, int defaultValue) => extras == null ? defaultValue : extras.GetInt(name, defaultValue);
-        public long GetLongExtra(string name, long defaultValue) => extras == null ? defaultValue : extras.GetLong(name, defaultValue);
-        public double GetDoubleExtra(string name, double defaultValue) => extras == null ? defaultValue : extras.GetDouble(name, defaultValue);
         public bool GetBooleanExtra(string name, bool defaultValue) => extras == null ? defaultValue : extras.GetBoolean(name, defaultValue);
-        public Bundle GetBundleExtra(string name) => extras?.GetBundle(name);
-        public Java.Lang.Object GetParcelableExtra(string name) => extras?.Get(name);
 
         public static Intent CreateChooser(Intent target, string title)
         {

@@ -44,13 +44,6 @@ namespace Android.Graphics
 
         public Config GetConfig() => config;
 
-        public static Bitmap CreateBitmap(int width, int height, Config config)
-        {
-            if (width <= 0 || height <= 0)
-                throw new ArgumentException("width and height must be > 0");
-            return new Bitmap(width, height, config ?? Config.Argb8888, true, null);
-        }
-
         public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter)
         {
             if (dstWidth <= 0 || dstHeight <= 0)
@@ -106,15 +99,6 @@ namespace Android.Graphics
             var bytes = new byte[length];
             Array.Copy(data, offset, bytes, 0, length);
             return Decode(bytes, "bytes");
-        }
-
-        public static Bitmap DecodeStream(Stream stream)
-        {
-            if (stream == null)
-                return null;
-            var ms = new MemoryStream();
-            stream.CopyTo(ms);
-            return Decode(ms.ToArray(), "stream");
         }
 
         static Bitmap Decode(byte[] bytes, string source) =>

@@ -7,8 +7,6 @@ namespace Android.Graphics
     public enum PaintFlags
     {
         AntiAlias = 1,
-        FilterBitmap = 2,
-        Dither = 4
     }
 
     public partial class Paint : Java.Lang.Object

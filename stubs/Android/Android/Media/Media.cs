@@ -10,13 +10,11 @@ namespace Android.Media
 
     public enum AudioContentType
     {
-        Unknown = 0,
         Sonification = 4
     }
 
     public enum AudioUsageKind
     {
-        Unknown = 0,
         Notification = 5
     }
 

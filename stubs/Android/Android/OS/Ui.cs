@@ -22,28 +22,12 @@ namespace Android.OS
     {
         internal readonly Dictionary<string, object> Values = new Dictionary<string, object>();
 
-        public int Size() => Values.Count;
         public bool IsEmpty => Values.Count == 0;
-        public bool ContainsKey(string key) => Values.ContainsKey(key);
         public ICollection<string> KeySet() => Values.Keys.ToList();
-        public void Remove(string key) => Values.Remove(key);
-        public void Clear() => Values.Clear();
         public Java.Lang.Object Get(string key) => Values.TryGetValue(key, out var v) ? Java.Lang.Boxing.Box(v) : null;
 
-        public void PutString(string key, string value) => Values[key] = value;
-        public void PutInt(string key, int value) => Values[key] = value;
-        public void PutLong(string key, long value) => Values[key] = value;
-        public void PutDouble(string key, double value) => Values[key] = value;
-        public void PutBoolean(string key, bool value) => Values[key] = value;
-        public void PutStringArray(string key, string[] value) => Values[key] = value;
-
         public string GetString(string key) => Values.TryGetValue(key, out var v) ? (v is string s ? s : null) : null;
-        public string GetString(string key, string defaultValue) => GetString(key) ?? defaultValue;
-        public int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public long GetLong(string key, long defaultValue = 0) => Values.TryGetValue(key, out var v) && v is long l ? l : defaultValue;
-        public double GetDouble(string key, double defaultValue = 0) => Values.TryGetValue(key, out var v) && v is double d ? d : defaultValue;
         public bool GetBoolean(string key, bool defaultValue = false) => Values.TryGetValue(key, out var v) && v is bool b ? b : defaultValue;
-        public string[] GetStringArray(string key) => Values.TryGetValue(key, out var v) ? v as string[] : null;
 
         internal static string Show(object v) => v is string[] a ? "[" + string.Join(", ", a) + "]" : v?.ToString();
 
@@ -60,29 +44,6 @@ namespace Android.OS
                 foreach (var kv in other.Values)
                     Values[kv.Key] = kv.Value;
         }
-
-        public void PutBundle(string key, Bundle value) => Values[key] = value;
-        public Bundle GetBundle(string key) => Values.TryGetValue(key, out var v) ? v as Bundle : null;
-        public void PutParcelable(string key, IParcelable value) => Values[key] = value;
-        public void PutAll(Bundle other) { foreach (var kv in other.Values) Values[kv.Key] = kv.Value; }
-    }
-
-    public partial class Looper : Java.Lang.Object
-    {
-        static readonly Looper main = new Looper();
-        public static Looper MainLooper => main;
-        public static Looper MyLooper() => Host.IsUiThread ? main : null;
-        public static void Prepare() { }
-    }
-
-    /// <summary>Posts work to the UI thread's queue (the host has one looper, the main one).</summary>
-    public partial class Handler : Java.Lang.Object
-    {
-        public Handler() { }
-        public Handler(Looper looper) { }
-
-        public bool Post(Action action) { Host.Post(action); return true; }
-        public bool PostDelayed(Action action, long delayMillis) { Host.PostDelayed(action, delayMillis); return true; }
     }
 
     public partial class Environment : Java.Lang.Object
@@ -96,9 +57,6 @@ namespace Android.OS
                 return new Java.IO.File(dir);
             }
         }
-
-        public static string ExternalStorageState => "mounted";
-        public const string MediaMounted = "mounted";
     }
 }
 
@@ -109,8 +67,6 @@ namespace Android.OS
     {
         internal static readonly Vibrator Instance = new Vibrator();
         public bool HasVibrator => true;
-        public void Vibrate(long milliseconds) { }
-        public void Cancel() { }
     }
 }
 

@@ -21,7 +21,6 @@ namespace Android.Preferences
     {
         public Preference(Context context) { Context = context; }
         public Preference(Context context, IAttributeSet attrs) : this(context) { Read(attrs as XmlAttributeSet); }
-        public Preference(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs) { }
 
         public Context Context { get; }
         public string Key { get; set; }
@@ -41,8 +40,6 @@ namespace Android.Preferences
         public event EventHandler<PreferenceChangeEventArgs> PreferenceChange;
         public event EventHandler<PreferenceClickEventArgs> PreferenceClick;
 
-        public void SetTitle(int resId) => Title = Context.Resources.GetString(resId);
-        public void SetSummary(int resId) => Summary = Context.Resources.GetString(resId);
         public void SetDefaultValue(Java.Lang.Object defaultValue) => DefaultValue = defaultValue;
 
         public ISharedPreferences SharedPreferences => PreferenceManager.GetDefaultSharedPreferences(Context);
@@ -157,9 +154,6 @@ namespace Android.Preferences
 
         internal readonly List<Preference> Items = new List<Preference>();
 
-        public int PreferenceCount => Items.Count;
-        public Preference GetPreference(int index) => Items[index];
-
         public bool AddPreference(Preference preference)
         {
             Items.Add(preference);
@@ -174,8 +168,6 @@ namespace Android.Preferences
             if (Items.Remove(preference)) { preference.Parent = null; return true; }
             return Items.OfType<PreferenceGroup>().Any(g => g.RemovePreference(preference));
         }
-
-        public void RemoveAll() => Items.Clear();
 
         public Preference FindPreference(string key)
         {
@@ -199,13 +191,11 @@ namespace Android.Preferences
 
     public partial class PreferenceCategory : PreferenceGroup
     {
-        public PreferenceCategory(Context context) : base(context, null) { }
         public PreferenceCategory(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public partial class TwoStatePreference : Preference
     {
-        public TwoStatePreference(Context context) : base(context) { }
         public TwoStatePreference(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         bool isChecked;
@@ -231,14 +221,7 @@ namespace Android.Preferences
 
     public partial class CheckBoxPreference : TwoStatePreference
     {
-        public CheckBoxPreference(Context context) : base(context) { }
         public CheckBoxPreference(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
-    public partial class SwitchPreference : TwoStatePreference
-    {
-        public SwitchPreference(Context context) : base(context) { }
-        public SwitchPreference(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     /// <summary>A preference that opens an AlertDialog when tapped; its buttons close it.</summary>
@@ -331,15 +314,10 @@ namespace Android.Preferences
             set { this.value = value; PersistString(value); }
         }
 
-        public string[] GetEntries() => entries;
-        public string[] GetEntryValues() => entryValues;
         public void SetEntries(string[] entries) => this.entries = entries;
-        public void SetEntries(int entriesResId) => entries = Context.Resources.GetStringArray(entriesResId);
         public void SetEntryValues(string[] entryValues) => this.entryValues = entryValues;
-        public void SetEntryValues(int entryValuesResId) => entryValues = Context.Resources.GetStringArray(entryValuesResId);
         public void SetValueIndex(int index) { if (entryValues != null) Value = entryValues[index]; }
         public int FindIndexOfValue(string v) => entryValues == null || v == null ? -1 : Array.IndexOf(entryValues, v);
-        public string Entry { get { var i = FindIndexOfValue(value); return i >= 0 && entries != null ? entries[i] : null; } }
 
         internal override void OnSetInitialValue(bool restore, object defaultValue) =>
             Value = restore ? GetPersistedString(value) : defaultValue as string;
@@ -392,8 +370,6 @@ namespace Android.Preferences
 
         public string[] GetEntries() => entries;
         public string[] GetEntryValues() => entryValues;
-        public void SetEntries(string[] entries) => this.entries = entries;
-        public void SetEntryValues(string[] entryValues) => this.entryValues = entryValues;
 
         public ICollection<string> Values
         {
@@ -441,38 +417,6 @@ namespace Android.Preferences
             }
             changed = false;
         }
-    }
-
-    public partial class EditTextPreference : DialogPreference
-    {
-        public EditTextPreference(Context context) : base(context) { EditText = new EditText(context); }
-        public EditTextPreference(Context context, IAttributeSet attrs) : base(context, attrs) { EditText = new EditText(context); }
-
-        public EditText EditText { get; }
-        string text;
-
-        public string Text
-        {
-            get => text;
-            set { text = value; PersistString(value); }
-        }
-
-        internal override void OnSetInitialValue(bool restore, object defaultValue) => Text = restore ? GetPersistedString(text) : defaultValue as string;
-
-        protected override View OnCreateDialogView()
-        {
-            EditText.Text = text;
-            if (EditText.Parent is ViewGroup p) p.RemoveView(EditText);
-            return EditText;
-        }
-
-        protected override void OnDialogClosed(bool positiveResult)
-        {
-            base.OnDialogClosed(positiveResult);
-            if (positiveResult && CallChangeListener(EditText.Text)) Text = EditText.Text;
-        }
-
-        internal override string StateText => text;
     }
 
     public partial class PreferenceFragment : Fragment

@@ -10,24 +10,6 @@ namespace Android.Runtime
     {
     }
 
-    [AttributeUsage(AttributeTargets.All)]
-    public sealed class RegisterAttribute : Attribute
-    {
-        public RegisterAttribute(string name) { Name = name; }
-        public RegisterAttribute(string name, string signature, string connector) { Name = name; Signature = signature; Connector = connector; }
-        public string Name { get; }
-        public string Signature { get; set; }
-        public string Connector { get; set; }
-        public bool DoNotGenerateAcw { get; set; }
-    }
-
-    [AttributeUsage(AttributeTargets.All)]
-    public sealed class PreserveAttribute : Attribute
-    {
-        public bool AllMembers;
-        public bool Conditional;
-    }
-
     /// <summary>java.util.HashSet as a .NET collection.</summary>
     public class JavaSet<T> : Java.Lang.Object, ICollection<T>
     {
@@ -53,7 +35,6 @@ namespace Android.Runtime
         readonly List<T> items = new List<T>();
 
         public JavaList() { }
-        public JavaList(IEnumerable<T> items) { this.items.AddRange(items); }
 
         public T this[int index] { get => items[index]; set => items[index] = value; }
         public int Count => items.Count;
@@ -76,7 +57,5 @@ namespace Android.Runtime
     public enum JniHandleOwnership
     {
         DoNotTransfer = 0,
-        TransferLocalRef = 1,
-        TransferGlobalRef = 2,
     }
 }

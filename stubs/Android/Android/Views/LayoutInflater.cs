@@ -28,9 +28,6 @@ namespace Android.Views
             return new LayoutInflater(context);
         }
 
-        public LayoutInflater CloneInContext(Context newContext) =>
-            new LayoutInflater(newContext) { SupportManager = SupportManager, AppManager = AppManager };
-
         public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
 
         public View Inflate(int resource, ViewGroup root, bool attachToRoot)

@@ -10,37 +10,17 @@ namespace Android.Views
 {
     public interface IMenu
     {
-        int Size();
-        IMenuItem GetItem(int index);
         IMenuItem FindItem(int id);
-        IMenuItem Add(string title);
-        IMenuItem Add(int groupId, int itemId, int order, string title);
-        void RemoveItem(int id);
-        void Clear();
-        bool HasVisibleItems { get; }
     }
 
     public interface IMenuItem
     {
         int ItemId { get; }
-        int GroupId { get; }
-        int Order { get; }
-        string TitleFormatted { get; }
         bool IsVisible { get; }
         bool IsEnabled { get; }
-        bool IsChecked { get; }
         bool IsCheckable { get; }
         bool IsActionViewExpanded { get; }
-        bool HasSubMenu { get; }
-        IMenu SubMenu { get; }
         View ActionView { get; }
-        IMenuItem SetTitle(string title);
-        IMenuItem SetTitle(int titleRes);
-        IMenuItem SetVisible(bool visible);
-        IMenuItem SetEnabled(bool enabled);
-        IMenuItem SetChecked(bool isChecked);
-        IMenuItem SetCheckable(bool checkable);
-        IMenuItem SetIcon(int iconRes);
         IMenuItem SetActionView(View view);
         void SetShowAsAction(ShowAsAction actionEnum);
         bool ExpandActionView();
@@ -50,10 +30,6 @@ namespace Android.Views
     internal sealed class MenuImpl : Java.Lang.Object, IMenu
     {
         internal readonly List<MenuItemImpl> Items = new List<MenuItemImpl>();
-
-        public int Size() => Items.Count;
-        public IMenuItem GetItem(int index) => Items[index];
-        public bool HasVisibleItems => Items.Any(i => i.IsVisible);
 
         public IMenuItem FindItem(int id)
         {
@@ -65,18 +41,6 @@ namespace Android.Views
             }
             return null;
         }
-
-        public IMenuItem Add(string title) => Add(0, 0, 0, title);
-
-        public IMenuItem Add(int groupId, int itemId, int order, string title)
-        {
-            var item = new MenuItemImpl { ItemId = itemId, GroupId = groupId, Order = order, TitleFormatted = title };
-            Items.Add(item);
-            return item;
-        }
-
-        public void RemoveItem(int id) => Items.RemoveAll(i => i.ItemId == id);
-        public void Clear() => Items.Clear();
     }
 
     internal sealed class MenuItemImpl : Java.Lang.Object, IMenuItem
@@ -90,20 +54,12 @@ namespace Android.Views
         public bool IsChecked { get; set; }
         public bool IsCheckable { get; set; }
         public bool IsActionViewExpanded { get; private set; }
-        public bool HasSubMenu => SubMenu != null;
         public IMenu SubMenu { get; set; }
         public View ActionView { get; set; }
         public ShowAsAction ShowAsAction { get; set; }
         public string IconName { get; set; }
         internal AndroidX.Core.View.MenuItemCompat.IOnActionExpandListener ExpandListener { get; set; }
 
-        public IMenuItem SetTitle(string title) { TitleFormatted = title; return this; }
-        public IMenuItem SetTitle(int titleRes) { TitleFormatted = Resources.Instance.GetString(titleRes); return this; }
-        public IMenuItem SetVisible(bool visible) { IsVisible = visible; return this; }
-        public IMenuItem SetEnabled(bool enabled) { IsEnabled = enabled; return this; }
-        public IMenuItem SetChecked(bool isChecked) { IsChecked = isChecked; return this; }
-        public IMenuItem SetCheckable(bool checkable) { IsCheckable = checkable; return this; }
-        public IMenuItem SetIcon(int iconRes) { IconName = Resources.NameOf(iconRes); return this; }
         public IMenuItem SetActionView(View view) { ActionView = view; return this; }
         public void SetShowAsAction(ShowAsAction actionEnum) => ShowAsAction = actionEnum;
 

@@ -19,22 +19,16 @@ namespace Android.Views
 
     public enum LayerType
     {
-        None = 0,
         Software = 1,
-        Hardware = 2,
     }
 
     public enum ScrollbarStyles
     {
-        InsideOverlay = 0,
-        InsideInset = 16777216,
         OutsideOverlay = 33554432,
-        OutsideInset = 50331648,
     }
 
     public enum MeasureSpecMode
     {
-        Unspecified = 0,
         Exactly = 1073741824,
         AtMost = -2147483648,
     }
@@ -50,11 +44,6 @@ namespace Android.Views
         CenterVertical = 16,
         CenterHorizontal = 1,
         Center = 17,
-        Start = 8388611,
-        End = 8388613,
-        FillHorizontal = 7,
-        FillVertical = 112,
-        Fill = 119,
     }
 
     public interface IViewParent
@@ -76,10 +65,6 @@ namespace Android.Views
             Attributes = attrs as XmlAttributeSet;
         }
 
-        public View(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs) { }
-
-        public View(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : this(context, attrs) { }
-
         /// <summary>The layout attributes the view was inflated from (null when made in code).</summary>
         internal XmlAttributeSet Attributes { get; set; }
 
@@ -92,10 +77,6 @@ namespace Android.Views
         public bool Clickable { get; set; }
         public bool LongClickable { get; set; }
         public bool Focusable { get; set; }
-        public bool FocusableInTouchMode { get; set; }
-        public bool Selected { get; set; }
-        public bool Activated { get; set; }
-        public float Alpha { get; set; } = 1f;
         public string ContentDescription { get; set; }
         public ScrollbarStyles ScrollBarStyle { get; set; }
         public bool ScrollbarFadingEnabled { get; set; }
@@ -119,8 +100,6 @@ namespace Android.Views
         public int Top { get; internal set; }
         public int Width { get; internal set; }
         public int Height { get; internal set; }
-        public int Right => Left + Width;
-        public int Bottom => Top + Height;
         public int MeasuredWidth { get; private set; }
         public int MeasuredHeight { get; private set; }
         public float TranslationX { get; set; }
@@ -132,8 +111,6 @@ namespace Android.Views
 
         public float GetX() => Left + TranslationX;
         public float GetY() => Top + TranslationY;
-        public void SetX(float x) => TranslationX = x - Left;
-        public void SetY(float y) => TranslationY = y - Top;
 
         public void SetPadding(int left, int top, int right, int bottom)
         {
@@ -152,8 +129,6 @@ namespace Android.Views
             location[1] = (int)y;
         }
 
-        public void GetLocationInWindow(int[] location) => GetLocationOnScreen(location);
-
         protected void SetMeasuredDimension(int measuredWidth, int measuredHeight)
         {
             MeasuredWidth = measuredWidth;
@@ -166,23 +141,8 @@ namespace Android.Views
             SetMeasuredDimension(MeasureSpec.GetSize(widthMeasureSpec), MeasureSpec.GetSize(heightMeasureSpec));
         }
 
-        protected virtual void OnLayout(bool changed, int left, int top, int right, int bottom)
-        {
-        }
-
         protected virtual void OnDraw(Canvas canvas)
         {
-        }
-
-        public virtual void Draw(Canvas canvas) => OnDraw(canvas);
-
-        public void Measure(int widthMeasureSpec, int heightMeasureSpec) => Host.MeasureView(this, MeasureSpec.GetSize(widthMeasureSpec), MeasureSpec.GetSize(heightMeasureSpec));
-
-        public void Layout(int l, int t, int r, int b)
-        {
-            Left = l; Top = t; Width = r - l; Height = b - t;
-            Host.ArrangeChildren(this);
-            OnLayout(true, l, t, r, b);
         }
 
         internal void RunOnMeasure(int w, int h)
@@ -192,17 +152,10 @@ namespace Android.Views
             OnMeasure(MeasureSpec.MakeMeasureSpec(w, MeasureSpecMode.Exactly), MeasureSpec.MakeMeasureSpec(h, MeasureSpecMode.Exactly));
         }
 
-        public void RequestLayout() { }
-        public void Invalidate() { }
-        public void PostInvalidate() { }
-        public bool RequestFocus() { return Focusable || FocusableInTouchMode; }
-        public void ClearFocus() { }
-
         public static class MeasureSpec
         {
             public static int MakeMeasureSpec(int size, MeasureSpecMode mode) => (size & 0x3FFFFFFF) | (int)mode;
             public static int GetSize(int measureSpec) => measureSpec & 0x3FFFFFFF;
-            public static MeasureSpecMode GetMode(int measureSpec) => (MeasureSpecMode)(measureSpec & unchecked((int)0xC0000000));
         }
 
         // ---- tree ----
@@ -234,13 +187,6 @@ namespace Android.Views
 
         internal virtual View FindViewTraversal(int id) => id == Id && id != NoId ? this : null;
 
-        public View FindViewWithTag(Java.Lang.Object tag) => FindViewWithTagTraversal(tag);
-
-        internal virtual View FindViewWithTagTraversal(Java.Lang.Object tag) => Tag != null && tag != null && Tag.ToString() == tag.ToString() ? this : null;
-
-        public bool Post(Action action) { Host.Post(action); return true; }
-        public bool PostDelayed(Action action, long delayMillis) { Host.PostDelayed(action, delayMillis); return true; }
-
         // ---- background ----
         Android.Graphics.Drawables.Drawable background;
         public Android.Graphics.Drawables.Drawable Background
@@ -258,36 +204,11 @@ namespace Android.Views
             BackgroundColor = color;
         }
 
-        public void SetBackgroundResource(int resid) => Background = resid == 0 ? null : Context.Resources.GetDrawable(resid);
-
-        public void SetBackgroundDrawable(Android.Graphics.Drawables.Drawable d) => Background = d;
-
         // ---- events ----
         public event EventHandler Click;
-        public event EventHandler<LongClickEventArgs> LongClick;
         public event EventHandler<TouchEventArgs> Touch;
-        public event EventHandler<FocusChangeEventArgs> FocusChange;
 
-        internal bool HasClickHandler => Click != null || clickListener != null;
-
-        IOnClickListener clickListener;
-
-        public void SetOnClickListener(IOnClickListener l)
-        {
-            clickListener = l;
-            Clickable = true;
-        }
-
-        public interface IOnClickListener
-        {
-            void OnClick(View v);
-        }
-
-        public class LongClickEventArgs : EventArgs
-        {
-            public LongClickEventArgs(bool handled) { Handled = handled; }
-            public bool Handled { get; set; }
-        }
+        internal bool HasClickHandler => Click != null;
 
         public class TouchEventArgs : EventArgs
         {
@@ -296,26 +217,11 @@ namespace Android.Views
             public MotionEvent Event { get; }
         }
 
-        public class FocusChangeEventArgs : EventArgs
-        {
-            public FocusChangeEventArgs(bool hasFocus) { HasFocus = hasFocus; }
-            public bool HasFocus { get; }
-        }
-
         public virtual bool PerformClick()
         {
             bool handled = false;
-            if (clickListener != null) { clickListener.OnClick(this); handled = true; }
             if (Click != null) { Click(this, EventArgs.Empty); handled = true; }
             return handled;
-        }
-
-        public virtual bool PerformLongClick()
-        {
-            if (LongClick == null) return false;
-            var e = new LongClickEventArgs(true);
-            LongClick(this, e);
-            return e.Handled;
         }
 
         /// <summary>A touch event: the Touch handlers first (Handled stops it), then OnTouchEvent.</summary>
@@ -343,8 +249,6 @@ namespace Android.Views
         public virtual void OnDeviceRefresh()
         {
         }
-
-        public static View Inflate(Context context, int resource, ViewGroup root) => LayoutInflater.From(context).Inflate(resource, root);
 
         public override string ToString() => GetType().Name + (Id != NoId ? "{" + Host.IdName(Id) + "}" : "");
     }

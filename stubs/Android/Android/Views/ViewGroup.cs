@@ -12,22 +12,14 @@ namespace Android.Views
 
         public ViewGroup(Context context) : base(context) { }
         public ViewGroup(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public ViewGroup(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-        public ViewGroup(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs) { }
 
         public virtual int ChildCount => Children.Count;
 
         public virtual View GetChildAt(int index) => index >= 0 && index < Children.Count ? Children[index] : null;
 
-        public int IndexOfChild(View child) => Children.IndexOf(child);
-
         public virtual void AddView(View child) => AddView(child, -1, child.LayoutParameters);
 
-        public virtual void AddView(View child, int index) => AddView(child, index, child.LayoutParameters);
-
         public virtual void AddView(View child, LayoutParams lp) => AddView(child, -1, lp);
-
-        public virtual void AddView(View child, int width, int height) => AddView(child, -1, new LayoutParams(width, height));
 
         public virtual void AddView(View child, int index, LayoutParams lp)
         {
@@ -47,8 +39,6 @@ namespace Android.Views
                 child.Parent = null;
         }
 
-        public void RemoveViewAt(int index) => RemoveView(Children[index]);
-
         public virtual void RemoveAllViews()
         {
             foreach (var c in Children) c.Parent = null;
@@ -61,18 +51,6 @@ namespace Android.Views
             foreach (var c in Children.ToList())
             {
                 var v = c.FindViewTraversal(id);
-                if (v != null) return v;
-            }
-            return null;
-        }
-
-        internal override View FindViewWithTagTraversal(Java.Lang.Object tag)
-        {
-            var self = base.FindViewWithTagTraversal(tag);
-            if (self != null) return self;
-            foreach (var c in Children.ToList())
-            {
-                var v = c.FindViewWithTagTraversal(tag);
                 if (v != null) return v;
             }
             return null;
@@ -103,12 +81,9 @@ namespace Android.Views
         public partial class LayoutParams : Java.Lang.Object
         {
             public const int MatchParent = -1;
-            public const int FillParent = -1;
             public const int WrapContent = -2;
 
             public LayoutParams(int width, int height) { Width = width; Height = height; }
-            public LayoutParams(LayoutParams source) { Width = source.Width; Height = source.Height; }
-            public LayoutParams(Context c, IAttributeSet attrs) { }
 
             public int Width { get; set; }
             public int Height { get; set; }
@@ -117,20 +92,11 @@ namespace Android.Views
         public partial class MarginLayoutParams : LayoutParams
         {
             public MarginLayoutParams(int width, int height) : base(width, height) { }
-            public MarginLayoutParams(LayoutParams source) : base(source)
-            {
-                if (source is MarginLayoutParams m) { LeftMargin = m.LeftMargin; TopMargin = m.TopMargin; RightMargin = m.RightMargin; BottomMargin = m.BottomMargin; }
-            }
 
             public int LeftMargin { get; set; }
             public int TopMargin { get; set; }
             public int RightMargin { get; set; }
             public int BottomMargin { get; set; }
-
-            public void SetMargins(int left, int top, int right, int bottom)
-            {
-                LeftMargin = left; TopMargin = top; RightMargin = right; BottomMargin = bottom;
-            }
         }
     }
 }

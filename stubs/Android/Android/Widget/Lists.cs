@@ -5,66 +5,29 @@ using System.Collections.Generic;
 using System.Linq;
 using Android.Content;
 using Android.Content.Res;
-using Android.Database;
 using Android.Util;
 using Android.Views;
 using AndroidHost;
-
-namespace Android.Database
-{
-    public abstract partial class DataSetObserver : Java.Lang.Object
-    {
-        public virtual void OnChanged() { }
-        public virtual void OnInvalidated() { }
-    }
-}
 
 namespace Android.Widget
 {
     public interface IAdapter
     {
         int Count { get; }
-        Java.Lang.Object GetItem(int position);
         long GetItemId(int position);
         View GetView(int position, View convertView, ViewGroup parent);
-        bool HasStableIds { get; }
-        bool IsEmpty { get; }
-        int ViewTypeCount { get; }
-        int GetItemViewType(int position);
-        void RegisterDataSetObserver(DataSetObserver observer);
-        void UnregisterDataSetObserver(DataSetObserver observer);
     }
 
     public interface IListAdapter : IAdapter
     {
-        bool AreAllItemsEnabled();
-        bool IsEnabled(int position);
     }
 
     public abstract partial class BaseAdapter : Java.Lang.Object, IListAdapter
     {
-        readonly List<DataSetObserver> observers = new List<DataSetObserver>();
-
         public abstract int Count { get; }
         public abstract Java.Lang.Object GetItem(int position);
         public abstract long GetItemId(int position);
         public abstract View GetView(int position, View convertView, ViewGroup parent);
-        public virtual bool HasStableIds => false;
-        public virtual bool IsEmpty => Count == 0;
-        public virtual int ViewTypeCount => 1;
-        public virtual int GetItemViewType(int position) => 0;
-        public virtual bool AreAllItemsEnabled() => true;
-        public virtual bool IsEnabled(int position) => true;
-        public virtual void RegisterDataSetObserver(DataSetObserver observer) => observers.Add(observer);
-        public virtual void UnregisterDataSetObserver(DataSetObserver observer) => observers.Remove(observer);
-        public virtual void NotifyDataSetChanged() { foreach (var o in observers.ToList()) o.OnChanged(); }
-        public virtual void NotifyDataSetInvalidated() { foreach (var o in observers.ToList()) o.OnInvalidated(); }
-    }
-
-    public abstract partial class BaseAdapter<T> : BaseAdapter
-    {
-        public abstract T this[int position] { get; }
-        public override Java.Lang.Object GetItem(int position) => Java.Lang.Boxing.Box(this[position]);
     }
 
     /// <summary>Rows of text in a TextView layout (a framework layout, or the app's with a text1 view or a TextView root).</summary>
@@ -75,16 +38,11 @@ namespace Android.Widget
         readonly List<object> items = new List<object>();
 
         public ArrayAdapter(Context context, int resource) { this.context = context; this.resource = resource; }
-        public ArrayAdapter(Context context, int resource, IList<Java.Lang.Object> objects) : this(context, resource) { items.AddRange(objects); }
-        public ArrayAdapter(Context context, int resource, Java.Lang.Object[] objects) : this(context, resource) { items.AddRange(objects); }
         internal ArrayAdapter(Context context, int resource, IEnumerable<object> objects) : this(context, resource) { items.AddRange(objects); }
 
         public override int Count => items.Count;
         public override Java.Lang.Object GetItem(int position) => Java.Lang.Boxing.Box(items[position]);
-        internal object ItemAt(int position) => items[position];
         public override long GetItemId(int position) => position;
-        public void Add(Java.Lang.Object item) { items.Add(item); NotifyDataSetChanged(); }
-        public void Clear() { items.Clear(); NotifyDataSetChanged(); }
 
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
@@ -93,14 +51,6 @@ namespace Android.Widget
             if (text != null) text.Text = items[position]?.ToString();
             return view;
         }
-    }
-
-    public partial class ArrayAdapter<T> : ArrayAdapter
-    {
-        public ArrayAdapter(Context context, int resource) : base(context, resource) { }
-        public ArrayAdapter(Context context, int resource, IList<T> objects) : base(context, resource, objects.Cast<object>()) { }
-        public ArrayAdapter(Context context, int resource, T[] objects) : base(context, resource, objects.Cast<object>()) { }
-        public new T GetItem(int position) => (T)ItemAt(position);
     }
 
     public enum ChoiceMode
@@ -117,8 +67,6 @@ namespace Android.Widget
         protected AdapterView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public event EventHandler<ItemClickEventArgs> ItemClick;
-        public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
-        public event EventHandler<ItemSelectedEventArgs> ItemSelected;
 
         public virtual bool PerformItemClick(View view, int position, long id)
         {
@@ -127,36 +75,9 @@ namespace Android.Widget
             return true;
         }
 
-        internal bool PerformItemLongClick(View view, int position, long id)
-        {
-            if (ItemLongClick == null) return false;
-            var e = new ItemLongClickEventArgs(true, this, view, position, id);
-            ItemLongClick(this, e);
-            return e.Handled;
-        }
-
         public class ItemClickEventArgs : EventArgs
         {
             public ItemClickEventArgs(AdapterView parent, View view, int position, long id) { Parent = parent; View = view; Position = position; Id = id; }
-            public AdapterView Parent { get; }
-            public View View { get; }
-            public int Position { get; }
-            public long Id { get; }
-        }
-
-        public class ItemLongClickEventArgs : EventArgs
-        {
-            public ItemLongClickEventArgs(bool handled, AdapterView parent, View view, int position, long id) { Handled = handled; Parent = parent; View = view; Position = position; Id = id; }
-            public bool Handled { get; set; }
-            public AdapterView Parent { get; }
-            public View View { get; }
-            public int Position { get; }
-            public long Id { get; }
-        }
-
-        public class ItemSelectedEventArgs : EventArgs
-        {
-            public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id) { Parent = parent; View = view; Position = position; Id = id; }
             public AdapterView Parent { get; }
             public View View { get; }
             public int Position { get; }
@@ -173,35 +94,21 @@ namespace Android.Widget
         bool dirty = true;
         readonly SparseBooleanArray checkStates = new SparseBooleanArray();
 
-        sealed class Observer : DataSetObserver
-        {
-            readonly AbsListView list;
-            public Observer(AbsListView list) { this.list = list; }
-            public override void OnChanged() => list.dirty = true;
-            public override void OnInvalidated() => list.dirty = true;
-        }
-
         public virtual IListAdapter Adapter
         {
             get => adapter;
             set
             {
-                adapter?.UnregisterDataSetObserver(observerInstance);
                 adapter = value;
-                adapter?.RegisterDataSetObserver(observerInstance);
                 ClearRows();
                 dirty = true;
                 if (ChoiceMode == ChoiceMode.None) checkStates.Clear();
             }
         }
 
-        Observer observerField;
-        Observer observerInstance => observerField ?? (observerField = new Observer(this));
-
         public ChoiceMode ChoiceMode { get; set; }
         public int CheckedItemPosition => ChoiceMode == ChoiceMode.Single && checkStates.Size() > 0 && checkStates.ValueAt(0) ? checkStates.KeyAt(0) : -1;
         public SparseBooleanArray CheckedItemPositions => ChoiceMode == ChoiceMode.None ? null : checkStates;
-        public int CheckedItemCount => Enumerable.Range(0, checkStates.Size()).Count(i => checkStates.ValueAt(i));
         public int Count => adapter?.Count ?? 0;
 
         public bool IsItemChecked(int position) => checkStates.Get(position);
@@ -233,8 +140,6 @@ namespace Android.Widget
         }
 
         public void InvalidateViews() => dirty = true;
-        public void SmoothScrollToPosition(int position) { }
-        public void SetSelection(int position) { }
 
         void ClearRows()
         {
@@ -325,7 +230,6 @@ namespace Android.Widget
     {
         public ListView(Context context) : base(context) { }
         public ListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public ListView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
     }
 
     public partial class GridView : AbsListView
@@ -335,7 +239,6 @@ namespace Android.Widget
         public GridView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
 
         public int NumColumns { get; set; } = 1;
-        public void SetNumColumns(int numColumns) => NumColumns = numColumns;
 
         internal override int Columns => NumColumns > 0 ? NumColumns : 1;
 

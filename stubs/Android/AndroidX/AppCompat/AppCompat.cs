@@ -18,8 +18,6 @@ namespace AndroidX.AppCompat.App
             SupportActionBar = toolbar == null ? null : new ActionBar(this, toolbar);
         }
 
-        public void SupportInvalidateOptionsMenu() => InvalidateOptionsMenu();
-
         /// <summary>The up button: back to the parent activity (this one finishes).</summary>
         public virtual bool OnSupportNavigateUp()
         {
@@ -55,19 +53,12 @@ namespace AndroidX.AppCompat.App
         }
 
         public string Title { get => Toolbar.Title; set => Toolbar.Title = value; }
-        public string Subtitle { get => Toolbar.Subtitle; set => Toolbar.Subtitle = value; }
-        public bool IsShowing => Toolbar.Visibility == ViewStates.Visible;
         internal bool DisplayHomeAsUp { get; private set; }
         internal string HomeIndicator { get; private set; }
 
         public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) => DisplayHomeAsUp = showHomeAsUp;
         public void SetHomeButtonEnabled(bool enabled) { }
-        public void SetDisplayShowHomeEnabled(bool showHome) { }
-        public void SetDisplayShowTitleEnabled(bool showTitle) { }
         public void SetHomeAsUpIndicator(int resId) => HomeIndicator = Android.Content.Res.Resources.NameOf(resId);
-        public void SetTitle(int resId) => Title = activity.Resources.GetString(resId);
-        public void Show() => Toolbar.Visibility = ViewStates.Visible;
-        public void Hide() => Toolbar.Visibility = ViewStates.Gone;
     }
 
     public partial class AlertDialog : Android.App.AlertDialog
@@ -79,30 +70,10 @@ namespace AndroidX.AppCompat.App
             readonly Android.App.AlertDialog.Builder inner;
 
             public Builder(Context context) { inner = new Android.App.AlertDialog.Builder(context); }
-            public Builder(Context context, int themeResId) : this(context) { }
 
-            public Context Context => inner.Context;
-            public Builder SetTitle(string title) { inner.SetTitle(title); return this; }
             public Builder SetTitle(int titleId) { inner.SetTitle(titleId); return this; }
-            public Builder SetMessage(string message) { inner.SetMessage(message); return this; }
-            public Builder SetMessage(int messageId) { inner.SetMessage(messageId); return this; }
-            public Builder SetIcon(int iconId) => this;
-            public Builder SetCancelable(bool cancelable) { inner.SetCancelable(cancelable); return this; }
-            public Builder SetView(View view) { inner.SetView(view); return this; }
-            public Builder SetView(int layoutResId) { inner.SetView(layoutResId); return this; }
-            public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { inner.SetItems(items, handler); return this; }
-            public Builder SetItems(int itemsId, EventHandler<DialogClickEventArgs> handler) { inner.SetItems(itemsId, handler); return this; }
             public Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler) { inner.SetSingleChoiceItems(items, checkedItem, handler); return this; }
-            public Builder SetSingleChoiceItems(int itemsId, int checkedItem, EventHandler<DialogClickEventArgs> handler) { inner.SetSingleChoiceItems(itemsId, checkedItem, handler); return this; }
-            public Builder SetMultiChoiceItems(string[] items, bool[] checkedItems, IDialogInterfaceOnMultiChoiceClickListener listener) { inner.SetMultiChoiceItems(items, checkedItems, listener); return this; }
-            public Builder SetMultiChoiceItems(string[] items, bool[] checkedItems, EventHandler<DialogMultiChoiceClickEventArgs> handler) { inner.SetMultiChoiceItems(items, checkedItems, handler); return this; }
-            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { inner.SetPositiveButton(text, handler); return this; }
             public Builder SetPositiveButton(int textId, EventHandler<DialogClickEventArgs> handler) { inner.SetPositiveButton(textId, handler); return this; }
-            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { inner.SetNegativeButton(text, handler); return this; }
-            public Builder SetNegativeButton(int textId, EventHandler<DialogClickEventArgs> handler) { inner.SetNegativeButton(textId, handler); return this; }
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { inner.SetNeutralButton(text, handler); return this; }
-            public Builder SetNeutralButton(int textId, EventHandler<DialogClickEventArgs> handler) { inner.SetNeutralButton(textId, handler); return this; }
-            public Builder SetOnDismissListener(IDialogInterfaceOnDismissListener listener) { inner.SetOnDismissListener(listener); return this; }
 
             public AlertDialog Create()
             {
@@ -125,16 +96,12 @@ namespace AndroidX.AppCompat.Widget
 {
     public partial class Toolbar : ViewGroup
     {
-        public Toolbar(Context context) : base(context) { }
         public Toolbar(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public Toolbar(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
 
         public string Title { get; set; }
-        public string Subtitle { get; set; }
         internal string NavigationIcon { get; private set; }
 
         public void SetNavigationIcon(int resId) => NavigationIcon = Android.Content.Res.Resources.NameOf(resId);
-        public void SetTitle(int resId) => Title = Context.Resources.GetString(resId);
 
         public event EventHandler<NavigationClickEventArgs> NavigationClick;
 

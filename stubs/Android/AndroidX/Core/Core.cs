@@ -11,7 +11,6 @@ namespace AndroidX.Core.View
     public static partial class GravityCompat
     {
         public const int Start = 8388611;
-        public const int End = 8388613;
     }
 
     public partial class MenuItemCompat : Java.Lang.Object
@@ -26,16 +25,11 @@ namespace AndroidX.Core.View
 
         public static IMenuItem SetActionView(IMenuItem item, Android.Views.View view) => item.SetActionView(view);
 
-        public static Android.Views.View GetActionView(IMenuItem item) => item.ActionView;
-
         public static IMenuItem SetOnActionExpandListener(IMenuItem item, IOnActionExpandListener listener)
         {
             if (item is MenuItemImpl m) m.ExpandListener = listener;
             return item;
         }
-
-        public static bool ExpandActionView(IMenuItem item) => item.ExpandActionView();
-        public static bool CollapseActionView(IMenuItem item) => item.CollapseActionView();
     }
 }
 
@@ -44,7 +38,6 @@ namespace AndroidX.Core.Content
     public partial class ContextCompat : Java.Lang.Object
     {
         public static int GetColor(Context context, int id) => context.Resources.GetColor(id).ToArgb();
-        public static Android.Graphics.Drawables.Drawable GetDrawable(Context context, int id) => context.Resources.GetDrawable(id);
         public static Permission CheckSelfPermission(Context context, string permission) => Permission.Granted;
     }
 }

@@ -11,9 +11,7 @@ namespace AndroidX.DrawerLayout.Widget
 {
     public partial class DrawerLayout : ViewGroup
     {
-        public DrawerLayout(Context context) : base(context) { }
         public DrawerLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public DrawerLayout(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
 
         View openDrawer;
 
@@ -40,9 +38,6 @@ namespace AndroidX.DrawerLayout.Widget
             DrawerOpened?.Invoke(this, new DrawerOpenedEventArgs(drawerView));
         }
 
-        public void CloseDrawer(int gravity) => CloseDrawers();
-        public void CloseDrawer(View drawerView) => CloseDrawers();
-
         public void CloseDrawers()
         {
             if (openDrawer == null) return;
@@ -51,8 +46,6 @@ namespace AndroidX.DrawerLayout.Widget
             DrawerClosed?.Invoke(this, new DrawerClosedEventArgs(d));
         }
 
-        public bool IsDrawerOpen(int gravity) => openDrawer != null && openDrawer == DrawerFor(gravity);
-        public bool IsDrawerOpen(View drawer) => openDrawer == drawer;
         internal View OpenDrawerView => openDrawer;
 
         /// <summary>Closed drawers are off the screen: they take no touches and are not shown.</summary>
@@ -99,7 +92,6 @@ namespace AndroidX.DrawerLayout.Widget
         public new partial class LayoutParams : MarginLayoutParams
         {
             public LayoutParams(int width, int height) : base(width, height) { }
-            public int Gravity { get; set; }
         }
     }
 }

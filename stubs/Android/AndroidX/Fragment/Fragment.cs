@@ -15,12 +15,8 @@ namespace AndroidX.Fragment.App
         internal override bool IsSupport => true;
 
         public FragmentActivity Activity => HostActivity as FragmentActivity;
-        public FragmentActivity RequireActivity() => Activity ?? throw new Java.Lang.IllegalStateException("Fragment " + GetType().Name + " not attached to an activity.");
-        public Context RequireContext() => RequireActivity();
         public FragmentManager FragmentManager => Manager == null ? null : new FragmentManager(Manager);
-        public FragmentManager ParentFragmentManager => FragmentManager;
         public FragmentManager ChildFragmentManager => new FragmentManager(ChildHost);
-        public Fragment ParentFragment => Manager?.Parent as Fragment;
     }
 
     public partial class FragmentActivity : Android.App.Activity
@@ -60,10 +56,7 @@ namespace AndroidX.Fragment.App
         public Fragment FindFragmentById(int id) => Host.FindById(id) as Fragment;
         public Fragment FindFragmentByTag(string tag) => Host.FindByTag(tag) as Fragment;
         public int BackStackEntryCount => Host.BackStack.Count;
-        public IList<Fragment> Fragments => Host.Added.ConvertAll(f => f as Fragment).FindAll(f => f != null);
         public void PopBackStack() => Host.PopBackStack();
-        public bool PopBackStackImmediate() => Host.PopBackStackImmediate();
-        public bool ExecutePendingTransactions() => true;
     }
 
     public partial class FragmentTransaction : Java.Lang.Object
@@ -78,20 +71,12 @@ namespace AndroidX.Fragment.App
             return this;
         }
 
-        public FragmentTransaction Add(int containerViewId, Fragment fragment) => Op("add", fragment, containerViewId, null);
-        public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) => Op("add", fragment, containerViewId, tag);
         public FragmentTransaction Add(Fragment fragment, string tag) => Op("add", fragment, 0, tag);
         public FragmentTransaction Replace(int containerViewId, Fragment fragment) => Op("replace", fragment, containerViewId, null);
-        public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag) => Op("replace", fragment, containerViewId, tag);
         public FragmentTransaction Remove(Fragment fragment) => Op("remove", fragment, 0, null);
-        public FragmentTransaction Hide(Fragment fragment) => Op("hide", fragment, 0, null);
-        public FragmentTransaction Show(Fragment fragment) => Op("show", fragment, 0, null);
         public FragmentTransaction AddToBackStack(string name) { Record.AddToBackStack = true; Record.Name = name; return this; }
-        public FragmentTransaction SetTransition(int transit) => this;
         public int Commit() { host.Commit(Record, false); return 0; }
         public int CommitAllowingStateLoss() { host.Commit(Record, false); return 0; }
-        public void CommitNow() => host.Commit(Record, true);
-        public void CommitNowAllowingStateLoss() => host.Commit(Record, true);
     }
 
     public partial class DialogFragment : Fragment
@@ -103,10 +88,8 @@ namespace AndroidX.Fragment.App
 
         public void SetStyle(int style, int theme) => Style = style;
         public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => new Dialog(Activity);
-        public virtual void Show(FragmentManager manager, string tag) => manager.BeginTransaction().Add(this, tag).Commit();
         public virtual int Show(FragmentTransaction transaction, string tag) => transaction.Add(this, tag).Commit();
         public virtual void Dismiss() => DialogFragments.Dismiss(this, Manager);
-        public virtual void DismissAllowingStateLoss() => Dismiss();
         public virtual void OnDismiss(IDialogInterface dialog) { }
         public virtual void OnCancel(IDialogInterface dialog) { }
 

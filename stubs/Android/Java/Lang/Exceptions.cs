@@ -24,10 +24,4 @@ namespace Java.Lang
         public IllegalStateException() { }
         public IllegalStateException(string message) : base(message) { }
     }
-
-    public partial class IllegalArgumentException : RuntimeException
-    {
-        public IllegalArgumentException() { }
-        public IllegalArgumentException(string message) : base(message) { }
-    }
 }

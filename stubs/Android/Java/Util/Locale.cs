@@ -9,10 +9,6 @@ namespace Java.Util
     {
         readonly CultureInfo culture;
 
-        public Locale(string language) : this(language, "")
-        {
-        }
-
         public Locale(string language, string country)
         {
             Language = (language ?? "").ToLowerInvariant();
@@ -43,10 +39,6 @@ namespace Java.Util
         public string Language { get; }
         public string Country { get; }
         public string ISO3Language => culture.Name.Length == 0 ? Language : culture.ThreeLetterISOLanguageName;
-        public string ISO3Country => Country.Length == 0 ? "" : new RegionInfo(Country).ThreeLetterISORegionName;
-        public string DisplayLanguage => culture.Name.Length == 0 ? Language : (culture.IsNeutralCulture ? culture : culture.Parent).EnglishName;
-        public string DisplayCountry => Country.Length == 0 ? "" : new RegionInfo(Country).EnglishName;
-        public string DisplayName => culture.Name.Length == 0 ? Language : culture.EnglishName;
 
         public static string[] GetISOLanguages()
         {

@@ -8,9 +8,6 @@ namespace Microsoft.AppCenter
 {
     public static partial class AppCenter
     {
-        public static void Start(string appSecret, params Type[] services) =>
-            AndroidHost.Host.Print("appcenter: started " + string.Join(", ", services.Select(s => s.Name)));
-
         internal static string Show(IDictionary<string, string> properties) =>
             properties == null || properties.Count == 0 ? "" : " {" + string.Join(", ", properties.Select(kv => kv.Key + "=" + kv.Value)) + "}";
     }
@@ -20,8 +17,6 @@ namespace Microsoft.AppCenter.Analytics
 {
     public partial class Analytics
     {
-        public static void TrackEvent(string name, IDictionary<string, string> properties = null) =>
-            AndroidHost.Host.Print("appcenter event: " + name + AppCenter.Show(properties));
     }
 }
 

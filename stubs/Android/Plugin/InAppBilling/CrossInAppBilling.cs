@@ -19,10 +19,6 @@ namespace Plugin.InAppBilling
     public enum PurchaseState
     {
         Purchased,
-        Canceled,
-        Refunded,
-        PaymentPending,
-        Unknown
     }
 
     public enum PurchaseError
@@ -68,7 +64,6 @@ namespace Plugin.InAppBilling
 
     public interface IInAppBillingVerifyPurchase
     {
-        Task<bool> VerifyPurchase(string signedData, string signature, string productId = null, string transactionId = null);
     }
 
     public interface IInAppBilling

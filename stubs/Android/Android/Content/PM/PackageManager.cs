@@ -36,7 +36,5 @@ namespace Android.Content.PM
     [Flags]
     public enum PackageInfoFlags
     {
-        MetaData = 128,
-        Activities = 1,
     }
 }

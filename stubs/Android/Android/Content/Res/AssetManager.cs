@@ -13,11 +13,5 @@ namespace Android.Content.Res
         {
             return File.OpenRead(Path.Combine(Host.AppDir, "Assets", fileName));
         }
-
-        public string[] List(string path)
-        {
-            var dir = Path.Combine(Host.AppDir, "Assets", path);
-            return Directory.Exists(dir) ? Directory.GetFileSystemEntries(dir).Select(Path.GetFileName).ToArray() : new string[0];
-        }
     }
 }

@@ -17,20 +17,13 @@ namespace Android.Content.Res
 {
     public enum Orientation
     {
-        Undefined = 0,
         Portrait = 1,
         Landscape = 2,
-        Square = 3,
     }
 
     public partial class Configuration : Java.Lang.Object
     {
         public Orientation Orientation { get; set; } = Orientation.Portrait;
-        public Java.Util.Locale Locale { get; set; } = Java.Util.Locale.Default;
-        public int ScreenWidthDp { get; set; } = 411;
-        public int ScreenHeightDp { get; set; } = 731;
-        public int DensityDpi { get; set; } = 420;
-        public float FontScale { get; set; } = 1f;
     }
 
     public partial class Resources : Java.Lang.Object
@@ -39,7 +32,6 @@ namespace Android.Content.Res
         static readonly DisplayMetrics metrics = new DisplayMetrics();
         static readonly Configuration configuration = new Configuration();
 
-        public static Resources System => Instance;
         public DisplayMetrics DisplayMetrics => metrics;
         public Configuration Configuration => configuration;
 
@@ -136,8 +128,6 @@ namespace Android.Content.Res
         }
 
         public string GetResourceEntryName(int resid) => TryName(resid, out _, out var n) ? n.Replace("android:", "") : throw new NotFoundException("Resource ID #0x" + resid.ToString("x"));
-        public string GetResourceTypeName(int resid) => TryName(resid, out var t, out _) ? t : throw new NotFoundException("Resource ID #0x" + resid.ToString("x"));
-        public string GetResourceName(int resid) => (TryName(resid, out var t, out var n) && n.StartsWith("android:") ? "android:" + t + "/" + n.Substring(8) : Host.PackageName + ":" + t + "/" + n);
 
         // ---- values ----
         static Dictionary<string, XElement> values;
@@ -217,17 +207,7 @@ namespace Android.Content.Res
 
         public string GetString(int id) => ResolveText(Unescape(Value(id, "string").Value));
 
-        public string GetString(int id, params object[] formatArgs) => JavaFormat(GetString(id), formatArgs);
-
-        public string GetText(int id) => GetString(id);
-
         public string[] GetStringArray(int id) => Value(id, "array").Elements("item").Select(i => ResolveText(Unescape(i.Value))).ToArray();
-
-        public int[] GetIntArray(int id) => GetStringArray(id).Select(s => int.Parse(s, CultureInfo.InvariantCulture)).ToArray();
-
-        public int GetInteger(int id) => int.Parse(Value(id, "integer").Value.Trim(), CultureInfo.InvariantCulture);
-
-        public bool GetBoolean(int id) => Value(id, "bool").Value.Trim() == "true";
 
         public float GetDimension(int id)
         {
@@ -255,8 +235,6 @@ namespace Android.Content.Res
 
         public Android.Graphics.Color GetColor(int id) => ParseColor(Value(id, "color").Value.Trim());
 
-        public Android.Graphics.Color GetColor(int id, Theme theme) => GetColor(id);
-
         internal Android.Graphics.Color ParseColor(string text)
         {
             if (text.StartsWith("@color/") || text.StartsWith("@android:color/"))
@@ -278,8 +256,6 @@ namespace Android.Content.Res
             DrawableNames.AddOrUpdate(d, NameOf(id) ?? "");
             return d;
         }
-
-        public Android.Graphics.Drawables.Drawable GetDrawable(int id, Theme theme) => GetDrawable(id);
 
         /// <summary>The resource names of drawables made by GetDrawable (for the screen dump).</summary>
         internal static readonly ConditionalWeakTable<object, string> DrawableNames =
@@ -308,49 +284,6 @@ namespace Android.Content.Res
                 }
                 return doc;
             }
-        }
-
-        /// <summary>java.util.Formatter's %s, %d, %f, %x, %1$s ... with .NET's invariant culture.</summary>
-        internal static string JavaFormat(string format, object[] args)
-        {
-            if (format == null || args == null || args.Length == 0) return format;
-            int next = 0;
-            return Regex.Replace(format, @"%(?:(\d+)\$)?([-#+ 0,(]*)(\d+)?(?:\.(\d+))?([sSdfeExXcbn%])", m =>
-            {
-                var conv = m.Groups[5].Value;
-                if (conv == "%") return "%";
-                if (conv == "n") return "\n";
-                int index = m.Groups[1].Success ? int.Parse(m.Groups[1].Value) - 1 : next++;
-                object arg = index < args.Length ? args[index] : null;
-                if (arg is Java.Lang.Integer ji) arg = ji.IntValue;
-                else if (arg is Java.Lang.Long jl) arg = jl.LongValue;
-                else if (arg is Java.Lang.Double jd) arg = jd.DoubleValue;
-                else if (arg is Java.Lang.Boolean jb) arg = jb.BooleanValue;
-                else if (arg is Java.Lang.Object jo) arg = jo.ToString();
-                string s;
-                int precision = m.Groups[4].Success ? int.Parse(m.Groups[4].Value) : -1;
-                switch (conv)
-                {
-                    case "d": s = Convert.ToInt64(arg, CultureInfo.InvariantCulture).ToString(m.Groups[2].Value.Contains(",") ? "N0" : "D", CultureInfo.InvariantCulture); break;
-                    case "f": s = Convert.ToDouble(arg, CultureInfo.InvariantCulture).ToString("F" + (precision < 0 ? 6 : precision), CultureInfo.InvariantCulture); break;
-                    case "e": case "E": s = Convert.ToDouble(arg, CultureInfo.InvariantCulture).ToString((conv == "e" ? "e" : "E") + (precision < 0 ? 6 : precision), CultureInfo.InvariantCulture); break;
-                    case "x": case "X": s = Convert.ToInt64(arg, CultureInfo.InvariantCulture).ToString(conv, CultureInfo.InvariantCulture); break;
-                    case "b": s = arg is bool b ? (b ? "true" : "false") : (arg != null ? "true" : "false"); break;
-                    case "c": s = arg?.ToString(); break;
-                    default: s = arg == null ? "null" : Convert.ToString(arg, CultureInfo.InvariantCulture); if (precision >= 0 && s.Length > precision) s = s.Substring(0, precision); break;
-                }
-                if (conv == "S") s = s.ToUpperInvariant();
-                if (m.Groups[3].Success)
-                {
-                    int width = int.Parse(m.Groups[3].Value);
-                    s = m.Groups[2].Value.Contains("-") ? s.PadRight(width) : s.PadLeft(width, m.Groups[2].Value.Contains("0") ? '0' : ' ');
-                }
-                return s;
-            });
-        }
-
-        public partial class Theme : Java.Lang.Object
-        {
         }
 
         public class NotFoundException : Exception

@@ -3,6 +3,5 @@ namespace Android.Database.Sqlite
 {
     public partial class SQLiteDatabase : Java.Lang.Object
     {
-        public const int OpenReadonly = 1;
     }
 }

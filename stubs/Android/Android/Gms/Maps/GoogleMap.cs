@@ -161,13 +161,6 @@ namespace Android.Gms.Maps
 
         internal void RemoveShape(Java.Lang.Object shape) => shapes.Remove(shape);
 
-        public void Clear()
-        {
-            ShownInfoWindowMarker = null;
-            ShownInfoWindow = null;
-            shapes.Clear();
-        }
-
         public void MoveCamera(CameraUpdate update) => SetCamera(update.Apply(CameraPosition));
 
         /// <summary>No animation is played: the camera gets there at once.</summary>

@@ -22,7 +22,6 @@ namespace AndroidX.Core.App
             public Builder SetContentText(string text) { n.Text = text; return this; }
             public Builder SetAutoCancel(bool autoCancel) { n.AutoCancel = autoCancel; return this; }
             public Builder SetContentIntent(PendingIntent intent) { n.ContentIntent = intent; return this; }
-            public Builder SetSound(Android.Net.Uri sound) { n.Sound = sound; return this; }
 
             public Notification Build() => new Notification
             {

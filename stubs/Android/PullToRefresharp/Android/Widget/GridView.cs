@@ -8,15 +8,7 @@ namespace PullToRefresharp.Android.Widget
 {
     public partial class GridView : global::Android.Widget.GridView
     {
-        public GridView(Context context) : base(context)
-        {
-        }
-
         public GridView(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
-
-        public GridView(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle)
         {
         }
 

@@ -28,7 +28,5 @@ namespace Android.Gms.Maps.Model
                 throw new System.ArgumentNullException(nameof(image));
             return new BitmapDescriptor(image.ToString());
         }
-
-        public static BitmapDescriptor DefaultMarker() => new BitmapDescriptor("default marker");
     }
 }

@@ -16,7 +16,6 @@ namespace Android.Gms.Maps.Model
         public MarkerOptions SetSnippet(string snippet) { Snippet = snippet; return this; }
         public MarkerOptions SetIcon(BitmapDescriptor icon) { Icon = icon; return this; }
         public MarkerOptions Anchor(float u, float v) { AnchorU = u; AnchorV = v; return this; }
-        public MarkerOptions Visible(bool visible) { IsVisible = visible; return this; }
     }
 
     public sealed partial class Marker : Java.Lang.Object
@@ -39,7 +38,6 @@ namespace Android.Gms.Maps.Model
         public LatLng Position { get; set; }
         public string Title { get; set; }
         public string Snippet { get; set; }
-        public Java.Lang.Object Tag { get; set; }
 
         /// <summary>The icon shown (null: the default marker).</summary>
         internal BitmapDescriptor Icon { get; private set; }

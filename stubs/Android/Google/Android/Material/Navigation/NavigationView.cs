@@ -11,15 +11,11 @@ namespace Google.Android.Material.Navigation
 {
     public partial class NavigationView : FrameLayout
     {
-        public NavigationView(Context context) : base(context) { }
         public NavigationView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public NavigationView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
 
         readonly MenuImpl menu = new MenuImpl();
         public IMenu Menu => menu;
         public View HeaderView { get; private set; }
-        public int HeaderCount => HeaderView == null ? 0 : 1;
-        public View GetHeaderView(int index) => index == 0 ? HeaderView : null;
 
         public event EventHandler<NavigationItemSelectedEventArgs> NavigationItemSelected;
 
