@@ -97,7 +97,9 @@ namespace OzQuake
 
             private void ResetFilterClicked(object sender, EventArgs e)
             {
-                // There is nothing to reset when the filter already equals the standard one.
+                // There is nothing to reset when the filter already equals the standard one. The
+                // choices made on this screen reach CustomFilter.Filter first.
+                SettingsActivity.MapOptionsFragment.LoadFilterSettings();
                 if (CustomFilter.Filter.IsStandard())
                 {
                     return;

@@ -305,6 +305,8 @@ namespace OzQuake
 					Activity.RunOnUiThread (() => {
 
 						UpdateTitle ();
+						_oldSortBy = SortByEnum.None; // a fresh list is not sorted yet
+						SortValues ();
 						PrepareGrid ();
 						AndHUD.Shared.Dismiss (Activity);
 

@@ -46,6 +46,27 @@ namespace OzQuake
 		        if (preference == null)
 		            return;
 
+		        LoadFilterSettings();
+
+		        try
+		        {
+		            preference.Summary = CustomFilter.Filter.IsStandard()
+		                ? Resources.GetString(Resource.String.standard)
+		                : Resources.GetString(Resource.String.modified);
+                    // This runs again on every preference change, so the handler is removed before it is added.
+                    preference.PreferenceClick -= FilterClicked;
+                    preference.PreferenceClick += FilterClicked;
+                }
+                catch (Exception)
+                {
+                }
+            }
+
+		    /// <summary>
+		    /// Brings CustomFilter.Filter up to date with the saved filter settings.
+		    /// </summary>
+		    internal static void LoadFilterSettings()
+		    {
                 // An unset or non-numeric filter setting throws at int.Parse and leaves the filter
                 // unchanged. IsUpdated is raised only when a parsed value differs, which lets
                 // listeners know they must reload.
@@ -70,20 +91,7 @@ namespace OzQuake
                 catch (Exception)
                 {
                 }
-
-		        try
-		        {
-		            preference.Summary = CustomFilter.Filter.IsStandard()
-		                ? Resources.GetString(Resource.String.standard)
-		                : Resources.GetString(Resource.String.modified);
-                    // This runs again on every preference change, so the handler is removed before it is added.
-                    preference.PreferenceClick -= FilterClicked;
-                    preference.PreferenceClick += FilterClicked;
-                }
-                catch (Exception)
-                {
-                }
-            }
+		    }
 
 		    private void FilterClicked(object sender, EventArgs e)
 		    {
@@ -200,6 +208,8 @@ namespace OzQuake
                 if (currentUnits == "Miles")
                     unitsEntry = Android.App.Application.Context.Resources.GetString(Resource.String.miles);
                 listPreference.Summary = unitsEntry;
+                // The chosen unit applies at once, not only when a list screen resumes.
+                QuakeInfo.CurrentUnits = currentUnits == "Miles" ? UnitEnum.Miles : UnitEnum.Kilometers;
             }
 
             //http://forums.xamarin.com/discussion/7093/has-anybody-created-a-custom-preference
@@ -209,6 +219,7 @@ namespace OzQuake
 			 	// The listener is registered only while the screen is visible and removed in
 			 	// OnPause, so changes made on other screens update these summaries on return.
 			 	PreferenceManager.GetDefaultSharedPreferences(Android.App.Application.Context).RegisterOnSharedPreferenceChangeListener(this); //Preserved attribute on listener delegate method needed
+				UpdateFilter();
 			}
 
 			public override void OnPause()

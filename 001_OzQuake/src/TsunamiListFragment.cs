@@ -259,6 +259,8 @@ namespace OzQuake
                     Activity.RunOnUiThread(() =>
                     {
                         UpdateTitle();
+                        _oldSortBy = TsunamiSortByEnum.None; // a fresh list is not sorted yet
+                        SortValues();
                         PrepareGrid();
                         AndHUD.Shared.Dismiss(Activity);
                         // Cleared only after a successful load, so OnResume reloads again if this

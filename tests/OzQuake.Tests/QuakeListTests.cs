@@ -43,10 +43,12 @@ namespace OzQuake.Tests
         [Fact]
         public void SortByMagnitudeIsKeptAndShownCheckedAfterRestart()
         {
-            var output = new DeviceRun().Play("menu menu_sort", "screen", "choose 1", "button positive", "screen", "restart", "menu menu_sort", "screen");
+            var output = new DeviceRun().Play("menu menu_sort", "screen", "choose 1", "button positive", "screen", "restart", "screen", "menu menu_sort", "screen");
             var screens = output.Split("[device] restart");
+            const string byMagnitude = "\\[0\\] [^\n]*\"7.4\"[^\n]*\n *\\[1\\] [^\n]*\"6.2\"[^\n]*\n *\\[2\\] [^\n]*\"6.0\"";
             Assert.Contains("[0] (o) Date\n  [1] ( ) Magnitude\n  [2] ( ) Distance\n  [3] ( ) Depth\n  [4] ( ) Most reads", screens[0]);
-            Assert.Matches("\\[0\\] [^\n]*\"7.4\"[^\n]*\n *\\[1\\] [^\n]*\"6.2\"[^\n]*\n *\\[2\\] [^\n]*\"6.0\"", screens[0]);
+            Assert.Matches(byMagnitude, screens[0]);
+            Assert.Matches(byMagnitude, screens[1]);
             Assert.Contains("[0] ( ) Date\n  [1] (o) Magnitude", screens[1]);
         }
 
@@ -54,7 +56,7 @@ namespace OzQuake.Tests
         public void MilesShowInTheInfoWindowAndTheFilterAndAlertChoices()
         {
             var output = new DeviceRun().Play("nav nav_map", "menu action_settings", "pref unit_type", "choose 1", "back", "location -37.8 144.9",
-                "nav nav_items", "tap gridView 2", "screen", "menu action_settings", "pref custom_filter", "pref filter_depth", "screen",
+                "marker Bass Strait, Victoria", "screen", "menu action_settings", "pref custom_filter", "pref filter_depth", "screen",
                 "back", "back", "back", "nav nav_alerts", "tap GridViewCategory 0", "screen");
             Assert.Contains("textDepth: \"116 mi\"\n    textDistance: \"5 mi\"", output); // 186 km away, 8 km deep
             Assert.Contains("[1] ( ) 22 miles deep or shallower", output); // 35 km

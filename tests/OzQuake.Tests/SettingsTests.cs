@@ -19,7 +19,7 @@ namespace OzQuake.Tests
             var output = new DeviceRun().Play("nav nav_map", "menu action_settings", "screen", "pref remove_ads", "pref unit_type", "choose 1",
                 "pref map_type", "choose 2", "screen", "back", "screen", "nav nav_items", "screen");
             Assert.Contains("pref map_type \"Map type\" summary \"Standard\"", output);
-            Assert.Contains("pref custom_filter \"Custom filter\" summary", output);
+            Assert.Contains("pref custom_filter \"Custom filter\" summary \"Standard\"", output); // the defaults
             Assert.Contains("billing: purchase flow for com.brilavan.ozquake.adfree cancelled", output);
             var after = output.Substring(output.LastIndexOf("activity SettingsActivity"));
             Assert.Contains("pref remove_ads \"Remove ads for $1.99\"", after);
@@ -29,13 +29,14 @@ namespace OzQuake.Tests
         }
 
         [Fact]
-        public void CustomFilterOpensOnceKeepsAllSourcesApartResetsAndTheListLoadsUnderIt()
+        public void CustomFilterOpensOnceKeepsAllSourcesApartResetsAndTheMapReloadsUnderIt()
         {
             var output = new DeviceRun().Play("nav nav_map", "menu action_settings", "pref map_type", "choose 1", "pref map_type", "choose 0",
                 "pref custom_filter", "pref filter_depth", "choose 2", "screen", "pref reset_filter", "pref filter_magnitude", "choose 3",
                 "pref filter_source", "choose 1", "choose 3", "screen", "choose 0", "screen", "choose 1", "choose 3", "button positive", "screen",
-                "back", "back", "nav nav_items", "screen");
-            Assert.Equal(1, Count(output, "activity started: CustomFilterActivity"));
+                "back", "screen", "back", "screen", "menu action_settings", "pref custom_filter", "pref reset_filter", "back", "screen");
+            var settings = output.Split("\nactivity SettingsActivity").Skip(1).ToArray();
+            Assert.Equal(1, Count(output.Substring(0, output.IndexOf("\nactivity SettingsActivity")), "activity started: CustomFilterActivity"));
             var screens = output.Split("activity CustomFilterActivity").Skip(1).ToArray();
             Assert.Contains("[0] [ ] All Sources", screens[1]);
             Assert.Contains("filter_depth \"Depth\" summary \"150 km deep or shallower\"", screens[0]);
@@ -45,7 +46,9 @@ namespace OzQuake.Tests
             Assert.Contains("filter_depth \"Depth\" summary \"Any depth\"", screens[3]); // reset after 150 km
             Assert.Contains("filter_magnitude \"Magnitude\" summary \"4 and above\"", screens[3]);
             Assert.Contains("filter_source \"Sources\" summary \"USGS, EMSC\"", screens[3]);
-            Assert.Contains("Recent Earthquakes [6]", output.Substring(output.LastIndexOf("activity HomeView")));
+            Assert.Contains("summary \"Modified\"", settings[0]);
+            Assert.Contains("activity HomeView \"OzQuake [6]\"", settings[0]);
+            Assert.Contains("summary \"Standard\"", settings[1]); // reset
         }
 
         [Fact]

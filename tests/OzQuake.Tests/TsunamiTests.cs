@@ -52,10 +52,10 @@ namespace OzQuake.Tests
         }
 
         [Fact]
-        public void RefreshReloadsTheListFromTheService()
+        public void RefreshReloadsTheListFromTheServiceInTheChosenOrder()
         {
             var output = Play("menu tsunamiSortBy", "choose 1", "button positive", "refresh gridview", "screen");
-            Assert.Contains("[0] quakeimage image ic_high_tide | label \"" + Sumatra, Last(output));
+            Assert.Contains("[0] label \"" + Solomon, Last(output));
             Assert.Contains("Recent Tsunamis [3]", Last(output));
         }
 

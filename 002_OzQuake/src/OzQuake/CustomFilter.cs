@@ -120,16 +120,16 @@ namespace OzQuake
         public bool IsUpdated { get; set; }
 
         /// <summary>
-        /// True only when the shared Filter matches the defaults and ends today. A null EndDate
-        /// never equals DateTime.Today, so it counts as non-standard.
+        /// True only when the shared Filter matches the defaults and ends today. A never-set EndDate
+        /// or Source counts as its default.
         /// </summary>
         public bool IsStandard()
         {
             if (Filter.Depth == DefaultDepth &&
                 Filter.Distance == DefaultDistance &&
-                DateTime.Today == Filter.EndDate &&
+                DateTime.Today == (Filter.EndDate ?? DateTime.Today) &&
                 DefaultMagnitude == Filter.Magnitude &&
-                DefaultSource == Filter.Source
+                DefaultSource == (Filter.Source ?? DefaultSource)
             )
             {
                 return true;
