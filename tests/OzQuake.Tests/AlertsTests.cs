@@ -17,11 +17,16 @@ namespace OzQuake.Tests
         }
 
         [Fact]
-        public void MyPlacesListTheCurrentLocationFirstAndAnUnnamedPlaceByItsCoordinates()
+        public void MyPlacesListTheCurrentLocationFirstAndAnUnnamedPlaceByItsCoordinatesAndRegisterItsAlertSettings()
         {
-            var output = new DeviceRun().Play("location -33.87 151.21", "nav nav_map", "longpress -50 -140", "nav nav_alerts", "screen");
+            var output = new DeviceRun().Play("location -33.87 151.21", "nav nav_map", "longpress -50 -140", "nav nav_alerts", "screen",
+                "tap GridViewCategory 0", "tap placeMagnitudeTextView", "choose 3", "button positive", "tap placeDistanceTextView", "choose 2", "button positive");
             var grid = output.Substring(output.LastIndexOf("GridViewCategory GridView"));
             Assert.Contains("2 rows\n        [0] title \"Current Location\"\n        [1] title \"Lat: -50.0000, Lon: -140.0000\"", grid);
+            var token = Token(output);
+            Assert.True(TestHost.WaitFor(() => (int?)Registration(token)["Places"][0]["Distance"] == 500));
+            var current = Registration(token)["Places"][0];
+            Assert.Equal(("Current Location", -33.87, 4), ((string)current["Name"], (double)current["Latitude"], (int)current["Magnitude"]));
         }
 
         [Fact]
@@ -55,7 +60,7 @@ namespace OzQuake.Tests
         {
             var output = new DeviceRun().Play("push alert=M5.1 near Sydney sound=raw/alert1.mp3 custom=1015",
                 "push alert=Quiet sound=none", "push sound=raw/alert2.mp3", "notification");
-            Assert.Contains("channel created: my_notification_channel_alert1 (OzQuake - Siren)", output);
+            Assert.Contains("channel created: my_notification_channel_alert1 (OzQuake - Siren) sound android.resource://com.brilavan.ozquake/raw/alert1,", output);
             Assert.Contains("channel my_notification_channel_alert1, title \"OzQuake\", text \"M5.1 near Sydney\"", output);
             Assert.Contains("channel created: my_notification_channel_empty (OzQuake - None) no sound", output);
             Assert.Contains("channel my_notification_channel_empty, title \"OzQuake\", text \"Quiet\"", output);
@@ -64,12 +69,15 @@ namespace OzQuake.Tests
         }
 
         [Fact]
-        public void TheNewTokenIsStoredAndTheNextSaveRegistersIt()
+        public void TheNewTokenIsRegisteredAtStartAndAgainWithTheNextSave()
         {
-            var output = new DeviceRun().Play("nav nav_alerts", "menu search_art", "type search_art Wellington", "tap GridViewSearch 0");
+            var output = new DeviceRun().Play("nav nav_alerts", "tap GridViewCategory 0", "tap testButton", "back",
+                "menu search_art", "type search_art Wellington", "tap GridViewSearch 0");
             var token = Token(output);
             Assert.NotEmpty(token);
-            var places = Registration(token)["Places"];
+            Assert.True(TestHost.WaitFor(() => TestHost.GetJson("/api/notifications").Any(n => (string)n["Token"] == token && (bool)n["Registered"])));
+            JToken places = null;
+            Assert.True(TestHost.WaitFor(() => (places = Registration(token)["Places"]).Count() == 2));
             Assert.Equal("Wellington, New Zealand", (string)places[1]["Name"]);
             Assert.Equal(token, (string)places[1]["Token"]);
         }

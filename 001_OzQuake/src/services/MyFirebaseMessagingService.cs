@@ -25,6 +25,8 @@ namespace ozquake.services
             base.OnNewToken(token);
             // Overwrites any earlier token stored in HomeView.RegistrationId.
             HomeView.RegistrationId = token;
+            // Loading the places once and writing them back registers the new token with them.
+            MyPlace.EnsureMyPlaces();
 
         }
     }

@@ -32,8 +32,8 @@ namespace OzQuake
         }
 
         /// <summary>
-        /// The places saved by MyPlace (read without touching its list), with the current location
-        /// refreshed.
+        /// The places saved by MyPlace (read without touching its list), the current location first with
+        /// its saved alert settings and its coordinates refreshed, as MyPlace.GetMyPlaces does.
         /// </summary>
         static List<OzQuakeModel.Place> GetSavedPlaces(string token)
         {
@@ -51,8 +51,12 @@ namespace OzQuake
                     Debug.WriteLine("Failed to read places: " + ex.Message);
                 }
             }
+            var current = CurrentLocationHelper.GetCurrentLocation();
+            var saved = places.FirstOrDefault(e => e != null && e.Name == MyPlace.CurrentLocationLabel) ?? current;
             places.RemoveAll(e => e == null || e.Name == MyPlace.CurrentLocationLabel);
-            places.Insert(0, CurrentLocationHelper.GetCurrentLocation());
+            saved.Latitude = current.Latitude;
+            saved.Longitude = current.Longitude;
+            places.Insert(0, saved);
             return places.Select(e => new OzQuakeModel.Place
             {
                 Name = e.Display, Latitude = e.Latitude, Longitude = e.Longitude, Token = token,

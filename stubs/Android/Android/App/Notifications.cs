@@ -179,9 +179,16 @@ namespace Android.App
                 {
                     channels[channel.Id] = channel.Copy();
                     AndroidHost.Host.Print("notification channel created: " + channel.Id + " (" + channel.Name + ")" +
-                        (channel.Sound != null ? " sound " + channel.Sound : " no sound") + (channel.ShouldVibrate ? ", vibrates" : ""));
+                        (channel.Sound != null ? " sound " + channel.Sound + (Installed(channel.Sound) ? "" : " (not installed)") : " no sound") + (channel.ShouldVibrate ? ", vibrates" : ""));
                 }
             }
+        }
+
+        /// <summary>False for an android.resource://package/type/name sound that the app's resources do not hold.</summary>
+        static bool Installed(Android.Net.Uri sound)
+        {
+            var parts = sound.ToString().Split('/');
+            return sound.Scheme != "android.resource" || parts.Length != 5 || Android.Content.Res.Resources.IdOf(parts[3], parts[4]) != 0;
         }
 
         public void Notify(int id, Notification notification)
