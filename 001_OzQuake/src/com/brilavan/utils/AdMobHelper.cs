@@ -1,7 +1,6 @@
 using Android.App;
 using Android.Gms.Ads;
 using Android.Widget;
-using OzQuake;
 
 namespace com.brilavan.utils
 {
@@ -14,11 +13,12 @@ namespace com.brilavan.utils
         static AdView _adView;
 
         /// <summary>
-        /// Adds a banner to the layout and loads an ad, unless the layout is missing or the ad-free item is bought.
+        /// Adds a banner to the layout and loads an ad, unless the layout is missing. Callers start it only while
+        /// the ad-free item is not bought.
         /// </summary>
         public static void StartAdMob(LinearLayout layout, Activity activity)
         {
-            if (layout == null || activity == null || SettingsActivity.IsAdFreeItemPurchased())
+            if (layout == null || activity == null)
                 return;
 
             var adView = new AdView(activity) { AdSize = AdSize.SmartBanner, AdUnitId = AdUnitId };
