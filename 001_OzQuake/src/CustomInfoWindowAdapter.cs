@@ -107,9 +107,7 @@ namespace OzQuake
                     height = view.Height + 40;
                     width = view.Width + 80;
 
-                    // Unlike the other checks, the whole bottom bound is doubled here, which gives
-                    // a much taller hit area.
-                    if (e.RawX >= actualX + marginX - 10 && e.RawX <= actualX + marginX + width + 10 && e.RawY >= actualY + marginY + 10 && e.RawY <= (actualY + marginY + height + 10) * 2)
+                    if (e.RawX >= actualX + marginX - 10 && e.RawX <= actualX + marginX + width + 10 && e.RawY >= actualY + marginY + 10 && e.RawY <= actualY + marginY + height + 10)
                     {
                         MapFragment.Instance.InfoWindowClicked(null, new GoogleMap.InfoWindowClickEventArgs(MapWrapperLayout.Marker));
                     }

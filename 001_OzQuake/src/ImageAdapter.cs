@@ -113,7 +113,8 @@ namespace OzQuake
             // n0 rounds to whole units with group separators, e.g. 1234.6 shows "1,235 km".
             txtVolcanoName.Text = string.Format("{0:n0} " + unit, _quakes[position].Distance);
 
-            // Zero distance hides both the text and the location icon.
+            // Zero distance hides both the text and the location icon; a recycled row shows it again.
+            location.Visibility = ViewStates.Visible;
             if (_quakes[position].Distance == 0)
 			{
                 txtVolcanoName.Text = string.Empty;

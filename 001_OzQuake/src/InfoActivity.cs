@@ -81,9 +81,8 @@ namespace OzQuake
             // If both extras are set, the HTML load runs second and replaces the URL page.
             if (!string.IsNullOrEmpty(Html))
             {
-                // The third argument is the encoding's ToString text, which LoadData receives as
-                // its encoding parameter.
-                _webView.LoadData(Html, "text/html", System.Text.Encoding.ASCII.ToString());
+                // The HTML is given as it is, not as data-URL content, so a '#' or '%' in it stays text.
+                _webView.LoadDataWithBaseURL(null, Html, "text/html", "UTF-8", null);
             }
         }
 

@@ -99,10 +99,10 @@ namespace OzQuake
 			Android.Widget.GridView gridView = Activity.FindViewById<Android.Widget.GridView> (Resource.Id.gridView);
 
 			// A one-character filter changes nothing, so the grid keeps its last state until two
-			// characters are typed or the box is emptied.
+			// characters are typed or the box is emptied (which keeps the list when it was not filtered).
 			if (string.IsNullOrEmpty (newFilter)) {
 				
-				RecentQuakes = PreFilteredQuakes;
+				RecentQuakes = PreFilteredQuakes ?? RecentQuakes;
 				PreFilteredQuakes = null;
 				gridView.Adapter = new ImageAdapter ( Activity, RecentQuakes);
 

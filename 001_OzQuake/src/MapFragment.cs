@@ -100,7 +100,7 @@ namespace OzQuake
 
                 // With more than one quake to show and no stored zoom different from the default
                 // 6, the view starts at zoom 2 so the whole list fits.
-                if (Values.Count > 1 && zoom == 6)
+                if (Values?.Count > 1 && zoom == 6)
                     zoom = 2;
 
                 LatLng latlng = new LatLng(lat, lng);
@@ -687,10 +687,10 @@ namespace OzQuake
                         p.Remove();
                     polylines.Clear();
                     polylines = null;
-
-                    prevShowBoundaries = ShowPlateBoundaries;
-                    return;
                 }  
+
+                prevShowBoundaries = ShowPlateBoundaries;
+                return;
             }
 
             prevShowBoundaries = ShowPlateBoundaries;            
@@ -1120,8 +1120,8 @@ namespace OzQuake
         void MapCameraChanged(object sender, GoogleMap.CameraChangeEventArgs e)
         {
             // Camera moves are not saved while a single quake is shown, so opening one quake does
-            // not overwrite the stored map position. This throws if Values is null.
-            if (MapFragment.Values.Count == 1)
+            // not overwrite the stored map position.
+            if (MapFragment.Values?.Count == 1)
                 return;
 
             var culture = new System.Globalization.CultureInfo("en-US");

@@ -78,6 +78,7 @@ namespace OzQuake
                             handled = true;
                             infoWindow.DispatchTouchEvent(copyEv2);
                             CustomInfoWindowAdapter.OnInfoWindowTouch(copyEv2);
+                            copyEv2.Recycle();
                         }
                     }
                 }

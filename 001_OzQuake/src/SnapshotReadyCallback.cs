@@ -13,9 +13,7 @@ namespace OzQuake
         {
             try
             {
-                // The file name has no minutes field, so two snapshots taken in the same hour with
-                // the same seconds value overwrite each other.
-                var screenShotFile = Android.OS.Environment.ExternalStorageDirectory + "/" + DateTime.Now.ToString("yyyyMMddHHss") + ".jpg";
+                var screenShotFile = Android.OS.Environment.ExternalStorageDirectory + "/" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".jpg";
 				var outStream = new System.IO.FileStream(screenShotFile, System.IO.FileMode.Create);
 
 				snapshot.Compress (Bitmap.CompressFormat.Jpeg, 100, outStream);

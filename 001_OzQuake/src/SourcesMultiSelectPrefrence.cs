@@ -84,14 +84,14 @@ namespace OzQuake
             var dialog = Dialog as AlertDialog;
             if (dialog != null)
             {
-                // The short delay lets the list create its rows. GetChildAt only returns rows that
-                // are currently laid out, so a row that is not on screen is not checked.
+                // The short delay lets the list create its rows. Rows are checked by their adapter
+                // position, so a row that is not on screen is checked too.
                 await Task.Delay(250);
                 var glv = dialog.ListView;
                 var savedValue = Setting.GetSetting("filter_source_");
                 if (string.IsNullOrEmpty(savedValue))
                 {
-                    (((ViewGroup) dialog.ListView).GetChildAt(0) as CheckedTextView).Checked = true;
+                    glv.SetItemChecked(0, true);
                 }
                 else
                 {
@@ -107,12 +107,12 @@ namespace OzQuake
                         {
                             for (int j = 0; j < dialog.ListView.Adapter.Count; j++)
                             {
-                                var ctv = ((ViewGroup) dialog.ListView).GetChildAt(j) as CheckedTextView;
-                                if (ctv != null)
+                                var entry = GetEntries()[j];
+                                if (entry != null)
                                 {
                                     // Rows are matched by their text, not by position, so the
                                     // entry order may differ from Sources.
-                                    if (ctv.Text?.Trim() == categoryName.Trim())
+                                    if (entry.Trim() == categoryName.Trim())
                                         glv.SetItemChecked(j, true);
                                 }
                             }
@@ -160,11 +160,7 @@ namespace OzQuake
                 }
                 else
                 {
-                    var ctv = ((ViewGroup)adialog.ListView).GetChildAt(0) as CheckedTextView;
-                    if (ctv != null)
-                    {
-                        ctv.Checked = false;
-                    }
+                    adialog.ListView.SetItemChecked(0, false);
                 }
             }
             UpdateSummaryAndSetting(adialog);
@@ -175,8 +171,9 @@ namespace OzQuake
             var glv = aDialog.ListView;
             var checkedItems = glv.CheckedItemPositions;
 
-            // Nothing checked is stored as an empty string, the same as all sources.
-            if (checkedItems.Size() == 0)
+            // Nothing checked is stored as an empty string, the same as all sources. Unchecked rows
+            // stay in the array as false.
+            if (!Enumerable.Range(0, checkedItems.Size()).Any(checkedItems.ValueAt))
             {
                 Summary = Application.Context.Resources.GetString(Resource.String.AllSources);
                 Setting.SetSetting("filter_source_", string.Empty);
@@ -188,12 +185,12 @@ namespace OzQuake
             {
                 if (checkedItems.Get(i))
                 {
-                    var view = ((ViewGroup)aDialog.ListView).GetChildAt(i) as CheckedTextView;
-                    if (view != null)
+                    var entry = GetEntries()[i];
+                    if (entry != null)
                     {
                         // Reverse lookup by display text. The "all" row maps to the empty key and
                         // is skipped, so checking only row 0 saves an empty string.
-                        var source = Sources.FirstOrDefault(x => x.Value == view.Text);
+                        var source = Sources.FirstOrDefault(x => x.Value == entry);
                         if (!string.IsNullOrEmpty(source.Key))
                         {
                             settings += source.Key + ";";

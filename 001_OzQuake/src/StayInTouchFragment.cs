@@ -51,7 +51,14 @@ namespace OzQuake
                 btnRate.Click += (sender, e) => 
 				{
 
-					OpenUrl("market://details?id=" + MyApplication.AppContext.PackageName, Activity);
+					try
+					{
+						OpenUrl("market://details?id=" + MyApplication.AppContext.PackageName, Activity);
+					}
+					catch (ActivityNotFoundException)
+					{
+						OpenUrl("https://play.google.com/store/apps/details?id=" + MyApplication.AppContext.PackageName, Activity);
+					}
 					FlurryAgent.LogEvent ("Opened Google Play to rate");
 				};
 			}

@@ -80,6 +80,8 @@ namespace OzQuake.Tests
             Assert.Equal("Mww", UserRepository.GetFavoriteQuakes().Single().MTFM);
             UserRepository.DeleteLocation(quake);
             Assert.Null(UserRepository.GetQuakeById(1001));
+            var store = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "User.db");
+            Assert.DoesNotContain(new DirectoryInfo("/proc/self/fd").GetFileSystemInfos(), fd => fd.LinkTarget == store); // every connection closed
         }
 
         [Fact]

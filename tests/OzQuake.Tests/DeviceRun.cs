@@ -11,6 +11,8 @@ namespace OzQuake.Tests
     public class DeviceRun
     {
         public readonly string DataDir = Path.Combine(Path.GetTempPath(), "ozquake-device", Guid.NewGuid().ToString("N"));
+        /// <summary>The certificate authorities the device trusts: the service's own, as the start sets it.</summary>
+        public string TrustedCertificates = Environment.GetEnvironmentVariable("SSL_CERT_FILE");
 
         public string Play(params string[] gestures)
         {
@@ -26,6 +28,7 @@ namespace OzQuake.Tests
             var proxy = "http://127.0.0.1:" + TestHost.Port;
             info.Environment["HTTP_PROXY"] = info.Environment["HTTPS_PROXY"] = proxy;
             info.Environment["ANDROID_DATA_DIR"] = DataDir;
+            info.Environment["SSL_CERT_FILE"] = TrustedCertificates;
             using (var device = Process.Start(info))
             {
                 var output = device.StandardOutput.ReadToEndAsync();

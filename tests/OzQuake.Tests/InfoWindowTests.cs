@@ -45,7 +45,7 @@ namespace OzQuake.Tests
         [Fact]
         public void ShareLeavesByEmailSmsOrChooserWithTextAndLink()
         {
-            var output = new DeviceRun().Play("nav nav_map", Sumatra, "tap btnShare", "choose 0", "button positive", "back",
+            var output = new DeviceRun().Play("nav nav_map", Sumatra, "tap btnShare", "back", "tap btnShare", "choose 0", "button positive", "back",
                 "tap btnShare", "choose 1", "button positive", "back", "tap btnShare", "choose 2", "button positive", "back");
             const string text = "Earthquake: Off the west coast of northern Sumatra at ";
             const string link = "Magnitude: 7.4\\nhttps://earthquake.usgs.gov/earthquakes/eventpage/us7000q0ab";

@@ -72,7 +72,7 @@ namespace OzQuake.Tests
             Assert.Contains("marker \"Fujisan\" snippet \"Volcano | Elevation: 12388 ft.\"", map);
             Assert.Contains("marker \"CNB Canberra, Australia\" snippet \"Elevation: 2133 ft.\"", map);
             Assert.Contains("marker \"Koeberg\" snippet \"Reactors: 2, capacity: 1860 MW.\"", map);
-            Assert.Contains("webView WebView html \"Stratovolcano, Sicily, Italy.", output);
+            Assert.Contains("webView WebView html \"Stratovolcano, Sicily, Italy. Frequent summit eruptions and lava flows, e.g. paroxysm #50 of 2021.\"", output);
             Assert.Contains("webView WebView url https://volcano.si.edu/volcano.cfm?vn=283030", output);
             Assert.Contains("webView WebView url https://en.wikipedia.org/wiki/Koeberg_Nuclear_Power_Station", output);
             map = Last(output, "map: ");

@@ -15,17 +15,17 @@ namespace OzQuake.Tests
             Assert.Matches("\\[0\\] labelLand bg #F9835A \\| magnitudeLand \"6.2\" \\| txtQuakeName \"Off the east coast of Honshu, Japan\" \\| txtVolcanoDetails \"\" \\| txtDepth \"24 km\" \\| "
                 + "txtSource \"USGS\" \\| txtTime \"\\d\\d:\\d\\d \\((5 hours ago|yesterday)\\)\" \\| txtViews \"1K\\+\" \\| txtDamage \"Mww\"\n", output);
             Assert.Matches("bg #CF4433 \\| magnitudeLand \"7.4\" .* txtViews \"\\d+\" \\| txtDamage \"Mww\" \\| imgTsunami image wavemark", output);
-            Assert.Matches("\"Near coast of southern Peru\" .* txtTime \"\\d\\d [A-Z][a-z]{2}, \\d\\d:\\d\\d\" \\| txtViews \"\\d+\" \\| txtDamage \"\"\n", output);
+            Assert.Matches("\"Southern Alaska\" .* txtTime \"\\d\\d [A-Z][a-z]{2}, \\d\\d:\\d\\d\" \\| txtViews \"\\d+\" \\| txtDamage \"\"\n", output);
             Assert.Contains("txtQuakeName \"Southern Alaska\" | txtVolcanoDetails \"\" | txtDepth \"95 km\" | txtSource \"AEC\"", output);
         }
 
         [Fact]
         public void SearchBoxKeepsNameOrSourceOrExactCountryOrMtfmFromTwoLettersAndEmptyingRestores()
         {
-            var output = new DeviceRun().Play("type txtFilter G", "screen", "type txtFilter ga", "screen", "type txtFilter Australia", "screen",
-                "type txtFilter mww", "screen", "type txtFilter", "screen");
-            Assert.Equal(new[] { "13", "3", "3", "2", "13" }, Titles(output));
-            var australia = output.Split("txtFilter EditText")[3];
+            var output = new DeviceRun().Play("type txtFilter G", "screen", "type txtFilter", "screen", "type txtFilter ga", "screen",
+                "type txtFilter Australia", "screen", "type txtFilter mww", "screen", "type txtFilter", "screen");
+            Assert.Equal(new[] { "13", "13", "3", "3", "2", "13" }, Titles(output));
+            var australia = output.Split("txtFilter EditText")[4];
             Assert.Contains("\"Bass Strait, Victoria\"", australia); // by its country only
         }
 

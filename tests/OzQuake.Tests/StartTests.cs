@@ -16,5 +16,14 @@ namespace OzQuake.Tests
             Assert.DoesNotContain("Tonga", list); // 8 days old
             Assert.Contains("marker \"Offshore Valparaiso, Chile\" snippet \"1015\"", output);
         }
+
+        /// <summary>A certificate the device does not trust (an interception): the list is not fetched again over http.</summary>
+        [Fact]
+        public void UntrustedServiceCertificateFetchesNothing()
+        {
+            var output = new DeviceRun { TrustedCertificates = "/nonexistent" }.Play("screen");
+            Assert.Contains("Recent Earthquakes [0]", output);
+            Assert.Contains("message \"No earthquakes were found for the current filter.\"", output);
+        }
     }
 }

@@ -33,6 +33,7 @@ namespace OzQuake.Tests
                 l.Start();
                 Port = ((IPEndPoint)l.LocalEndpoint).Port;
                 l.Stop();
+                Environment.SetEnvironmentVariable("OZQUAKE_SERVICE_CA", Environment.GetEnvironmentVariable("SSL_CERT_FILE")); // test.runsettings
                 var info = new ProcessStartInfo("dotnet", Path.Combine(root, "stubs/Service/bin", bin.Parent.Name, bin.Name, "OzQuake.Service.dll"))
                 {
                     RedirectStandardOutput = true,

@@ -78,6 +78,7 @@ namespace OzQuake.Adapters
 				km = Application.Context.Resources.GetString(Resource.String.mi);
 			}
 			placenameTextView.Text = string.Format("{0:n0} " + km, _tsunamis[position].Distance);
+			imageView.Visibility = ViewStates.Visible;
 			if (_tsunamis[position].Distance == 0)
 			{
 				placenameTextView.Text = string.Empty;
@@ -110,7 +111,7 @@ namespace OzQuake.Adapters
 			string time = value.ToString("HH:mm");
 			if ((isToday || isYesterday) && timediff.TotalDays < 1)
 			{
-				time = value.ToString("dd MMM, HH:mm");
+				time = value.ToString("HH:mm");
 			}
 			else if (value.Year == System.DateTime.Now.Year)
 			{

@@ -71,6 +71,12 @@ namespace OzQuake.Helpers
 
 			// Show the choices dlg
 			Dialog = builder.Show();
+			// Back or a touch outside cancels the choice
+			Dialog.CancelEvent += (s, e) =>
+			{
+				SharingResult = false;
+				Dialog = null;
+			};
 
 			// Wait if not
 			while (SharingResult == null)

@@ -49,7 +49,7 @@ namespace OzQuake
         }
         /// <summary>
         /// Copies the bundled asset once and never overwrites an existing file. Copy errors
-        /// propagate to the caller.
+        /// propagate to the caller, and a partial file is deleted first.
         /// </summary>
         public static void EnsureDatabase()
         {
@@ -63,13 +63,22 @@ namespace OzQuake
             }
             else
             {
-                Stream src = AssetsHelper.Assets.Open(DatabaseName);
+                using Stream src = AssetsHelper.Assets.Open(DatabaseName);
                 if (!File.Exists(datasource))
                 {
                     Debug.WriteLine("Copy database");
                     FileStream dest = File.Create(datasource);
 
-                    src.CopyTo(dest);
+                    try
+                    {
+                        src.CopyTo(dest);
+                    }
+                    catch
+                    {
+                        dest.Close();
+                        File.Delete(datasource);
+                        throw;
+                    }
                     dest.Close();
                 }
                 src.Close();
@@ -90,7 +99,7 @@ namespace OzQuake
         private static MyBoundary GetBoundaryById(int id)
         {
             Console.WriteLine("GetBoundaryById: " + id);
-            SQLiteConnection c = GetConnection();
+            using SQLiteConnection c = GetConnection();
             var first = c.Query<MyBoundary>("select * from MyBoundary where Id = ?", new object[] { id }).FirstOrDefault();
             return first;
         }
@@ -102,8 +111,8 @@ namespace OzQuake
         public static List<MyLayer> GetPolyLinesFromDatabase()
         {
             Console.WriteLine("GetPolyLinesFromDatabase");
-            // The cache is also set by the query inside the try, so a failure partway through can
-            // leave layers with only some of their lines cached.
+            // The cache is set only once every layer has its lines, so a failure partway through
+            // caches nothing.
             if (myLayers != null)
             {
                 return myLayers;
@@ -115,10 +124,10 @@ namespace OzQuake
                 string datasource = GetDatabasePath();
                 try
                 {
-                    var c = new SQLiteConnection(datasource, true);
-                    myLayers = c.Query<MyLayer>("select * from MyLayer");
+                    using var c = new SQLiteConnection(datasource, true);
+                    var layers = c.Query<MyLayer>("select * from MyLayer");
                     var boundaries = new List<MyLayer>();
-                    foreach (var layer in myLayers)
+                    foreach (var layer in layers)
                     {
                         var r2 = c.Query<MyLine>("select * from MyLine where LayerId = ?", layer.Id);
                         foreach (var item in r2)
@@ -132,6 +141,7 @@ namespace OzQuake
                         boundaries.Add(layer);
                     }
                     Console.WriteLine("GetPolyLinesFromDatabase completed: " + DateTime.Now.Subtract(start).ToString());
+                    myLayers = layers;
                     return myLayers;
                 }
                 catch (Exception)

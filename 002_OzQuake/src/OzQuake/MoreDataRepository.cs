@@ -29,13 +29,13 @@ namespace OzQuake
         }
         /// <summary>
         /// Copies the bundled asset only when no file exists, so a file that is already present is
-        /// never refreshed. Copy errors are swallowed, which can leave a partial file behind.
+        /// never refreshed. A failed copy is swallowed and its partial file deleted, so the next
+        /// call copies again.
         /// </summary>
         public static void EnsureDatabase()
         {
-            // The asset stream is opened even when the file already exists, and in that branch it
-            // is never closed.
-            var src = AssetsHelper.Assets.Open(DatabaseName);
+            // The asset stream is opened even when the file already exists; it is closed at the end.
+            using var src = AssetsHelper.Assets.Open(DatabaseName);
             string datasource = GetDatabasePath();
             Debug.WriteLine("Database Path: " + datasource);
             if (File.Exists(datasource))
@@ -49,14 +49,17 @@ namespace OzQuake
                 {
                     Debug.WriteLine("Copy database");
 
+                    FileStream dest = null;
                     try
                     {
-                        var dest = File.Create(datasource);
+                        dest = File.Create(datasource);
                         src.CopyTo(dest);
                         dest.Close();
                     }
                     catch
                     {
+                        dest?.Close();
+                        File.Delete(datasource);
                     }
                 }
                 src.Close();
@@ -85,7 +88,7 @@ namespace OzQuake
             try
             {
                 // Open it read only otherwise it will fail
-                var c = new SQLiteConnection(GetDatabasePath(), SQLiteOpenFlags.ReadOnly, true);
+                using var c = new SQLiteConnection(GetDatabasePath(), SQLiteOpenFlags.ReadOnly, true);
                 stations = c.Query<Station>("select * from Station").ToList();
                 nuclear = c.Query<Nuclear>("select * from Nuclear").ToList();
 

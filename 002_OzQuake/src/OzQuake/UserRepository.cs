@@ -114,6 +114,7 @@ namespace OzQuake
                     c.Close();
 
                 }
+                c.Close();
                 // The flag is only set after both phases finish. A crash between the delete and
                 // the insert leaves it unset, and those rows are not found again on the next run.
                 ConvertedTicks = true;
@@ -236,6 +237,7 @@ namespace OzQuake
             {
                 Debug.WriteLine("Failed to run sql: " + sql + "\nwith error message: " + ex.Message);
             }
+            c.Close();
             command = null;
             c = null;
         }
@@ -244,7 +246,7 @@ namespace OzQuake
         {
             Debug.WriteLine("GetFavoriteQuakes");
             EnsureDatabase();
-            var c = GetConnection();
+            using var c = GetConnection();
             string sql = "SELECT * FROM Quake ORDER BY TimeUtc DESC;";
             var quakes = c.Query<Quake>(sql);
             Debug.WriteLine(string.Format("Found {0} record(s)", quakes.Count));
@@ -315,7 +317,7 @@ namespace OzQuake
         {
             Debug.WriteLine("GetQuakeByLink: " + link);
             EnsureDatabase();
-            var c = GetConnection();
+            using var c = GetConnection();
             // Returns the first row whose Link matches; Link has no uniqueness constraint, so
             // duplicates are possible.
             var quake = c.Find<Quake>(e => e.Link == link);
@@ -330,7 +332,7 @@ namespace OzQuake
         {
             Debug.WriteLine("GetQuakeById: " + id);
             EnsureDatabase();
-            var c = GetConnection();
+            using var c = GetConnection();
             // Finds the row by the ID primary key and returns null when no row matches.
             var quake = c.Find<Quake>(id);
             if (quake != null)
@@ -344,7 +346,7 @@ namespace OzQuake
         {
             Debug.WriteLine("GetLocationById");
             EnsureDatabase();
-            var c = GetConnection();
+            using var c = GetConnection();
             // Inserts by ID; adding an ID that is already saved fails on the primary key.
             var number = c.Insert(GetQuake(location), typeof(Quake));
             Debug.WriteLine(string.Format("Inserted {0} record(s)", number));
@@ -354,7 +356,7 @@ namespace OzQuake
         {
             Debug.WriteLine("DeleteLocation");
             EnsureDatabase();
-            var c = GetConnection();
+            using var c = GetConnection();
             // Deletes by primary key only, so the other fields do not need to match the stored
             // row.
             var number = c.Delete(GetQuake(location));

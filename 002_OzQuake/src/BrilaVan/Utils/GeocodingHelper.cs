@@ -39,7 +39,7 @@ namespace BrilaVan.Utils
         {
             Console.WriteLine("GeocodingHelper.GetCoordinatesByName: " + name);
             var language = ISOLanguageHelper.GetCurrentLanguage();
-            var url = string.Format(Uri, name, ServerAPIKey, language);
+            var url = string.Format(Uri, System.Uri.EscapeDataString(name), ServerAPIKey, language);
             var result = new List<MyPlace>();
 
             var res = await RestWebService.GetDataAsync<RootObject>(new Uri(url));

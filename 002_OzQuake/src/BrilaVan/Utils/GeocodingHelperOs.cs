@@ -97,7 +97,7 @@ namespace BrilaVan.Utils
             Console.WriteLine("GetCoordinatesByName: " + name);
 
             var culture = new CultureInfo("en-US");
-            var url = string.Format(NominatimForwardUri, name);
+            var url = string.Format(NominatimForwardUri, Uri.EscapeDataString(name));
             var result = new List<MyPlace>();
 
             try

@@ -117,16 +117,9 @@ namespace BrilaVan.Utils
             }
             catch (HttpRequestException e)
             {
-                // fallback to http, exception is: HttpRequestException: The SSL connection could not be established, see inner exception.
+                // No fallback to http: a request that fails over https, e.g. "The SSL connection could not be established", is not sent again in plain text.
                 Debug.WriteLine($"HttpRequestException: {e.Message}");
-
-                if (uri.Scheme == Uri.UriSchemeHttp)
-                {
-                    throw new NotConnectedException(e);
-                }
-
-                var uriBuilder = new UriBuilder(uri) { Scheme = Uri.UriSchemeHttp, Port = -1 };
-                return await GetDataAsync<T>(uriBuilder.Uri, httpMethod, content);
+                throw new NotConnectedException(e);
             }
             catch (OperationCanceledException e)
             {

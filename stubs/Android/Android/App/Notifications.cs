@@ -25,6 +25,7 @@ namespace Android.App
     public enum PendingIntentFlags
     {
         OneShot = 0x40000000,
+        UpdateCurrent = 0x08000000,
     }
 
     public partial class NotificationChannel : Java.Lang.Object
@@ -90,8 +91,10 @@ namespace Android.App
 
     public sealed partial class PendingIntent : Java.Lang.Object
     {
+        static readonly Dictionary<string, PendingIntent> active = new Dictionary<string, PendingIntent>();
         readonly Context context;
-        readonly Intent intent;
+        Intent intent;
+        string key;
         bool sent;
 
         PendingIntent(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
@@ -105,15 +108,30 @@ namespace Android.App
         public int RequestCode { get; }
         public PendingIntentFlags Flags { get; }
 
-        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) =>
-            new PendingIntent(context, requestCode, intent, flags);
+        /// <summary>As on Android, an active pending intent of the same request code and intent (extras aside) is handed
+        /// back; only UpdateCurrent gives it the new intent's extras.</summary>
+        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
+        {
+            var key = requestCode + " " + intent.Action + " " + intent.Data + " " + intent.Type + " " + intent.Component?.ClassName;
+            lock (active)
+            {
+                if (!active.TryGetValue(key, out var pending))
+                    active[key] = pending = new PendingIntent(context, requestCode, intent, flags) { key = key };
+                else if (flags.HasFlag(PendingIntentFlags.UpdateCurrent))
+                    pending.intent = new Intent(intent);
+                return pending;
+            }
+        }
 
-        /// <summary>Starts the intent's activity from outside the app's task (a one-shot intent only once).</summary>
+        /// <summary>Starts the intent's activity from outside the app's task (a one-shot intent only once: it is then
+        /// cancelled).</summary>
         public void Send()
         {
             if (sent && Flags.HasFlag(PendingIntentFlags.OneShot))
                 throw new CanceledException();
             sent = true;
+            if (Flags.HasFlag(PendingIntentFlags.OneShot))
+                lock (active) active.Remove(key);
             var start = new Intent(intent);
             start.AddFlags(ActivityFlags.NewTask);
             AndroidHost.Host.RunOnUi(() => (context.ApplicationContext ?? context).StartActivity(start));

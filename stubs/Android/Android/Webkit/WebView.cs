@@ -15,7 +15,7 @@ namespace Android.Webkit
 
         public WebSettings Settings { get; } = new WebSettings();
         public string Url { get; private set; }
-        /// <summary>The HTML given by LoadData (null after a LoadUrl).</summary>
+        /// <summary>The HTML given by LoadData or LoadDataWithBaseURL (null after a LoadUrl).</summary>
         internal string Html { get; private set; }
         WebViewClient client;
 
@@ -28,10 +28,19 @@ namespace Android.Webkit
             Loaded(url);
         }
 
+        /// <summary>As on Android, the data is a data URL's content: base64 when the encoding says so, else URL-encoded
+        /// text that a '#' ends.</summary>
         public void LoadData(string data, string mimeType, string encoding)
         {
-            Html = data;
+            Html = encoding == "base64" ? System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(data)) : Uri.UnescapeDataString(data.Split('#')[0]);
             Url = "data:" + mimeType;
+            Loaded(Url);
+        }
+
+        public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl)
+        {
+            Html = data;
+            Url = baseUrl ?? "data:" + mimeType;
             Loaded(Url);
         }
 

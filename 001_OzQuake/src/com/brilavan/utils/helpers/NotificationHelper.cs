@@ -40,7 +40,7 @@ namespace com.brilavan.utils.helpers
         /// The same pattern is used by the channel (O and later) and by the legacy path, so both
         /// vibrate alike.
         /// </summary>
-        readonly long[] _vibratePattern = new long[] { 500 };
+        readonly long[] _vibratePattern = new long[] { 0, 500 };
 
         /// <param name="context"></param>
         public NotificationHelper(Context context) : base(context)
@@ -81,8 +81,6 @@ namespace com.brilavan.utils.helpers
                 intent.PutExtra(key, data[key]);
             }
 
-            // OneShot means the pending intent can be sent only once.
-            PendingIntent contentIntent = PendingIntent.GetActivity(this, NOTIFICATION_ID, intent, PendingIntentFlags.OneShot);
             string appName = Resources.GetString(Resource.String.app_name);
 
             string message = string.Empty;
@@ -96,6 +94,10 @@ namespace com.brilavan.utils.helpers
                 Crashes.TrackError(new Exception("CreateNotification error, missing key: alert"));
                 return;
             }
+
+            // OneShot means the pending intent can be sent only once; UpdateCurrent gives a pending one
+            // of an earlier alert this alert's extras (made only for an alert that is shown).
+            PendingIntent contentIntent = PendingIntent.GetActivity(this, NOTIFICATION_ID, intent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
             string soundValue = string.Empty;
             string customSound = null;
