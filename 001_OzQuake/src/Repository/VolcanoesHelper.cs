@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Xml.Serialization;
 using BrilaVan.Utils;
 
@@ -30,16 +29,7 @@ namespace OzQuake.Repository
         {
             try
             {
-                string xml;
-                try
-                {
-                    xml = Download(VolcanoesUrl + file);
-                }
-                catch (HttpRequestException)
-                {
-                    // As in RestWebService, a failed https call is tried again over http.
-                    xml = Download(new UriBuilder(VolcanoesUrl + file) { Scheme = Uri.UriSchemeHttp, Port = -1 }.Uri.ToString());
-                }
+                string xml = Download(VolcanoesUrl + file);
 
                 using (var reader = new StringReader(xml))
                 {
