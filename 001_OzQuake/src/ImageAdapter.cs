@@ -91,14 +91,14 @@ namespace OzQuake
             // 5.9 colour.
             view.FindViewById(Resource.Id.labelLand).SetBackgroundColor(GetLabelColor((int)_quakes[position].Magnitude));
 
-			TextView txtVolcanoName = (TextView) view.FindViewById (Resource.Id.txtQuakeName);
-            txtVolcanoName.Text = _quakes[position].Name;
+			TextView textView = (TextView) view.FindViewById (Resource.Id.txtQuakeName);
+            textView.Text = _quakes[position].Name;
 
             var magnitude = (TextViewOutline)view.FindViewById(Resource.Id.magnitudeLand);
             magnitude.Text = _quakes[position].Magnitude.ToString("F1");
             magnitude.MainTextColor = GetLabelColor((int)_quakes[position].Magnitude);
 
-            txtVolcanoName = (TextView)view.FindViewById(Resource.Id.txtVolcanoDetails);
+            textView = (TextView)view.FindViewById(Resource.Id.txtVolcanoDetails);
             var location = (ImageView)view.FindViewById(Resource.Id.imgLocation);
 
             // The unit comes from the application context, so it follows the app locale rather
@@ -111,25 +111,25 @@ namespace OzQuake
             }
 
             // n0 rounds to whole units with group separators, e.g. 1234.6 shows "1,235 km".
-            txtVolcanoName.Text = string.Format("{0:n0} " + unit, _quakes[position].Distance);
+            textView.Text = string.Format("{0:n0} " + unit, _quakes[position].Distance);
 
             // Zero distance hides both the text and the location icon; a recycled row shows it again.
             location.Visibility = ViewStates.Visible;
             if (_quakes[position].Distance == 0)
 			{
-                txtVolcanoName.Text = string.Empty;
+                textView.Text = string.Empty;
 				location.Visibility = ViewStates.Invisible;
 			}
 
-            txtVolcanoName = (TextView)view.FindViewById(Resource.Id.txtDepth);
-            txtVolcanoName.Text = string.Format("{0:n0} " + unit, _quakes[position].Depth);
+            textView = (TextView)view.FindViewById(Resource.Id.txtDepth);
+            textView.Text = string.Format("{0:n0} " + unit, _quakes[position].Depth);
 
-            txtVolcanoName = (TextView)view.FindViewById(Resource.Id.txtSource);
-            txtVolcanoName.Text = _quakes[position].Source;
+            textView = (TextView)view.FindViewById(Resource.Id.txtSource);
+            textView.Text = _quakes[position].Source;
 
 			//"3 days ago";
-            txtVolcanoName = (TextView)view.FindViewById(Resource.Id.txtTime);
-            txtVolcanoName.Text = GetTimeDisplay(_quakes[position]);
+            textView = (TextView)view.FindViewById(Resource.Id.txtTime);
+            textView.Text = GetTimeDisplay(_quakes[position]);
 
             var tsunami = (ImageView)view.FindViewById(Resource.Id.imgTsunami);
             if (tsunami != null)
@@ -138,25 +138,25 @@ namespace OzQuake
                 tsunami.Visibility = (_quakes[position].TsunamiID > 0) ? ViewStates.Visible : ViewStates.Invisible;    
             }
 
-            txtVolcanoName = (TextView)view.FindViewById(Resource.Id.txtViews);
+            textView = (TextView)view.FindViewById(Resource.Id.txtViews);
             // Views above 1000 show "1K+", negative counts show "-", so exactly 1000 still shows
             // as a number.
             if (_quakes[position].Views > 1000)
             {
-                txtVolcanoName.Text = "1K+";
+                textView.Text = "1K+";
             }
             else if (_quakes[position].Views < 0)
             {
-                txtVolcanoName.Text = "-";                
+                textView.Text = "-";                
             }
             else
             {
-                txtVolcanoName.Text = _quakes[position].Views.ToString();
+                textView.Text = _quakes[position].Views.ToString();
             }
 
-            txtVolcanoName = (TextView)view.FindViewById(Resource.Id.txtDamage);
+            textView = (TextView)view.FindViewById(Resource.Id.txtDamage);
             // A null MTFM leaves the field empty.
-            txtVolcanoName.Text = _quakes[position].MTFM?.ToString();
+            textView.Text = _quakes[position].MTFM?.ToString();
             
             return view;
         }

@@ -65,10 +65,10 @@ namespace OzQuake
 			PullToRefresharp.Android.Widget.GridView gridView = view.FindViewById<PullToRefresharp.Android.Widget.GridView> (Resource.Id.gridView);
 			gridView.ItemClick += GridOnItemClick;
 
-			EditText txtSeachFilter = view.FindViewById<EditText> (Resource.Id.txtFilter);
-			txtSeachFilter.InputType = InputTypes.ClassText;
-			txtSeachFilter.SetSingleLine ();
-			txtSeachFilter.TextChanged += (object s, Android.Text.TextChangedEventArgs a) => {
+			EditText txtSearchFilter = view.FindViewById<EditText> (Resource.Id.txtFilter);
+			txtSearchFilter.InputType = InputTypes.ClassText;
+			txtSearchFilter.SetSingleLine ();
+			txtSearchFilter.TextChanged += (object s, Android.Text.TextChangedEventArgs a) => {
 
 				if (a.Text != null)
 					FilterQuakes (a.Text.ToString ());
@@ -80,7 +80,7 @@ namespace OzQuake
 				
 				// Clear the filter before reloading. The TextChanged handler then restores the
 				// full list, so the reload does not start from a filtered one.
-				txtSeachFilter.Text = null;
+				txtSearchFilter.Text = null;
 				LoadData ();
 
 			};
@@ -157,7 +157,7 @@ namespace OzQuake
 
 				var checkedItem = (int)SortBy;
 
-				builder.SetSingleChoiceItems ( items, checkedItem, JobTypeListClicked);
+				builder.SetSingleChoiceItems ( items, checkedItem, SortByListClicked);
 				builder.SetPositiveButton (Resource.String.ok_txt, (ss, ee ) => {
 
 					SortBy = (SortByEnum) ((ss as AlertDialog).ListView).CheckedItemPosition;
@@ -173,7 +173,7 @@ namespace OzQuake
 
 			return base.OnOptionsItemSelected (item);
 		}
-		private void JobTypeListClicked (object sender, DialogClickEventArgs eventargs) {
+		private void SortByListClicked (object sender, DialogClickEventArgs eventargs) {
 		}
 
 
@@ -269,7 +269,7 @@ namespace OzQuake
 			CustomFilter.Filter = CustomFilter.GetCustomFilter ();
 			CustomFilter.Filter.StartIndex = 0;
 			// Every load starts at item 0 and requests at most 300 quakes.
-			CustomFilter.Filter.NumberOfItems = 300;
+			CustomFilter.Filter.NumberOfItems = CustomFilter.NumberOfItemsPerPage;
 			CustomFilter.Filter.IsUpdated = false;
 		}
 

@@ -60,10 +60,10 @@ namespace OzQuake
             if (!SettingsActivity.IsAdFreeItemPurchased())
                 AdMobHelper.StartAdMob(view.FindViewById<LinearLayout>(Resource.Id.mainLayout), this.Activity);
 
-            var quakeGrid = view.FindViewById<PullToRefresharp.Android.Widget.GridView>(Resource.Id.gridview);
-            quakeGrid.ItemClick += GridOnItemClick;
+            var tsunamiGrid = view.FindViewById<PullToRefresharp.Android.Widget.GridView>(Resource.Id.gridview);
+            tsunamiGrid.ItemClick += GridOnItemClick;
             // Pull-to-refresh reloads the whole 90-day range.
-            quakeGrid.RefreshActivated += (o, e) => LoadData();
+            tsunamiGrid.RefreshActivated += (o, e) => LoadData();
 
             _instance = this;
 
@@ -128,7 +128,7 @@ namespace OzQuake
                 var builder = new AndroidX.AppCompat.App.AlertDialog.Builder(this.Activity);
                 builder.SetTitle(Resource.String.SortOptionsLoading);
                 var currentSortBy = (int)SortBy;
-                builder.SetSingleChoiceItems(items, currentSortBy, JobTypeListClicked);
+                builder.SetSingleChoiceItems(items, currentSortBy, SortByListClicked);
                 builder.SetPositiveButton(Resource.String.Ok, (ss, ee) =>
                 {
                     // The checked row index is cast to the enum without a range check.
@@ -145,7 +145,7 @@ namespace OzQuake
             return base.OnOptionsItemSelected(item);
         }
 
-        private void JobTypeListClicked(object sender, DialogClickEventArgs eventargs)
+        private void SortByListClicked(object sender, DialogClickEventArgs eventargs)
         {
         }
 
@@ -316,7 +316,7 @@ namespace OzQuake
         /// The getter returns the repository count, not the size of the list shown. The setter
         /// ignores its value.
         /// </summary>
-        public int RecentQuakesCount
+        public int RecentTsunamisCount
         {
             get { return ServiceRepository.GetRecentTsunamisCount(); }
             set

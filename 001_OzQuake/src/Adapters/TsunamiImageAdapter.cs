@@ -56,49 +56,49 @@ namespace OzQuake.Adapters
 
 		public override View GetView(int position, View convertView, ViewGroup parent)
 		{
-			var i = (LayoutInflater)context.GetSystemService(Context.LayoutInflaterService);
-			View convertView1;
+			var inflater = (LayoutInflater)context.GetSystemService(Context.LayoutInflaterService);
+			View view;
 			if (convertView == null)
 			{
-				convertView1 = i.Inflate(Resource.Layout.quakelistitem, parent, false);
+				view = inflater.Inflate(Resource.Layout.quakelistitem, parent, false);
 			}
 			else
 			{
-				convertView1 = convertView;
+				view = convertView;
 			}
 
-			var placenameTextView = (TextView)convertView1.FindViewById(Resource.Id.label);
-			placenameTextView.Text = _tsunamis[position].Name;
+			var textView = (TextView)view.FindViewById(Resource.Id.label);
+			textView.Text = _tsunamis[position].Name;
 
-			placenameTextView = (TextView)convertView1.FindViewById(Resource.Id.timediff);
-			var imageView = (ImageView)convertView1.FindViewById(Resource.Id.awayIcon);
-			var km = Application.Context.Resources.GetString(Resource.String.km);
+			textView = (TextView)view.FindViewById(Resource.Id.timediff);
+			var imageView = (ImageView)view.FindViewById(Resource.Id.awayIcon);
+			var unit = Application.Context.Resources.GetString(Resource.String.km);
 			if (Tsunami.CurrentUnits == UnitEnum.Miles)
 			{
-				km = Application.Context.Resources.GetString(Resource.String.mi);
+				unit = Application.Context.Resources.GetString(Resource.String.mi);
 			}
-			placenameTextView.Text = string.Format("{0:n0} " + km, _tsunamis[position].Distance);
+			textView.Text = string.Format("{0:n0} " + unit, _tsunamis[position].Distance);
 			imageView.Visibility = ViewStates.Visible;
 			if (_tsunamis[position].Distance == 0)
 			{
-				placenameTextView.Text = string.Empty;
+				textView.Text = string.Empty;
 				imageView.Visibility = ViewStates.Invisible;
 			}
 
-			placenameTextView = (TextView)convertView1.FindViewById(Resource.Id.agency);
-			placenameTextView.Text = _tsunamis[position].Source + " - " + _tsunamis[position].WarningCenter;
+			textView = (TextView)view.FindViewById(Resource.Id.agency);
+			textView.Text = _tsunamis[position].Source + " - " + _tsunamis[position].WarningCenter;
 
-			placenameTextView = (TextView)convertView1.FindViewById(Resource.Id.time);
-			placenameTextView.Text = GetTimeDisplay(_tsunamis[position]);
+			textView = (TextView)view.FindViewById(Resource.Id.time);
+			textView.Text = GetTimeDisplay(_tsunamis[position]);
 
-			placenameTextView = (TextView)convertView1.FindViewById(Resource.Id.relativetime);
-			placenameTextView.Text = GetTimeAgoDisplay(_tsunamis[position]);
+			textView = (TextView)view.FindViewById(Resource.Id.relativetime);
+			textView.Text = GetTimeAgoDisplay(_tsunamis[position]);
 
 			// Show the quake image only when the tsunami is linked to a quake
-			imageView = (ImageView)convertView1.FindViewById(Resource.Id.quakeimage);
+			imageView = (ImageView)view.FindViewById(Resource.Id.quakeimage);
             imageView.Visibility = _tsunamis[position].QuakeId > 0 ? ViewStates.Visible : ViewStates.Invisible;
 
-            return convertView1;
+            return view;
 		}
 		
 		public static string GetTimeDisplay(Tsunami tsunami)
