@@ -41,21 +41,21 @@ namespace OzQuake
             {
                 case "Felt":
                     bool isFelt = SocialHelper.IsQuakeFelt(CustomInfoWindowAdapter.Quake);
-                    // n is the felt-count delta: -1 undoes an earlier "felt it", 1 adds one.
-                    int n = isFelt ? -1 : 1;
+                    // The felt-count delta: -1 undoes an earlier "felt it", 1 adds one.
+                    int feltDelta = isFelt ? -1 : 1;
 
-                    if (n == 1)
+                    if (feltDelta == 1)
                     {
                         // Marking as felt only happens when Share reports success, so a cancelled
                         // share leaves the quake unfelt. Unmarking never needs a share.
                         if (await Helpers.ShareHelperAndroid.Share(GetMessageForFeltit(CustomInfoWindowAdapter.Quake), "Share"))
                         {
-                            CustomInfoWindowAdapter.MarkAsFelt(n);
+                            CustomInfoWindowAdapter.MarkAsFelt(feltDelta);
                         }
                     }
                     else
                     {
-                        CustomInfoWindowAdapter.MarkAsFelt(n);
+                        CustomInfoWindowAdapter.MarkAsFelt(feltDelta);
                     }
                     break;
                 case "Share":
@@ -91,8 +91,7 @@ namespace OzQuake
             // The time uses a 12-hour clock with AM/PM, for example "05 March 2021 02:30 PM
             // (UTC)".
             string strInnerMessage = string.Format(lbl_quake + ": {0} at {1}, " + lbl_magnitude + ": {2}", quake.Name, quake.TimeUtc.ToString("dd MMMM yyyy hh:mm tt (UTC)"), quake.Magnitude);
-            string strMessage = string.Format("I just felt this {0}", strInnerMessage) + Environment.NewLine + quake.Link;
-            return strMessage;
+            return string.Format("I just felt this {0}", strInnerMessage) + Environment.NewLine + quake.Link;
         }
 
         private string GetMessageForShare(QuakeInfo quake)
@@ -100,8 +99,7 @@ namespace OzQuake
             string lbl_quake = Android.App.Application.Context.Resources.GetString(Resource.String.lbl_quake);
             string lbl_magnitude = Android.App.Application.Context.Resources.GetString(Resource.String.lbl_magnitude);
 
-            string strMessage = string.Format(lbl_quake + ": {0} at {1}, " + lbl_magnitude + ": {2}", quake.Name, quake.TimeUtc.ToString("dd MMMM yyyy hh:mm tt (UTC)"), quake.Magnitude) + Environment.NewLine + quake.Link;
-            return strMessage;
+            return string.Format(lbl_quake + ": {0} at {1}, " + lbl_magnitude + ": {2}", quake.Name, quake.TimeUtc.ToString("dd MMMM yyyy hh:mm tt (UTC)"), quake.Magnitude) + Environment.NewLine + quake.Link;
         }
     }
 }

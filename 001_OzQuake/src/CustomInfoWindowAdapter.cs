@@ -70,12 +70,12 @@ namespace OzQuake
 
                 if (view is CustomCalloutButton)
                 {
-                    actualX = view.Parent.Parent is ViewGroup ? ((View)(view.Parent.Parent as ViewGroup)).GetX() : 0;
-                    actualY = view.Parent.Parent is ViewGroup ? ((View)(view.Parent.Parent as ViewGroup)).GetY() : 0;
-                    marginX = view.Parent is ViewGroup ? ((View)(view.Parent as ViewGroup)).GetX() : 0;
+                    actualX = view.Parent.Parent is ViewGroup ? (view.Parent.Parent as ViewGroup).GetX() : 0;
+                    actualY = view.Parent.Parent is ViewGroup ? (view.Parent.Parent as ViewGroup).GetY() : 0;
+                    marginX = view.Parent is ViewGroup ? (view.Parent as ViewGroup).GetX() : 0;
                     // The extra 30 moves the button hit box down to where the button is drawn in
                     // the window.
-                    marginY = view.Parent is ViewGroup ? ((View)(view.Parent as ViewGroup)).GetY() + 30 : 0;
+                    marginY = view.Parent is ViewGroup ? (view.Parent as ViewGroup).GetY() + 30 : 0;
                     height = view.Height;
                     width = view.Width;
 
@@ -85,10 +85,10 @@ namespace OzQuake
 
                 if (view.Tag?.ToString() == "ImageInfo")
                 {
-                    actualX = view.Parent.Parent is ViewGroup ? ((View)(view.Parent.Parent as ViewGroup)).GetX() : 0;
-                    actualY = view.Parent.Parent is ViewGroup ? ((View)(view.Parent.Parent as ViewGroup)).GetY() : 0;
-                    marginX = view.Parent is ViewGroup ? ((View)(view.Parent as ViewGroup)).GetX() : 0;
-                    marginY = view.Parent is ViewGroup ? ((View)(view.Parent as ViewGroup)).GetY() : 0;
+                    actualX = view.Parent.Parent is ViewGroup ? (view.Parent.Parent as ViewGroup).GetX() : 0;
+                    actualY = view.Parent.Parent is ViewGroup ? (view.Parent.Parent as ViewGroup).GetY() : 0;
+                    marginX = view.Parent is ViewGroup ? (view.Parent as ViewGroup).GetX() : 0;
+                    marginY = view.Parent is ViewGroup ? (view.Parent as ViewGroup).GetY() : 0;
                     height = view.Height + 40;
                     width = view.Width + 80;
 
@@ -100,10 +100,10 @@ namespace OzQuake
 
                 if (view.Tag?.ToString() == "ImageInfoFav")
                 {
-                    actualX = view.Parent.Parent is ViewGroup ? ((View)(view.Parent.Parent as ViewGroup)).GetX() : 0;
-                    actualY = view.Parent.Parent is ViewGroup ? ((View)(view.Parent.Parent as ViewGroup)).GetY() : 0;
-                    marginX = view.Parent is ViewGroup ? ((View)(view.Parent as ViewGroup)).GetX() : 0;
-                    marginY = view.Parent is ViewGroup ? ((View)(view.Parent as ViewGroup)).GetY() : 0;
+                    actualX = view.Parent.Parent is ViewGroup ? (view.Parent.Parent as ViewGroup).GetX() : 0;
+                    actualY = view.Parent.Parent is ViewGroup ? (view.Parent.Parent as ViewGroup).GetY() : 0;
+                    marginX = view.Parent is ViewGroup ? (view.Parent as ViewGroup).GetX() : 0;
+                    marginY = view.Parent is ViewGroup ? (view.Parent as ViewGroup).GetY() : 0;
                     height = view.Height + 40;
                     width = view.Width + 80;
 
@@ -115,10 +115,10 @@ namespace OzQuake
 
                 if (view.Tag?.ToString() == "Fav")
                 {
-                    actualX = view.Parent.Parent is ViewGroup ? ((View)(view.Parent.Parent as ViewGroup)).GetX() : 0;
-                    actualY = view.Parent.Parent is ViewGroup ? ((View)(view.Parent.Parent as ViewGroup)).GetY() : 0;
-                    marginX = view.Parent is ViewGroup ? ((View)(view.Parent as ViewGroup)).GetX() : 0;
-                    marginY = view.Parent is ViewGroup ? ((View)(view.Parent as ViewGroup)).GetY() : 0;
+                    actualX = view.Parent.Parent is ViewGroup ? (view.Parent.Parent as ViewGroup).GetX() : 0;
+                    actualY = view.Parent.Parent is ViewGroup ? (view.Parent.Parent as ViewGroup).GetY() : 0;
+                    marginX = view.Parent is ViewGroup ? (view.Parent as ViewGroup).GetX() : 0;
+                    marginY = view.Parent is ViewGroup ? (view.Parent as ViewGroup).GetY() : 0;
                     height = view.Height + 40;
                     width = view.Width + 80;
 
@@ -132,10 +132,10 @@ namespace OzQuake
                 {
 					// The tsunami icon sits one layout level deeper, so its origin comes from the
 					// great-grandparent.
-					actualX = view.Parent.Parent.Parent is ViewGroup ? ((View)(view.Parent.Parent.Parent as ViewGroup)).GetX() : 0;
-					actualY = view.Parent.Parent.Parent is ViewGroup ? ((View)(view.Parent.Parent.Parent as ViewGroup)).GetY() : 0;
-					marginX = view.Parent is ViewGroup ? ((View)(view.Parent as ViewGroup)).GetX() : 0;
-					marginY = view.Parent is ViewGroup ? ((View)(view.Parent as ViewGroup)).GetY() : 0;
+					actualX = view.Parent.Parent.Parent is ViewGroup ? (view.Parent.Parent.Parent as ViewGroup).GetX() : 0;
+					actualY = view.Parent.Parent.Parent is ViewGroup ? (view.Parent.Parent.Parent as ViewGroup).GetY() : 0;
+					marginX = view.Parent is ViewGroup ? (view.Parent as ViewGroup).GetX() : 0;
+					marginY = view.Parent is ViewGroup ? (view.Parent as ViewGroup).GetY() : 0;
 					height = view.Height + 40;
 					width = view.Width + 80;
 
@@ -294,14 +294,14 @@ namespace OzQuake
                 source = (TextView)vwInfo.FindViewById(Resource.Id.textDepth);
                 ImageView depthImage = (ImageView)vwInfo.FindViewById(Resource.Id.imgDepth);
 
-                string metersKM = Android.App.Application.Context.Resources.GetString(Resource.String.fmt_KM);
+                string unit = Android.App.Application.Context.Resources.GetString(Resource.String.fmt_KM);
                 if (QuakeInfo.CurrentUnits == UnitEnum.Miles)
                 {
-                    metersKM = Android.App.Application.Context.Resources.GetString(Resource.String.fmt_Miles);
+                    unit = Android.App.Application.Context.Resources.GetString(Resource.String.fmt_Miles);
                 }
 
                 // Shows Distance in km or miles. Zero hides both the text and the icon.
-                source.Text = string.Format("{0:n0} " + metersKM, quake.Distance);
+                source.Text = string.Format("{0:n0} " + unit, quake.Distance);
                 if (quake.Distance == 0)
                 {
                     source.Text = string.Empty;
@@ -310,7 +310,7 @@ namespace OzQuake
 
                 // Distance
                 source = (TextView)vwInfo.FindViewById(Resource.Id.textDistance);
-                source.Text = string.Format("{0:n0} " + metersKM, quake.Depth);
+                source.Text = string.Format("{0:n0} " + unit, quake.Depth);
 
                 // Time 
                 source = (TextView)vwInfo.FindViewById(Resource.Id.textTime);
@@ -372,7 +372,7 @@ namespace OzQuake
 
                 // Moment Tensor
                 ImageView tensorImage = (ImageView)vwInfo.FindViewById(Resource.Id.map_custom_tensorbutton);
-                LoadTesorImage(tensorImage, quake, isRefresh: IsRefreshLayout);
+                LoadTensorImage(tensorImage, quake, isRefresh: IsRefreshLayout);
 
                 // Tsunami
                 ImageView tsunamiImage = (ImageView)vwInfo.FindViewById(Resource.Id.map_custom_tsunami);
@@ -463,24 +463,24 @@ namespace OzQuake
         private void ApplyTextViewContent(TextView textView, List<View> views)
         {
             // Views are matched by Tag, so each tag must be unique within Views.
-            var tbv = views.FirstOrDefault(x => x.Tag?.ToString() == textView.Tag?.ToString()) as TextView;
+            var savedTextView = views.FirstOrDefault(x => x.Tag?.ToString() == textView.Tag?.ToString()) as TextView;
 
-            if (tbv != null)
+            if (savedTextView != null)
             {
-                textView.Text = tbv.Text;
+                textView.Text = savedTextView.Text;
             }
         }
 
         private void ApplyButtonContent(CustomCalloutButton btn, List<View> views)
         {
-            var b = views.FirstOrDefault(x => (x as CustomCalloutButton)?.Name == btn.Name) as CustomCalloutButton;
+            var savedButton = views.FirstOrDefault(x => (x as CustomCalloutButton)?.Name == btn.Name) as CustomCalloutButton;
 
-            if (b != null)
+            if (savedButton != null)
             {
-                btn.Text = b.Text;
-                btn.IsPressed = b.IsPressed;
-                btn.PressedDrawable = b.PressedDrawable;
-                btn.Typeface = b.Typeface;
+                btn.Text = savedButton.Text;
+                btn.IsPressed = savedButton.IsPressed;
+                btn.PressedDrawable = savedButton.PressedDrawable;
+                btn.Typeface = savedButton.Typeface;
             }
         }
 
@@ -518,18 +518,18 @@ namespace OzQuake
             // the service. The UI update is wrapped in try because the window may be gone by then.
             Task.Run(async () =>
             {
-                int felIts;
+                int feltIts;
 
                 if (quake.FeltItCount <= 0)
                 {
-                    felIts = await ServiceRepository.GetQuakeFeltIts(quake);
+                    feltIts = await ServiceRepository.GetQuakeFeltIts(quake);
                 }
                 else
                 {
-                    felIts = quake.FeltItCount;
+                    feltIts = quake.FeltItCount;
                 }
 
-                FeltItCount = felIts;
+                FeltItCount = feltIts;
 
                 HomeView.Instance.RunOnUiThread(() =>
                 {
@@ -561,7 +561,7 @@ namespace OzQuake
             tv.Text = GetFormattedValue(quake.Views + 1);
             int viewsCount = await ServiceRepository.GetQuakeViews(quake);
 
-            (HomeView.Instance as Activity).RunOnUiThread(() =>
+            HomeView.Instance.RunOnUiThread(() =>
             {
                 tv.Text = GetFormattedValue(viewsCount + 1);
                 Invalidate();
@@ -627,7 +627,7 @@ namespace OzQuake
         /// On refresh this reuses the cached bitmap and does not download again. Both paths scale
         /// it to 20 dp using the screen density, for example 60 px at density 3.
         /// </summary>
-        private void LoadTesorImage(ImageView tensorImage, QuakeInfo quake, bool isRefresh = false)
+        private void LoadTensorImage(ImageView tensorImage, QuakeInfo quake, bool isRefresh = false)
         {
             float scale = MapFragment.Instance.Context.Resources.DisplayMetrics.Density;
 

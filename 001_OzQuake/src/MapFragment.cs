@@ -21,7 +21,6 @@ using System.Threading;
 using System.Drawing;
 using com.brilavan.utils;
 using Android.Preferences;
-using Platform = com.brilavan.utils.MyApplication;
 using Fragment = AndroidX.Fragment.App.Fragment;
 using Color = System.Drawing.Color;
 using Bitmap = Android.Graphics.Bitmap;
@@ -31,7 +30,7 @@ namespace OzQuake
 {
     public class MapFragment : Fragment, IOnMapReadyCallback
     {
-        private static CameraPosition cp;
+        private static CameraPosition cameraPosition;
         public static MapWrapperLayout MapWrapperLayout;
         private GoogleMap map;
         private QuakeInfo SelectedQuake;
@@ -68,9 +67,9 @@ namespace OzQuake
                 MapWrapperLayout?.Init(map, getPixelsFromDp(this.Context, 39));
             }
 
-            // cp is static, so after the first start the camera comes back to the last position
+            // cameraPosition is static, so after the first start the camera comes back to the last position
             // saved in OnPause instead of the stored setting.
-            if (cp == null)
+            if (cameraPosition == null)
             {
                 double lat = 37.797865;
                 double lng = -122.402526;
@@ -83,7 +82,7 @@ namespace OzQuake
                 {
                     // Coordinates are stored as "lat;lng" in en-US format by MapCameraChanged. A
                     // stored value without a ';' would make latLng[1] throw.
-                    string[] latLng = coordinates.ToString().Split(';');
+                    string[] latLng = coordinates.Split(';');
 
                     double coord;
                     if (double.TryParse(latLng[0], System.Globalization.NumberStyles.Float, culture, out coord))
@@ -92,11 +91,11 @@ namespace OzQuake
                         lng = coord;
                 }
 
-                string zoomS = Setting.GetSetting(CurrentLocationZoom);
-                float zoomCoord = 0;
+                string zoomSetting = Setting.GetSetting(CurrentLocationZoom);
+                float parsedZoom = 0;
                 // If the zoom setting is missing or can't be parsed, the default zoom of 6 stays.
-                if (float.TryParse(zoomS, System.Globalization.NumberStyles.Float, culture, out zoomCoord))
-                    zoom = zoomCoord;
+                if (float.TryParse(zoomSetting, System.Globalization.NumberStyles.Float, culture, out parsedZoom))
+                    zoom = parsedZoom;
 
                 // With more than one quake to show and no stored zoom different from the default
                 // 6, the view starts at zoom 2 so the whole list fits.
@@ -108,9 +107,9 @@ namespace OzQuake
                 builder.Target(latlng);
                 builder.Zoom(zoom);
 
-				cp = builder.Build();
+				cameraPosition = builder.Build();
 			}
-            map.MoveCamera(CameraUpdateFactory.NewCameraPosition(cp));
+            map.MoveCamera(CameraUpdateFactory.NewCameraPosition(cameraPosition));
 
             SetMapType();
 
@@ -151,14 +150,14 @@ namespace OzQuake
         void SetMapType()
         {
             string maptype = PreferenceManager.GetDefaultSharedPreferences(Android.App.Application.Context).GetString("map_type", string.Empty);
-            int mapIndex = (int)GoogleMap.MapTypeNormal;
+            int mapIndex = GoogleMap.MapTypeNormal;
             switch (maptype)
             {
                 case "Satellite":
-                    mapIndex = (int)GoogleMap.MapTypeSatellite;
+                    mapIndex = GoogleMap.MapTypeSatellite;
                     break;
                 case "Hybrid":
-                    mapIndex = (int)GoogleMap.MapTypeHybrid;
+                    mapIndex = GoogleMap.MapTypeHybrid;
                     break;
             }
             if (map != null)
@@ -347,7 +346,7 @@ namespace OzQuake
             Activity.Title = Resources.GetString(Resource.String.OzQuake);
             if (Values != null)
             {
-                (Activity as Activity).Title += " [" + Values.Count.ToString() + "]";
+                Activity.Title += " [" + Values.Count.ToString() + "]";
             }
             // Marker options are built on a pool thread and the markers are added on the UI
             // thread, because GoogleMap objects may only be touched from the UI thread.
@@ -381,7 +380,7 @@ namespace OzQuake
                     }
 
                 }
-                (Activity as Activity).RunOnUiThread(() =>
+                Activity.RunOnUiThread(() =>
                 {
                     foreach (var markerOption in markerOptions)
                     {
@@ -389,7 +388,7 @@ namespace OzQuake
                         quakeMarkers.Add(marker);
 
                     }
-                    // The selected quake is centred at zoom 6, and cp is updated too, so a later
+                    // The selected quake is centred at zoom 6, and cameraPosition is updated too, so a later
                     // OnMapReady restores this view.
                     if (SelectedQuake != null)
                     {
@@ -400,8 +399,8 @@ namespace OzQuake
                         CameraPosition.Builder builder = CameraPosition.InvokeBuilder();
                         builder.Target(latlng);
                         builder.Zoom(zoom);
-                        cp = builder.Build();
-                        map.MoveCamera(CameraUpdateFactory.NewCameraPosition(cp));
+                        cameraPosition = builder.Build();
+                        map.MoveCamera(CameraUpdateFactory.NewCameraPosition(cameraPosition));
                         var marker = quakeMarkers.FirstOrDefault(x => x.Snippet == SelectedQuake.ID.ToString());
 
                         if (marker != null)
@@ -530,8 +529,8 @@ namespace OzQuake
                     return true;
 
                 case Resource.Id.action_settings:
-                    Intent intent1 = new Intent(this.Activity, typeof(SettingsActivity));
-                    StartActivity(intent1);
+                    Intent intent = new Intent(this.Activity, typeof(SettingsActivity));
+                    StartActivity(intent);
                     return true;
             }
 
@@ -569,7 +568,7 @@ namespace OzQuake
                     Values = ListFragment.RecentQuakes;
                     CustomFilter.Filter.IsUpdated = false;
 
-                    (Activity as Activity).RunOnUiThread(() =>
+                    Activity.RunOnUiThread(() =>
                     {
                         foreach (var m in quakeMarkers)
                         {
@@ -624,7 +623,7 @@ namespace OzQuake
             {
                 // The camera is saved here so that when the fragment comes back, OnMapReady
                 // returns to the same view.
-                cp = map.CameraPosition;
+                cameraPosition = map.CameraPosition;
                 map.MyLocationButtonClick -= MyLocationButtonClick;
                 map.CameraChange -= MapCameraChanged;
                 map.MapLongClick -= MapLongClicked;
@@ -726,7 +725,7 @@ namespace OzQuake
                     }
                 }
 
-                (Activity as Activity).RunOnUiThread(() =>
+                Activity.RunOnUiThread(() =>
                 {
                     foreach (KeyValuePair<PolylineOptions, string> item in polylineOptions)
                     {
@@ -819,7 +818,7 @@ namespace OzQuake
                     }
                 }
 
-                (Activity as Activity).RunOnUiThread(() =>
+                Activity.RunOnUiThread(() =>
                 {
                     foreach (var item in markerOptions)
                     {
@@ -849,7 +848,7 @@ namespace OzQuake
                     return;
                 }
 
-                (Activity as Activity).RunOnUiThread(() =>
+                Activity.RunOnUiThread(() =>
                 {
                     foreach (var item in ActiveVolcanoes)
                     {
@@ -866,13 +865,13 @@ namespace OzQuake
                                 var lines = m.Snippet.Split('\n').Skip(1).ToArray();
                                 m.Snippet = Resources.GetString(Resource.String.RecentlyActivePlace) + "\n" + string.Join("\n", lines);
 
-                                Volcano x = null;
-                                if (volcanoMarkersData.TryGetValue(m.Id, out x) && !string.IsNullOrEmpty(item.Description))
+                                Volcano volcano = null;
+                                if (volcanoMarkersData.TryGetValue(m.Id, out volcano) && !string.IsNullOrEmpty(item.Description))
                                 {
                                     // The Volcano object stored for the marker gets the active
                                     // description, so tapping it opens that HTML instead of the
                                     // URL.
-                                    x.Description = item.Description;
+                                    volcano.Description = item.Description;
                                 }
 
                                 break;
@@ -933,7 +932,7 @@ namespace OzQuake
                     markerOptions.Add(markerOption, item);
                 }
 
-                (Activity as Activity).RunOnUiThread(() =>
+                Activity.RunOnUiThread(() =>
                 {
                     foreach (var item in markerOptions)
                     {
@@ -1028,7 +1027,7 @@ namespace OzQuake
                     markerOptions.Add(markerOption, item);
                 }
 
-                (Activity as Activity).RunOnUiThread(() =>
+                Activity.RunOnUiThread(() =>
                 {
                     foreach (var item in markerOptions)
                     {
@@ -1043,8 +1042,8 @@ namespace OzQuake
 
         void MapLongClicked(object sender, GoogleMap.MapLongClickEventArgs e)
         {
-            var ll = e.Point;
-            var myPlace = new MyPlace(string.Empty, ll.Latitude, ll.Longitude);
+            var point = e.Point;
+            var myPlace = new MyPlace(string.Empty, point.Latitude, point.Longitude);
 
             MyPlace.AddMyPlace(myPlace);
             AddMyPlaceMarker(myPlace);
@@ -1071,33 +1070,33 @@ namespace OzQuake
             // whose snippet holds its ID.
             if (ShowNuclear)
             {
-                Nuclear f = null;
-                if (nuclearMarkersData.TryGetValue(e.Marker.Id, out f))
+                Nuclear nuclear = null;
+                if (nuclearMarkersData.TryGetValue(e.Marker.Id, out nuclear))
                 {
-                    url = f.URL;
+                    url = nuclear.URL;
                 }
             }
 
             if (ShowStations && string.IsNullOrEmpty(url))
             {
-                Station f = null;
-                if (stationsMarkersData.TryGetValue(e.Marker.Id, out f))
+                Station station = null;
+                if (stationsMarkersData.TryGetValue(e.Marker.Id, out station))
                 {
-                    url = f.URL;
+                    url = station.URL;
                 }
             }
 
             if (ShowVolcanoes && string.IsNullOrEmpty(url))
             {
-                Volcano f = null;
-                if (volcanoMarkersData.TryGetValue(e.Marker.Id, out f))
+                Volcano volcano = null;
+                if (volcanoMarkersData.TryGetValue(e.Marker.Id, out volcano))
                 {
-                    if (!string.IsNullOrEmpty(f.Description))
+                    if (!string.IsNullOrEmpty(volcano.Description))
                     {
-                        html = f.Description;
+                        html = volcano.Description;
                     } else
                     {
-                        url = f.Url;
+                        url = volcano.Url;
                     }
                 }
             }
@@ -1136,10 +1135,10 @@ namespace OzQuake
             Setting.SetSetting(CurrentLocationZoom, zoom.ToString(culture));
         }
 
-        string GetQuakeSnippet(QuakeInfo e)
+        string GetQuakeSnippet(QuakeInfo quake)
         {
             var units = Resources.GetString(Resource.String.UnitsKm);
-            var depth = e.Depth;
+            var depth = quake.Depth;
             if (QuakeInfo.CurrentUnits == UnitEnum.Miles)
             {
                 units = Resources.GetString(Resource.String.UnitsMi);
@@ -1147,7 +1146,7 @@ namespace OzQuake
             }
 
             string snippet = Resources.GetString(Resource.String.QuakeUrl) + Resources.GetString(Resource.String.MapTapForInformation);
-            return string.Format(snippet, e.TimeUtc.ToLocalTime().ToString("dd MMM yyyy HH:mm"), e.Magnitude, depth, units);
+            return string.Format(snippet, quake.TimeUtc.ToLocalTime().ToString("dd MMM yyyy HH:mm"), quake.Magnitude, depth, units);
         }
 
         string GetQuakeUrl(string snippet)
@@ -1180,7 +1179,7 @@ namespace OzQuake
 
         public static void SetBooleanSetting(string name, bool value)
         {
-            var editor = PreferenceManager.GetDefaultSharedPreferences(Platform.AppContext).Edit();
+            var editor = PreferenceManager.GetDefaultSharedPreferences(MyApplication.AppContext).Edit();
             // The key is removed first so a value stored under a different type is replaced by the
             // boolean.
             editor.Remove(name);
@@ -1191,9 +1190,7 @@ namespace OzQuake
         public static bool GetBooleanSetting(string name)
         {
             // A missing setting counts as false, so every overlay starts off.
-            bool value = PreferenceManager.GetDefaultSharedPreferences(Platform.AppContext).GetBoolean(name, false);
-
-            return value;
+            return PreferenceManager.GetDefaultSharedPreferences(MyApplication.AppContext).GetBoolean(name, false);
         }
     }
 }

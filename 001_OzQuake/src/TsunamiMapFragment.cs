@@ -119,17 +119,17 @@ namespace OzQuake
             return view;
         }
 
-        public void btnOpenQuakeClick(int QuakeId)
+        public void btnOpenQuakeClick(int quakeId)
         {
             // The quake is looked up only among ListFragment.RecentQuakes; an id not in that list
             // makes the button do nothing.
-            var sel_Quake = ListFragment.RecentQuakes.FirstOrDefault(x => x.ID == QuakeId);
-            if (sel_Quake != null)
+            var selectedQuake = ListFragment.RecentQuakes.FirstOrDefault(x => x.ID == quakeId);
+            if (selectedQuake != null)
             {
-                CustomInfoWindowAdapter.Quake = sel_Quake;
+                CustomInfoWindowAdapter.Quake = selectedQuake;
 
                 var items = new List<QuakeInfo>();
-                items.Add(sel_Quake);
+                items.Add(selectedQuake);
                 // The map shows only this one quake, passed through static state read by
                 // MapFragment before HomeView starts.
                 MapFragment.Values = items;
