@@ -51,10 +51,10 @@ namespace OzQuake
 		/// </summary>
 		public static string GetDistanceText(int distance)
 		{
-			string distanceText = Application.Context.Resources.GetString(Resource.String.KilometersText);
+			string unitText = Application.Context.Resources.GetString(Resource.String.KilometersText);
 			if (QuakeInfo.CurrentUnits == UnitEnum.Miles)
 			{
-				distanceText = Application.Context.Resources.GetString(Resource.String.MilesText);
+				unitText = Application.Context.Resources.GetString(Resource.String.MilesText);
 				distance = QuakeInfo.ConvertKilometersToMiles(distance);
 			}
 
@@ -63,7 +63,7 @@ namespace OzQuake
 				return Application.Context.Resources.GetString(Resource.String.AnyDistance);
 			}
 
-			return $"{distance} {distanceText} {Application.Context.Resources.GetString(Resource.String.near)}";
+			return $"{distance} {unitText} {Application.Context.Resources.GetString(Resource.String.near)}";
 		}
 
 		protected override async void OnCreate(Bundle bundle)

@@ -81,17 +81,17 @@ namespace OzQuake
             inflater.Inflate(Resource.Menu.search_menu, menu);
             searchMenuItem = (menu.FindItem(Resource.Id.search_art));
 
-            var searManager = (Android.App.SearchManager)Activity.GetSystemService(Context.SearchService); //getting reference to SearchManager
+            var searchManager = (Android.App.SearchManager)Activity.GetSystemService(Context.SearchService); //getting reference to SearchManager
                                                                                        //It reads the searchable.xml configuration and adapts the search dialog based on the configurations define within the file
 
             searchView = (SearchView)searchMenuItem.ActionView; //To show search box in ActionBar
             // CollapseActionView makes the search box expand from its icon, which fires the expand
             // and collapse callbacks below.
             MenuItemCompat.SetShowAsAction(searchMenuItem, (int)(ShowAsAction.IfRoom | ShowAsAction.CollapseActionView));
-            MenuItemCompat.SetActionView(searchMenuItem, (View)searchView);
+            MenuItemCompat.SetActionView(searchMenuItem, searchView);
 
             //Define the behavior of the SearchView component and changes made to it using events
-            searchView.SetSearchableInfo(searManager.GetSearchableInfo(Activity.ComponentName));// set our searchable.xml configuration to the search UI
+            searchView.SetSearchableInfo(searchManager.GetSearchableInfo(Activity.ComponentName));// set our searchable.xml configuration to the search UI
             // Setting the box not iconified keeps the text field open once it is expanded, instead
             // of showing a second search icon.
             searchView.SetIconifiedByDefault(false);
@@ -117,7 +117,7 @@ namespace OzQuake
                 //Event to execute operation when the users clicks on the search icon
                 MenuItemCompat.SetOnActionExpandListener(searchMenuItem, this);
 
-                MenuItemCompat.SetActionView(searchMenuItem, (View)searchView);
+                MenuItemCompat.SetActionView(searchMenuItem, searchView);
             }
         }
 
@@ -149,9 +149,7 @@ namespace OzQuake
         private void HideKeyboard()
         {
             var input = (Android.Views.InputMethods.InputMethodManager)Activity.GetSystemService(Context.InputMethodService);
-            Android.Views.InputMethods.HideSoftInputFlags hidFlag = Android.Views.InputMethods.HideSoftInputFlags.None;
-            IBinder iBinder = searchView.WindowToken;
-            input.HideSoftInputFromWindow(iBinder, hidFlag);
+            input.HideSoftInputFromWindow(searchView.WindowToken, Android.Views.InputMethods.HideSoftInputFlags.None);
         }
 
         private void GridViewOnItemClick(object sender, AdapterView.ItemClickEventArgs itemClickEventArgs)

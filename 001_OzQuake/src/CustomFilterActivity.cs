@@ -407,14 +407,14 @@ namespace OzQuake
 
         public static string GetDistanceText(int distance)
         {
-            string distanceText = Application.Context.Resources.GetString(Resource.String.KilometersText);
+            string unitText = Application.Context.Resources.GetString(Resource.String.KilometersText);
             if (QuakeInfo.CurrentUnits == UnitEnum.Miles)
             {
-                distanceText = Application.Context.Resources.GetString(Resource.String.MilesText);
+                unitText = Application.Context.Resources.GetString(Resource.String.MilesText);
                 distance = QuakeInfo.ConvertKilometersToMiles(distance);
             }
 
-            return $"{distance} {distanceText} {Application.Context.Resources.GetString(Resource.String.near)}";
+            return $"{distance} {unitText} {Application.Context.Resources.GetString(Resource.String.near)}";
         }
 
         protected override string[] GetMyEntryValues()
@@ -460,14 +460,14 @@ namespace OzQuake
         /// </summary>
         public static string GetDepthText(int depth)
         {
-            string distanceText = Application.Context.Resources.GetString(Resource.String.KilometersText);
+            string unitText = Application.Context.Resources.GetString(Resource.String.KilometersText);
             if (QuakeInfo.CurrentUnits == UnitEnum.Miles)
             {
-                distanceText = Application.Context.Resources.GetString(Resource.String.MilesText);
+                unitText = Application.Context.Resources.GetString(Resource.String.MilesText);
                 depth = QuakeInfo.ConvertKilometersToMiles(depth);
             }
 
-            return $"{depth} {distanceText} {Application.Context.Resources.GetString(Resource.String.DeepUsedWithinSubstring)}";
+            return $"{depth} {unitText} {Application.Context.Resources.GetString(Resource.String.DeepUsedWithinSubstring)}";
         }
 
         protected override string[] GetMyEntryValues()

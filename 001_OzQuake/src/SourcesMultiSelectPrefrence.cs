@@ -69,7 +69,6 @@ namespace OzQuake
         protected override void OnPrepareDialogBuilder(AlertDialog.Builder builder)
         {
             base.OnPrepareDialogBuilder(builder);
-            var dialog = Dialog;
 
             // Every box starts unchecked. The saved selection is applied in ShowDialog once the
             // rows exist.
@@ -87,11 +86,11 @@ namespace OzQuake
                 // The short delay lets the list create its rows. Rows are checked by their adapter
                 // position, so a row that is not on screen is checked too.
                 await Task.Delay(250);
-                var glv = dialog.ListView;
+                var listView = dialog.ListView;
                 var savedValue = Setting.GetSetting("filter_source_");
                 if (string.IsNullOrEmpty(savedValue))
                 {
-                    glv.SetItemChecked(0, true);
+                    listView.SetItemChecked(0, true);
                 }
                 else
                 {
@@ -102,8 +101,8 @@ namespace OzQuake
                     {
                         var source = selectedSources[i];
                         // A saved code missing from Sources gives a null name and is skipped.
-                        var categoryName = Sources.FirstOrDefault(x => x.Key == source.Trim()).Value;
-                        if (!string.IsNullOrEmpty(categoryName))
+                        var sourceName = Sources.FirstOrDefault(x => x.Key == source.Trim()).Value;
+                        if (!string.IsNullOrEmpty(sourceName))
                         {
                             for (int j = 0; j < dialog.ListView.Adapter.Count; j++)
                             {
@@ -112,8 +111,8 @@ namespace OzQuake
                                 {
                                     // Rows are matched by their text, not by position, so the
                                     // entry order may differ from Sources.
-                                    if (entry.Trim() == categoryName.Trim())
-                                        glv.SetItemChecked(j, true);
+                                    if (entry.Trim() == sourceName.Trim())
+                                        listView.SetItemChecked(j, true);
                                 }
                             }
                         }
@@ -138,38 +137,38 @@ namespace OzQuake
         /// </summary>
         public void OnClick(IDialogInterface dialog, [GeneratedEnum] int which, bool isChecked)
         {
-            var adialog = dialog as AlertDialog;
-            if (adialog != null)
+            var alertDialog = dialog as AlertDialog;
+            if (alertDialog != null)
             {
                 if (which == 0)
                 {
                     if (isChecked)
                     {
-                        adialog.ListView.ClearChoices();
-                        for (int i = 1; i < adialog.ListView.Adapter.Count; i++)
+                        alertDialog.ListView.ClearChoices();
+                        for (int i = 1; i < alertDialog.ListView.Adapter.Count; i++)
                         {
-                            var ctv = ((ViewGroup)adialog.ListView).GetChildAt(i) as CheckedTextView;
-                            if (ctv != null)
+                            var row = alertDialog.ListView.GetChildAt(i) as CheckedTextView;
+                            if (row != null)
                             {
-                                ctv.Checked = false;
+                                row.Checked = false;
 
                             }
                         }
-                        ((((ViewGroup)adialog.ListView).GetChildAt(0) as CheckedTextView)).Checked = true;
+                        (alertDialog.ListView.GetChildAt(0) as CheckedTextView).Checked = true;
                     }
                 }
                 else
                 {
-                    adialog.ListView.SetItemChecked(0, false);
+                    alertDialog.ListView.SetItemChecked(0, false);
                 }
             }
-            UpdateSummaryAndSetting(adialog);
+            UpdateSummaryAndSetting(alertDialog);
         }
 
-        private void UpdateSummaryAndSetting(AlertDialog aDialog)
+        private void UpdateSummaryAndSetting(AlertDialog alertDialog)
         {
-            var glv = aDialog.ListView;
-            var checkedItems = glv.CheckedItemPositions;
+            var listView = alertDialog.ListView;
+            var checkedItems = listView.CheckedItemPositions;
 
             // Nothing checked is stored as an empty string, the same as all sources. Unchecked rows
             // stay in the array as false.
@@ -181,7 +180,7 @@ namespace OzQuake
             }
             string settings = "";
             string summary = "";
-            for (int i = 0; i < glv.Adapter.Count; i++)
+            for (int i = 0; i < listView.Adapter.Count; i++)
             {
                 if (checkedItems.Get(i))
                 {
