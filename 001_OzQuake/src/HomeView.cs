@@ -35,7 +35,7 @@ namespace OzQuake
         private static HomeView _instance;
         private static bool _showMapFragment;
         public const string ApplicationId = "YOUR_NAG_MESSAGE_APP_ID";
-        string oldRegisrationId;
+        string oldRegistrationId;
         public Orientation CurrentOrientation;
 
 

@@ -57,32 +57,32 @@ namespace OzQuake
 
         void InitWebView()
         {
-            var _webView = FindViewById<WebView>(Resource.Id.webView);
+            var webView = FindViewById<WebView>(Resource.Id.webView);
             // Software layering turns off hardware acceleration for this view.
-            _webView.SetLayerType(LayerType.Software, null);
-            _webView.SetWebViewClient(new AwesomeWebClient(this));
-            _webView.Settings.JavaScriptEnabled = true;
-            _webView.Settings.SetSupportZoom(true);
-            _webView.Settings.BuiltInZoomControls = true;
-            _webView.Settings.LoadWithOverviewMode = true;
+            webView.SetLayerType(LayerType.Software, null);
+            webView.SetWebViewClient(new AwesomeWebClient(this));
+            webView.Settings.JavaScriptEnabled = true;
+            webView.Settings.SetSupportZoom(true);
+            webView.Settings.BuiltInZoomControls = true;
+            webView.Settings.LoadWithOverviewMode = true;
 
-            _webView.ScrollBarStyle = ScrollbarStyles.OutsideOverlay;
-            _webView.ScrollbarFadingEnabled = true;
-            _webView.VerticalScrollBarEnabled = true;
-            _webView.HorizontalScrollBarEnabled = true;
+            webView.ScrollBarStyle = ScrollbarStyles.OutsideOverlay;
+            webView.ScrollbarFadingEnabled = true;
+            webView.VerticalScrollBarEnabled = true;
+            webView.HorizontalScrollBarEnabled = true;
 
             if (!string.IsNullOrEmpty(Url))
             {
                 // The wide viewport is enabled only for URL content, not for inline HTML.
-                _webView.Settings.UseWideViewPort = true;
-                _webView.LoadUrl(Url);
+                webView.Settings.UseWideViewPort = true;
+                webView.LoadUrl(Url);
             }
 
             // If both extras are set, the HTML load runs second and replaces the URL page.
             if (!string.IsNullOrEmpty(Html))
             {
                 // The HTML is given as it is, not as data-URL content, so a '#' or '%' in it stays text.
-                _webView.LoadDataWithBaseURL(null, Html, "text/html", "UTF-8", null);
+                webView.LoadDataWithBaseURL(null, Html, "text/html", "UTF-8", null);
             }
         }
 

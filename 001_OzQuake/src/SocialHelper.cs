@@ -29,11 +29,11 @@ namespace OzQuake
                     feltItList.RemoveAt(i);
                 }
             }
-            string JSON = JsonConvert.SerializeObject(feltItList);
+            string json = JsonConvert.SerializeObject(feltItList);
             // Commit writes synchronously and returns whether the write succeeded, which becomes
             // the caller's result.
             var editor = Android.App.Application.Context.GetSharedPreferences("MyApp", FileCreationMode.Private).Edit();
-            editor.PutString("FeltItList", JSON);
+            editor.PutString("FeltItList", json);
             return editor.Commit();
         }
 
@@ -48,15 +48,15 @@ namespace OzQuake
             {
                 // An empty or missing stored value clears the list; a parse failure returns false
                 // and keeps whatever was already loaded.
-                var st = Android.App.Application.Context.GetSharedPreferences("MyApp", FileCreationMode.Private).GetString("FeltItList", string.Empty);
-                if (string.IsNullOrEmpty(st))
+                var json = Android.App.Application.Context.GetSharedPreferences("MyApp", FileCreationMode.Private).GetString("FeltItList", string.Empty);
+                if (string.IsNullOrEmpty(json))
                 {
                     feltItList.Clear();
                 }
                 else
                 {
                     // PopulateObject appends to the existing list rather than replacing it.
-                    JsonConvert.PopulateObject(st, feltItList);
+                    JsonConvert.PopulateObject(json, feltItList);
                 }
             }
             catch

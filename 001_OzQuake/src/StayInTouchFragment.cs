@@ -120,8 +120,8 @@ namespace OzQuake
 			}
 
 			var uri = Uri.Parse (url);
-			var cityWebOpenIntent = new Intent(Intent.ActionView, uri);
-			context.StartActivity(cityWebOpenIntent);
+			var intent = new Intent(Intent.ActionView, uri);
+			context.StartActivity(intent);
 
 			FlurryAgent.LogEvent ("Opened web browser");
 		}

@@ -79,8 +79,8 @@ namespace OzQuake
 
         public override void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater)
         {
-            // The browser item is only added when a page address exists; after line 44 Url is
-            // always set, so in practice it is always shown.
+            // The browser item is only added when a page address exists; OnCreateView always
+            // sets Url, so in practice it is always shown.
             if (!string.IsNullOrEmpty(Url))
             {
                 inflater.Inflate(Resource.Menu.web_menu, menu);
@@ -99,10 +99,8 @@ namespace OzQuake
 
         private void SelectedChanged(object sender, RadioGroup.CheckedChangeEventArgs e)
         {
-            var checkedId = e.CheckedId;
-
             // Any other checked id leaves Url unchanged, and the current page is reloaded.
-            switch (checkedId)
+            switch (e.CheckedId)
             {
                 case Resource.Id.australia_radio_button:
                     Url = AustraliaUrl;

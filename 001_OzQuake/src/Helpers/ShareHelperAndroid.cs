@@ -43,8 +43,8 @@ namespace OzQuake.Helpers
 			});
 			builder.SetPositiveButton(Resource.String.OKay, async (ss, ee) =>
 			{
-				var li = ss as AlertDialog;
-				var position = li.ListView.CheckedItemPosition;
+				var alertDialog = ss as AlertDialog;
+				var position = alertDialog.ListView.CheckedItemPosition;
 
 				Dialog = null;
 
