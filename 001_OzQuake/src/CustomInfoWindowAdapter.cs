@@ -613,9 +613,9 @@ namespace OzQuake
             Console.WriteLine("FavButtonTapped");
 
             if (UserRepository.GetQuakeById(quake.ID) != null)
-                UserRepository.DeleteLocation(quake);
+                UserRepository.DeleteFavoriteQuake(quake);
             else
-                UserRepository.AddLocation(quake);
+                UserRepository.AddFavoriteQuake(quake);
 
             Invalidate();
         }

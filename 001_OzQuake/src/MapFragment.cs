@@ -542,11 +542,11 @@ namespace OzQuake
             Console.WriteLine("FavButtonTapped");
             if (IsFavorite())
             {
-                UserRepository.DeleteLocation(Values[0]);
+                UserRepository.DeleteFavoriteQuake(Values[0]);
             }
             else
             {
-                UserRepository.AddLocation(Values[0]);
+                UserRepository.AddFavoriteQuake(Values[0]);
             }
             Activity.InvalidateOptionsMenu();
         }

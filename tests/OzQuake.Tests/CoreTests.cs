@@ -74,11 +74,11 @@ namespace OzQuake.Tests
                 ID = 1001, Name = "Off the east coast of Honshu, Japan", Magnitude = 6.2m, DepthKm = 24, Link = "https://example.org/q1001",
                 DateAndTimeUTC = DateTime.UtcNow.AddHours(-5), MTFM = "Mww", SourceID = 1, Country = "Japan",
             });
-            UserRepository.AddLocation(quake);
+            UserRepository.AddFavoriteQuake(quake);
             Assert.Equal("Japan", UserRepository.GetQuakeById(1001).Country);
             Assert.Equal(1001, UserRepository.GetQuakeByLink("https://example.org/q1001").ID);
             Assert.Equal("Mww", UserRepository.GetFavoriteQuakes().Single().MTFM);
-            UserRepository.DeleteLocation(quake);
+            UserRepository.DeleteFavoriteQuake(quake);
             Assert.Null(UserRepository.GetQuakeById(1001));
             var store = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "User.db");
             Assert.DoesNotContain(new DirectoryInfo("/proc/self/fd").GetFileSystemInfos(), fd => fd.LinkTarget == store); // every connection closed

@@ -100,8 +100,7 @@ namespace OzQuake
         {
             Console.WriteLine("GetBoundaryById: " + id);
             using SQLiteConnection c = GetConnection();
-            var first = c.Query<MyBoundary>("select * from MyBoundary where Id = ?", new object[] { id }).FirstOrDefault();
-            return first;
+            return c.Query<MyBoundary>("select * from MyBoundary where Id = ?", new object[] { id }).FirstOrDefault();
         }
 
         /// <summary>
@@ -126,19 +125,17 @@ namespace OzQuake
                 {
                     using var c = new SQLiteConnection(datasource, true);
                     var layers = c.Query<MyLayer>("select * from MyLayer");
-                    var boundaries = new List<MyLayer>();
                     foreach (var layer in layers)
                     {
-                        var r2 = c.Query<MyLine>("select * from MyLine where LayerId = ?", layer.Id);
-                        foreach (var item in r2)
+                        var lines = c.Query<MyLine>("select * from MyLine where LayerId = ?", layer.Id);
+                        foreach (var item in lines)
                         {
-                            var d = new MyLine();
-                            var r3 = c.Query<MyPoint>("select * from MyPoint where LineId = ?", item.Id);
-                            foreach (var p in r3)
-                                d.Add(p.X, p.Y);
-                            layer.Add(d);
+                            var line = new MyLine();
+                            var points = c.Query<MyPoint>("select * from MyPoint where LineId = ?", item.Id);
+                            foreach (var p in points)
+                                line.Add(p.X, p.Y);
+                            layer.Add(line);
                         }
-                        boundaries.Add(layer);
                     }
                     Console.WriteLine("GetPolyLinesFromDatabase completed: " + DateTime.Now.Subtract(start).ToString());
                     myLayers = layers;

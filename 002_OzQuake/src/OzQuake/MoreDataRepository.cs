@@ -24,8 +24,7 @@ namespace OzQuake
         private static string GetDatabasePath()
         {
             string folder = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-            string datasource = folder + "/" + DatabaseName;
-            return datasource;
+            return folder + "/" + DatabaseName;
         }
         /// <summary>
         /// Copies the bundled asset only when no file exists, so a file that is already present is

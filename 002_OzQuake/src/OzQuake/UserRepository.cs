@@ -44,7 +44,7 @@ namespace OzQuake
             else
             {
                 Debug.WriteLine("Copy user database");
-                string path = FileAccessHelper.GetLocalFilePath(DatabaseName);
+                FileAccessHelper.GetLocalFilePath(DatabaseName);
             }
             // This runs whether or not the file existed, so the conversion step must cope with
             // whatever store the upgrade path left behind.
@@ -57,8 +57,7 @@ namespace OzQuake
         {
             get
             {
-                var converted = Setting.GetBooleanSetting(ConvertedTicksToDateTimeSettingName);
-                return converted;
+                return Setting.GetBooleanSetting(ConvertedTicksToDateTimeSettingName);
             }
             set
             {
@@ -173,38 +172,38 @@ namespace OzQuake
         {
             Debug.WriteLine("Upgrading database to version " + version);
 
-            string[] sqls = null;
+            string[] lines = null;
             var name = version + ".sql";
             using (var stream = AssetsHelper.Assets.Open(name))
             using (var reader = new StreamReader(stream))
             {
                 var s = reader.ReadToEnd();
-                sqls = s.Split(new string[] { "\n", "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+                lines = s.Split(new string[] { "\n", "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
             }
 
-            if (sqls == null)
+            if (lines == null)
                 return;
 
-            var sb = string.Empty;
-            foreach (var sql in sqls)
+            var statement = string.Empty;
+            foreach (var line in lines)
             {
                 // Only lines that start with "--" are skipped; a comment after code on the same
                 // line stays part of the statement.
-                if (sql.StartsWith("--"))
+                if (line.StartsWith("--"))
                     continue;
 
-                sb += sql;
+                statement += line;
 
                 // A statement ends at the first line ending in ";". Lines before it are joined
                 // with newlines, and any trailing text without a ";" is never run.
-                if (sql.EndsWith(";"))
+                if (line.EndsWith(";"))
                 {
-                    RunNonQuery(sb);
-                    sb = string.Empty;
+                    RunNonQuery(statement);
+                    statement = string.Empty;
                 }
                 else
                 {
-                    sb += "\n";
+                    statement += "\n";
                 }
             }
         }
@@ -342,24 +341,24 @@ namespace OzQuake
             return GetQuakeInfo(quake);
         }
 
-        public static void AddLocation(QuakeInfo location)
+        public static void AddFavoriteQuake(QuakeInfo quake)
         {
-            Debug.WriteLine("GetLocationById");
+            Debug.WriteLine("AddFavoriteQuake");
             EnsureDatabase();
             using var c = GetConnection();
             // Inserts by ID; adding an ID that is already saved fails on the primary key.
-            var number = c.Insert(GetQuake(location), typeof(Quake));
+            var number = c.Insert(GetQuake(quake), typeof(Quake));
             Debug.WriteLine(string.Format("Inserted {0} record(s)", number));
         }
 
-        public static void DeleteLocation(QuakeInfo location)
+        public static void DeleteFavoriteQuake(QuakeInfo quake)
         {
-            Debug.WriteLine("DeleteLocation");
+            Debug.WriteLine("DeleteFavoriteQuake");
             EnsureDatabase();
             using var c = GetConnection();
             // Deletes by primary key only, so the other fields do not need to match the stored
             // row.
-            var number = c.Delete(GetQuake(location));
+            var number = c.Delete(GetQuake(quake));
             Debug.WriteLine(string.Format("Deleted {0} record(s)", number));
         }
     }

@@ -11,12 +11,12 @@ namespace com.brilavan.utils
         public static string GetLocalFilePath(string filename)
         {
             string docFolder = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-            string libFolder = Path.Combine(docFolder, filename);
+            string filePath = Path.Combine(docFolder, filename);
 
             _filename = filename;
-            CopyDatabaseIfNotExists(libFolder);
+            CopyDatabaseIfNotExists(filePath);
 
-            return libFolder;
+            return filePath;
         }
 
         private static void CopyDatabaseIfNotExists(string dbPath)

@@ -41,8 +41,8 @@ namespace com.brilavan.utils
         public static List<string> GetListSetting(string name)
         {
             var settings = PreferenceManager.GetDefaultSharedPreferences(AssetsHelper.ApplicationContext);
-            var sset = settings.GetStringSet(name, null);
-            return sset?.ToList();
+            var stringSet = settings.GetStringSet(name, null);
+            return stringSet?.ToList();
         }
 
         public static void SetListSetting(string name, List<string> value)
