@@ -15,9 +15,9 @@ namespace OzQuake
         }
         static void InitLanguageCodeMapping()
         {
-            var buildInLanguages = Java.Util.Locale.GetISOLanguages();
-            localeMap = new Dictionary<string, Java.Util.Locale>(buildInLanguages.Length);
-            foreach (var language in buildInLanguages)
+            var builtInLanguages = Java.Util.Locale.GetISOLanguages();
+            localeMap = new Dictionary<string, Java.Util.Locale>(builtInLanguages.Length);
+            foreach (var language in builtInLanguages)
             {
                 var locale = new Java.Util.Locale(language, "");
                 // Keys are lower-cased and the first locale added for a code wins.
@@ -28,19 +28,19 @@ namespace OzQuake
         /// <summary>
         /// The lookup is exact against lower-cased keys, and any code not found falls back to "en".
         /// </summary>
-        static string ISO3CountryCodeToISO2CountryCode(string iso3CountryCode)
+        static string ISO3LanguageCodeToISO2LanguageCode(string iso3LanguageCode)
         {
-            if (localeMap.ContainsKey(iso3CountryCode))
+            if (localeMap.ContainsKey(iso3LanguageCode))
             {
-                var c = localeMap[iso3CountryCode];
-                return c.Language;   // c.Country:      US, c.ISO3Country:   USA
+                var locale = localeMap[iso3LanguageCode];
+                return locale.Language;   // locale.Country:      US, locale.ISO3Country:   USA
             }
             return "en";
         }
         public static string GetCurrentLanguage()
         {
-            var local = Java.Util.Locale.Default.ISO3Language;
-            return ISO3CountryCodeToISO2CountryCode(local);
+            var iso3Language = Java.Util.Locale.Default.ISO3Language;
+            return ISO3LanguageCodeToISO2LanguageCode(iso3Language);
         }
     }
 }

@@ -15,7 +15,7 @@ namespace BrilaVan.Utils
         const string ReverseUri =
             "https://maps.googleapis.com/maps/api/geocode/json?latlng={0},{1}&key={2}&language={3}";
 
-        const string Uri = "https://maps.googleapis.com/maps/api/geocode/json?address={0}&key={1}&language={2}";
+        const string ForwardUri = "https://maps.googleapis.com/maps/api/geocode/json?address={0}&key={1}&language={2}";
 
         public static async Task<string> GetLocationsByCoordinate(double lat, double lng)
         {
@@ -39,7 +39,7 @@ namespace BrilaVan.Utils
         {
             Console.WriteLine("GeocodingHelper.GetCoordinatesByName: " + name);
             var language = ISOLanguageHelper.GetCurrentLanguage();
-            var url = string.Format(Uri, System.Uri.EscapeDataString(name), ServerAPIKey, language);
+            var url = string.Format(ForwardUri, Uri.EscapeDataString(name), ServerAPIKey, language);
             var result = new List<MyPlace>();
 
             var res = await RestWebService.GetDataAsync<RootObject>(new Uri(url));

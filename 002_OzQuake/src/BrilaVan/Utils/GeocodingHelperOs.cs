@@ -96,7 +96,6 @@ namespace BrilaVan.Utils
         {
             Console.WriteLine("GetCoordinatesByName: " + name);
 
-            var culture = new CultureInfo("en-US");
             var url = string.Format(NominatimForwardUri, Uri.EscapeDataString(name));
             var result = new List<MyPlace>();
 

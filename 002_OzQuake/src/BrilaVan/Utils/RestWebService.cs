@@ -39,13 +39,13 @@ namespace BrilaVan.Utils
                     // Send the content if sending a POST or PUT.
                     if (content != null)
                     {
-                        var tempContent = JsonConvert.SerializeObject(content);
+                        var json = JsonConvert.SerializeObject(content);
 
                         // Web service uses UTF8 encoding. The json.net client (NewtonSoft.JSON) already does utf8 conversion so we don't need bother to do any in http content.  
-                        var encodedContent = new StringContent(tempContent, Encoding.UTF8, "application/json");
+                        var encodedContent = new StringContent(json, Encoding.UTF8, "application/json");
                         request.Content = encodedContent;
                         
-                        Debug.WriteLine($"Request: {tempContent}");
+                        Debug.WriteLine($"Request: {json}");
                     }
 
                     using (var response = await httpClient.SendAsync(request).ConfigureAwait(false))
@@ -58,8 +58,7 @@ namespace BrilaVan.Utils
                             {
                                 var responseString = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                                 Debug.WriteLine(responseString);
-                                var data = JsonConvert.DeserializeObject<T>(responseString);
-                                return data;
+                                return JsonConvert.DeserializeObject<T>(responseString);
                             }
                             catch (Exception exception)
                             {
@@ -77,7 +76,7 @@ namespace BrilaVan.Utils
                         {
                             Debug.WriteLine("Error code: " + response.StatusCode.ToString());
 
-                            if ((int) response.StatusCode != 500)
+                            if (response.StatusCode != HttpStatusCode.InternalServerError)
                             {
                                 if (response.StatusCode == HttpStatusCode.Forbidden) // (403 error code)
                                 {
