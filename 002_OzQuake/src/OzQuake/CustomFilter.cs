@@ -175,8 +175,7 @@ namespace OzQuake
                 // DTD processing is prohibited, so the stored text cannot bring in document type
                 // definitions.
                 r.DtdProcessing = DtdProcessing.Prohibit;
-                var o = serializer.Deserialize(r);
-                var filter = (CustomFilter) o;
+                var filter = (CustomFilter) serializer.Deserialize(r);
 
                 if (filter == null)
                 {

@@ -87,11 +87,10 @@ namespace OzQuake
             try
             {
                 var serializer = new XmlSerializer(typeof (List<MyPlace>));
-                var reader = new StringReader(xml.ToString());
+                var reader = new StringReader(xml);
                 var r = new XmlTextReader(reader);
                 r.DtdProcessing = DtdProcessing.Prohibit;
-                var o = serializer.Deserialize(r);
-                var places = (List<MyPlace>) o;
+                var places = (List<MyPlace>) serializer.Deserialize(r);
                 // existing places - insert current if needed
                 var loc = places.Where(e => (e != null && e.Name == CurrentLocationLabel)).FirstOrDefault();
                 if (myCurrentLocation != null)
@@ -279,8 +278,7 @@ namespace OzQuake
         private static string LoadFromSettings()
         {
             Debug.WriteLine(@"LoadFromSettings");
-            var oXml = GetStringSetting(strMyPlacesSettingName);
-            return oXml;
+            return GetStringSetting(strMyPlacesSettingName);
         }
 
         public static void SetStringSetting(string name, string value)

@@ -297,8 +297,7 @@ namespace OzQuake
 
         public static double GetDistanceKm(double fromLatitude, double fromLongitude, double toLatitude, double toLongitude)
         {
-            int distance = GetDistanceHaversineKm(fromLatitude, fromLongitude, toLatitude, toLongitude);
-            return distance;
+            return GetDistanceHaversineKm(fromLatitude, fromLongitude, toLatitude, toLongitude);
         }
 
         /// <summary>

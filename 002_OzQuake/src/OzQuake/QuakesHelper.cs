@@ -20,7 +20,7 @@ namespace OzQuake
             {
                 if (!isLoadMore) CustomFilter.Filter.StartIndex = 0;
 
-                List<OzQuakeModel.Quake> items = ServiceRepository.GetRecentQuakesRest(isLoadMore ? 300 : CustomFilter.Filter.NumberOfItems);
+                List<OzQuakeModel.Quake> items = ServiceRepository.GetRecentQuakesRest(isLoadMore ? CustomFilter.NumberOfItemsPerPage : CustomFilter.Filter.NumberOfItems);
                 if (items != null)
                     foreach (var item in items)
                     {

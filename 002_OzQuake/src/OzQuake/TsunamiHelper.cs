@@ -12,13 +12,13 @@ namespace OzQuake
         /// Any service error is logged and an empty list is returned instead, so callers cannot
         /// tell an error apart from no results.
         /// </summary>
-        public static List<Tsunami> GetTsunamiList(DateTime df, DateTime dt)
+        public static List<Tsunami> GetTsunamiList(DateTime fromDate, DateTime toDate)
         {
             System.Diagnostics.Debug.WriteLine("Getting latest quakes");
             var list = new List<Tsunami>();
             try
             {
-                List<OzQuakeModel.Tsunami> items = ServiceRepository.GetTsunamis(df, dt, 0, 0, "");
+                List<OzQuakeModel.Tsunami> items = ServiceRepository.GetTsunamis(fromDate, toDate, 0, 0, "");
                 foreach (var item in items)
                 {
                     list.Add(GetTsunamiFromModel(item));
